@@ -1,0 +1,65 @@
+using UnityEngine;
+
+/// <summary>
+/// Counts score-combo updates between an enabler trigger and a disabler trigger, then reports the
+/// ratio to pickupCount as progress.
+/// </summary>
+public class GRPickupChallengeAchievement : MonoBehaviour {
+	/// <summary>
+	/// Must match the GameObject name of a ProgressAchievement listed in GRAchievementHandler, or
+	/// the report is logged as missing.
+	/// </summary>
+	[SerializeField]
+	string achievementGameObjectName;
+	public int pickupCount;
+
+	int counter;
+	bool counting;
+
+	void Awake() {
+		GRGame.onInitialize += Initialize;
+		GRGame.onDeinitialize += Deinitialize;
+	}
+
+	void OnDestroy() {
+		GRGame.onInitialize -= Initialize;
+		GRGame.onDeinitialize -= Deinitialize;
+	}
+
+	void Initialize() {
+		// Subscribed only between game initialize and deinitialize, so combos outside a running
+		// game are never counted.
+		GRScoreManager.onScoreComboUpdate += IncrementPickupCounter;
+	}
+
+	void Deinitialize() {
+		GRScoreManager.onScoreComboUpdate -= IncrementPickupCounter;
+	}
+
+	void StopGame() {
+		counting = false;
+		counter = 0;
+	}
+
+	void IncrementPickupCounter(float score, float multiplier) {
+		if(counting) {
+			counter += 1;
+		}
+	}
+
+	public void ActivateAchievementCounter() {
+		counting = true;
+		counter = 0;
+	}
+
+	public void DeactivateAchievementCounter() {
+		// Example: 15 combos with pickupCount 20 gives 0.75; 25 combos gives 1.25, which is
+		// clamped to 1.
+		float achievementProgress = (float)counter / (float)pickupCount;
+
+		GRAchievementHandler.instance.ReportProgressAchievement(achievementGameObjectName, Mathf.Clamp01(achievementProgress));
+
+		counter = 0;
+		counting = false;
+	}
+}

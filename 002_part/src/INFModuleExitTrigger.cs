@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component with no members; it holds no state or behaviour.
+/// </summary>
+public class INFModuleExitTrigger : MonoBehaviour {
+
+
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class LBPKOcclusionRoot : MonoBehaviour {
+	Renderer[] renderers;
+
+	void Awake() {
+		// Cached once; renderers added under this root later are not toggled by SetOcclusionState.
+		this.renderers = this.GetComponentsInChildren<Renderer>();
+	}
+
+	public void SetOcclusionState(bool state) {
+		foreach(Renderer go in this.renderers) {
+			go.enabled = state;
+		}
+	}
+
+	/// <summary>
+	/// Re-queries children on every call, so it works even when Awake has not run.
+	/// </summary>
+	public void SetOcclusionStateEditor(bool state) {
+		Renderer[] renderers = this.GetComponentsInChildren<Renderer>();
+
+		foreach(Renderer go in renderers) {
+			go.enabled = state;
+		}
+	}
+}
