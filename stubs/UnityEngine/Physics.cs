@@ -1,0 +1,281 @@
+// Engine stand-in: physics in its simplest form. Every collider is its world bounds (boxes, spheres
+// and capsules taken as boxes); triggers report overlaps with bodies; rigidbodies integrate velocity,
+// gravity and forces; the character controller stops against solid colliders; casts test the bounds.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	[System.Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+
+	public partial struct LayerMask
+	{
+		/// <summary>The project's layer names by index: the engine's own and those in its settings.</summary>
+		public static readonly string[] layerNames = new string[32];
+		static LayerMask() { layerNames[0] = "Default"; layerNames[1] = "TransparentFX"; layerNames[2] = "Ignore Raycast"; layerNames[4] = "Water"; }
+		public int value;
+		public static implicit operator int(LayerMask m) { return m.value; }
+		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
+		public static int NameToLayer(string name) { return System.Array.IndexOf(layerNames, name); }
+		public static string LayerToName(int layer) { return layerNames[layer] ?? ""; }
+	}
+
+	public partial class Collider : Component
+	{
+		bool enabledSelf = true;
+		public bool isTrigger;
+		public bool enabled { get { return enabledSelf; } set { enabledSelf = value; } }
+		public Rigidbody attachedRigidbody
+		{
+			get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; }
+		}
+		protected virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
+		/// <summary>The world box around the local shape.</summary>
+		public Bounds bounds
+		{
+			get
+			{
+				Bounds local = LocalBounds;
+				Vector3 c = transform.TransformPoint(local.center);
+				Vector3 e = Vector3.zero;
+				for (int i = 0; i < 8; i++)
+				{
+					Vector3 corner = new Vector3((i & 1) == 0 ? -1f : 1f, (i & 2) == 0 ? -1f : 1f, (i & 4) == 0 ? -1f : 1f);
+					e = Vector3.Max(e, Abs(transform.TransformPoint(local.center + Vector3.Scale(corner, local.extents)) - c));
+				}
+				return new Bounds(c, e * 2f);
+			}
+		}
+		static Vector3 Abs(Vector3 v) { return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z)); }
+		internal bool Live { get { return alive && enabledSelf && gameObject.activeInHierarchy; } }
+		/// <summary>A body moves it: a rigidbody or a character controller on it or a parent.</summary>
+		internal bool Moving
+		{
+			get { for (Transform t = transform; t != null; t = t.parent) if (t.GetComponent<Rigidbody>() != null || t.GetComponent<CharacterController>() != null) return true; return false; }
+		}
+	}
+	public partial class BoxCollider : Collider
+	{
+		public Vector3 center, size = Vector3.one;
+		protected override Bounds LocalBounds { get { return new Bounds(center, size); } }
+	}
+	public partial class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+		protected override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2f); } }
+	}
+	public partial class CapsuleCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f, height = 2f;
+		public int direction = 1;
+		protected override Bounds LocalBounds
+		{
+			get { Vector3 s = Vector3.one * radius * 2f; s[direction] = Mathf.Max(height, radius * 2f); return new Bounds(center, s); }
+		}
+	}
+	public partial class MeshCollider : Collider { }
+
+	public partial class Rigidbody : Component
+	{
+		Vector3 force;
+		public Vector3 velocity, angularVelocity;
+		public bool isKinematic, useGravity = true;
+		public float mass = 1f, drag;
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
+		public void AddForce(Vector3 f, ForceMode mode)
+		{
+			switch (mode)
+			{
+				case ForceMode.Force: force += f / mass; break;
+				case ForceMode.Acceleration: force += f; break;
+				case ForceMode.Impulse: velocity += f / mass; break;
+				default: velocity += f; break;
+			}
+		}
+		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
+		public void MovePosition(Vector3 p) { transform.position = p; }
+		public void MoveRotation(Quaternion r) { transform.rotation = r; }
+		internal void Integrate(float dt)
+		{
+			if (isKinematic) { force = Vector3.zero; return; }
+			if (useGravity) velocity += Physics.gravity * dt;
+			velocity += force * dt;
+			force = Vector3.zero;
+			velocity *= Mathf.Clamp01(1f - drag * dt);
+			transform.position += velocity * dt;
+		}
+	}
+
+	public partial class CharacterController : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f, height = 2f, slopeLimit = 45f, stepOffset = 0.3f;
+		public CollisionFlags collisionFlags { get; private set; }
+		public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
+		public Vector3 velocity { get; private set; }
+		protected override Bounds LocalBounds
+		{
+			get { return new Bounds(center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f)); }
+		}
+		/// <summary>Moves axis by axis, stopping at the first solid box in the way, and reports what it hit.</summary>
+		public CollisionFlags Move(Vector3 motion)
+		{
+			CollisionFlags flags = CollisionFlags.None;
+			Vector3 start = transform.position;
+			List<Collider> hits = new List<Collider>();
+			for (int axis = 0; axis < 3; axis++)
+			{
+				if (motion[axis] == 0f) continue;
+				Vector3 step = Vector3.zero;
+				step[axis] = motion[axis];
+				transform.position += step;
+				Bounds me = bounds;
+				foreach (Collider c in Physics.Solids())
+				{
+					if (c.transform.IsChildOf(transform) || !c.bounds.Intersects(me)) continue;
+					Bounds other = c.bounds;
+					Vector3 p = transform.position;
+					p[axis] += motion[axis] > 0f ? other.min[axis] - me.max[axis] : other.max[axis] - me.min[axis];
+					transform.position = p;
+					me = bounds;
+					flags |= axis != 1 ? CollisionFlags.Sides : motion[axis] < 0f ? CollisionFlags.Below : CollisionFlags.Above;
+					if (!hits.Contains(c)) hits.Add(c);
+				}
+			}
+			collisionFlags = flags;
+			velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
+			foreach (Collider c in hits)
+				gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { controller = this, collider = c, moveDirection = motion.normalized, point = c.bounds.center }, SendMessageOptions.DontRequireReceiver);
+			return flags;
+		}
+	}
+
+	public partial class ControllerColliderHit
+	{
+		public CharacterController controller { get; internal set; }
+		public Collider collider { get; internal set; }
+		public Vector3 point { get; internal set; }
+		public Vector3 moveDirection { get; internal set; }
+		public GameObject gameObject { get { return collider.gameObject; } }
+		public Transform transform { get { return collider.transform; } }
+	}
+
+	public partial class Collision
+	{
+		public Collider collider { get; internal set; }
+		public GameObject gameObject { get { return collider.gameObject; } }
+		public Transform transform { get { return collider.transform; } }
+	}
+
+	public partial struct RaycastHit
+	{
+		public Vector3 point, normal;
+		public float distance;
+		public Collider collider;
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+	}
+
+	public static partial class Physics
+	{
+		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+		public const int DefaultRaycastLayers = ~(1 << 2);
+		static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+		static Physics() { Engine.onFixedStep += Step; }
+
+		static List<Collider> All() { List<Collider> l = new List<Collider>(); foreach (Object o in Engine.FindAll(typeof(Collider), false)) if (((Collider)o).Live) l.Add((Collider)o); return l; }
+		internal static List<Collider> Solids() { return All().FindAll(c => !c.isTrigger); }
+
+		/// <summary>One fixed step: bodies move, then triggers report what entered, stayed and left.</summary>
+		static void Step()
+		{
+			foreach (Object o in Engine.FindAll(typeof(Rigidbody), false)) ((Rigidbody)o).Integrate(Time.fixedDeltaTime);
+			List<Collider> all = All();
+			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+			foreach (Collider trigger in all)
+			{
+				if (!trigger.isTrigger) continue;
+				Bounds b = trigger.bounds;
+				foreach (Collider other in all)
+				{
+					if (other == trigger || other.gameObject == trigger.gameObject || !(other.Moving || trigger.Moving)) continue;
+					if (other.isTrigger && now.Contains(new KeyValuePair<Collider, Collider>(other, trigger))) continue;
+					if (b.Intersects(other.bounds)) now.Add(new KeyValuePair<Collider, Collider>(trigger, other));
+				}
+			}
+			foreach (KeyValuePair<Collider, Collider> p in now) Report(p, touching.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
+			foreach (KeyValuePair<Collider, Collider> p in touching)
+				if (!now.Contains(p) && p.Key.alive && p.Value.alive) Report(p, "OnTriggerExit");
+			touching.Clear();
+			touching.UnionWith(now);
+		}
+		static void Report(KeyValuePair<Collider, Collider> pair, string message)
+		{
+			if (!pair.Key.alive || !pair.Value.alive) return;
+			Tell(pair.Key, pair.Value, message);
+			Tell(pair.Value, pair.Key, message);
+		}
+		/// <summary>The collider's object hears it, and so does its body's object when that is a parent.</summary>
+		static void Tell(Collider c, Collider other, string message)
+		{
+			c.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+			Rigidbody body = c.attachedRigidbody;
+			if (body != null && body.gameObject != c.gameObject) body.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+		}
+
+		static bool Cast(Ray ray, Vector3 grow, out RaycastHit hit, float distance, int mask)
+		{
+			hit = new RaycastHit();
+			float best = distance;
+			bool found = false;
+			foreach (Collider c in All())
+			{
+				if ((mask & (1 << c.gameObject.layer)) == 0) continue;
+				Bounds b = c.bounds;
+				b.extents += grow;
+				float d;
+				if (!b.IntersectRay(ray, out d) || d > best) continue;
+				best = d; found = true;
+				Vector3 p = ray.GetPoint(d), n = Vector3.zero, rel = p - b.center;
+				int axis = 0; float most = -1f;
+				for (int i = 0; i < 3; i++) { float f = Mathf.Abs(rel[i]) / Mathf.Max(b.extents[i], 1e-6f); if (f > most) { most = f; axis = i; } }
+				n[axis] = Mathf.Sign(rel[axis]);
+				hit = new RaycastHit { point = p, normal = n, distance = d, collider = c };
+			}
+			return found;
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Cast(new Ray(origin, direction), Vector3.zero, out h, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Cast(new Ray(origin, direction), Vector3.zero, out h, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int mask) { RaycastHit h; return Cast(new Ray(origin, direction), Vector3.zero, out h, distance, mask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Cast(new Ray(origin, direction), Vector3.zero, out hit, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Cast(new Ray(origin, direction), Vector3.zero, out hit, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int mask) { return Cast(new Ray(origin, direction), Vector3.zero, out hit, distance, mask); }
+		public static bool Raycast(Ray ray, out RaycastHit hit) { return Cast(ray, Vector3.zero, out hit, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Cast(ray, Vector3.zero, out hit, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int mask) { return Cast(ray, Vector3.zero, out hit, distance, mask); }
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float distance)
+		{
+			return Cast(new Ray(origin, direction), Vector3.one * radius, out hit, distance, DefaultRaycastLayers);
+		}
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float distance, int mask)
+		{
+			return Cast(new Ray(origin, direction), Vector3.one * radius, out hit, distance, mask);
+		}
+		/// <summary>The capsule is taken as the box around its two spheres, cast from its middle.</summary>
+		public static bool CapsuleCast(Vector3 p1, Vector3 p2, float radius, Vector3 direction, out RaycastHit hit, float distance, int mask)
+		{
+			Vector3 half = p2 - p1;
+			half = new Vector3(Mathf.Abs(half.x), Mathf.Abs(half.y), Mathf.Abs(half.z)) * 0.5f;
+			return Cast(new Ray((p1 + p2) * 0.5f, direction), half + Vector3.one * radius, out hit, distance, mask);
+		}
+		public static bool CapsuleCast(Vector3 p1, Vector3 p2, float radius, Vector3 direction, out RaycastHit hit, float distance)
+		{
+			return CapsuleCast(p1, p2, radius, direction, out hit, distance, DefaultRaycastLayers);
+		}
+	}
+}
