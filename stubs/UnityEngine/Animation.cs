@@ -23,7 +23,6 @@ namespace UnityEngine
 	public partial class AnimationState
 	{
 		internal Animation owner;
-		internal bool queued;
 		public AnimationClip clip { get; internal set; }
 		public string name { get; internal set; }
 		public bool enabled;

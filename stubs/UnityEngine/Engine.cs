@@ -25,14 +25,18 @@ namespace UnityEngine
 		public static float frameTime = 1f / 30f;
 		/// <summary>Where each Debug line goes; the example prints it with the simulated time.</summary>
 		public static Action<LogType, string> log = (type, text) => Console.WriteLine("[{0,8:F3}] {1}{2}", Time.time, type == LogType.Log ? "" : type + ": ", text);
-		/// <summary>Called after each frame; the physics and input stand-ins hook their per-frame work here.</summary>
-		public static event Action onFixedStep, onFrameEnd;
+		/// <summary>Called at the end of each frame, after the scripts; the example reports the panel here.</summary>
+		public static event Action onFrameEnd;
 		public static bool quitRequested;
 		public static int exceptionCount;
 
 		/// <summary>Forgets every object and starts time again, with the saved data kept in dataPath.</summary>
 		public static void Reset(string dataPath)
 		{
+			building = null;
+			foreach (GameObject go in Roots()) DestroyNow(go);
+			Physics.Reset();
+			Input.Reset();
 			gameObjects.Clear(); components.Clear(); coroutines.Clear(); invocations.Clear(); destroyQueue.Clear();
 			levelToLoad = null; levelOperation = null; quitRequested = false; exceptionCount = 0; building = null;
 			Time.ResetClock();
@@ -74,7 +78,7 @@ namespace UnityEngine
 			{
 				Time.BeginFixed();
 				CallAll("FixedUpdate");
-				if (onFixedStep != null) onFixedStep();
+				Physics.Step();
 				ResumeCoroutines(Coroutine.Wait.FixedUpdate);
 				Time.EndFixed();
 			}
@@ -90,6 +94,7 @@ namespace UnityEngine
 			CallAll("LateUpdate");
 			ResumeCoroutines(Coroutine.Wait.EndOfFrame);
 			if (onFrameEnd != null) onFrameEnd();
+			Input.EndFrame();
 			for (int i = 0; i < destroyQueue.Count; i++)
 			{
 				if (destroyQueue[i].Value > Time.time) continue;

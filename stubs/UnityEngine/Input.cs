@@ -13,8 +13,8 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static Vector3 acceleration = new Vector3(0f, 0f, -1f);
 
-		static Input() { Engine.onFrameEnd += EndFrame; }
-		static void EndFrame() { heldBefore.Clear(); heldBefore.UnionWith(held); mouseHeldBefore = mouseHeld; }
+		internal static void Reset() { held.Clear(); heldBefore.Clear(); mouseHeld = mouseHeldBefore = false; }
+		internal static void EndFrame() { heldBefore.Clear(); heldBefore.UnionWith(held); mouseHeldBefore = mouseHeld; }
 
 		/// <summary>Holds or releases a key, as the example's key step does.</summary>
 		public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }

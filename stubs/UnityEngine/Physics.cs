@@ -186,13 +186,13 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~(1 << 2);
 		static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 
-		static Physics() { Engine.onFixedStep += Step; }
-
 		static List<Collider> All() { List<Collider> l = new List<Collider>(); foreach (Object o in Engine.FindAll(typeof(Collider), false)) if (((Collider)o).Live) l.Add((Collider)o); return l; }
 		internal static List<Collider> Solids() { return All().FindAll(c => !c.isTrigger); }
 
 		/// <summary>One fixed step: bodies move, then triggers report what entered, stayed and left.</summary>
-		static void Step()
+		internal static void Reset() { touching.Clear(); }
+
+		internal static void Step()
 		{
 			foreach (Object o in Engine.FindAll(typeof(Rigidbody), false)) ((Rigidbody)o).Integrate(Time.fixedDeltaTime);
 			List<Collider> all = All();
