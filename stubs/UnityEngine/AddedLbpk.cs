@@ -31,27 +31,6 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class Renderer
-	{
-		Material[] instanceMaterials;
-		Material[] sharedMaterialList;
-		public Material[] sharedMaterials
-		{
-			get { return sharedMaterialList ?? new[] { sharedMaterial }; }
-			set { sharedMaterialList = value; instanceMaterials = null; }
-		}
-		/// <summary>Reading materials makes this renderer's own copies, as the engine does.</summary>
-		public Material[] materials
-		{
-			get
-			{
-				if (instanceMaterials == null) instanceMaterials = Array.ConvertAll(sharedMaterials, m => m == null ? null : new Material(m));
-				return instanceMaterials;
-			}
-			set { instanceMaterials = value; }
-		}
-	}
-
 	public partial class Rigidbody
 	{
 		/// <summary>Bodies never sleep in the stand-in, so there is nothing to wake.</summary>

@@ -136,7 +136,7 @@ namespace UnityEngine
 				Bounds me = bounds;
 				foreach (Collider c in Physics.Solids())
 				{
-					if (c.transform.IsChildOf(transform) || !c.bounds.Intersects(me)) continue;
+					if (c.transform.IsChildOf(transform) || !Penetrates(c.bounds, me)) continue;
 					Bounds other = c.bounds;
 					Vector3 p = transform.position;
 					p[axis] += motion[axis] > 0f ? other.min[axis] - me.max[axis] : other.max[axis] - me.min[axis];
@@ -151,6 +151,12 @@ namespace UnityEngine
 			foreach (Collider c in hits)
 				gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { controller = this, collider = c, moveDirection = motion.normalized, point = c.bounds.center }, SendMessageOptions.DontRequireReceiver);
 			return flags;
+		}
+		/// <summary>Boxes that only touch do not stop a move: a controller resting on the ground can drive along it.</summary>
+		static bool Penetrates(Bounds a, Bounds b)
+		{
+			for (int i = 0; i < 3; i++) if (a.min[i] >= b.max[i] - 1e-4f || a.max[i] <= b.min[i] + 1e-4f) return false;
+			return true;
 		}
 	}
 
