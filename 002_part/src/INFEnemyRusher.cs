@@ -94,6 +94,8 @@ public class INFEnemyRusher : INFEnemy {
         if (!mTarget) {
             mTarget = INFGameVariables.instance.playerTransform;
         }
+        mPlayer = INFGameVariables.instance.player;
+        mBaseColor = visual.material.color;
     }
 
     void Update() {
