@@ -1,1 +1,0 @@
-namespace SplineUtilities { } namespace DecalSystem { }
