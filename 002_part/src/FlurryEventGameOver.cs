@@ -1,0 +1,25 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The analytics event of a game over: the game (the loaded level) and the score last set.
+/// </summary>
+public class FlurryEventGameOver : FlurryEventBase
+{
+	public string scoreParamKey = "Score";
+	
+	private int score;
+	
+	public void SetScore( int newScore )
+	{
+		score = newScore;
+	}
+	
+	protected override Dictionary<string, string> GetParams()
+	{
+		Dictionary<string, string> eventParams = new Dictionary<string, string>();
+		eventParams.Add( "Game", Application.loadedLevelName );
+		eventParams.Add( scoreParamKey, score.ToString() );
+		return eventParams;
+	}
+}
