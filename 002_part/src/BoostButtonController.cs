@@ -68,6 +68,7 @@ public class BoostButtonController : MonoBehaviour
                 TweenAlpha.Begin(widget, tweenTime, 0f);
             }
             TokenManager.instance.Release1Booked();
+            this.state = state;
         }
     }
 }
