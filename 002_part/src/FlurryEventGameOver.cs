@@ -1,8 +1,7 @@
-using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The analytics event of a game over: the game (the loaded level) and the score last set.
+/// The analytics event of a game over, carrying the score last set under scoreParamKey.
 /// </summary>
 public class FlurryEventGameOver : FlurryEventBase
 {
@@ -18,7 +17,6 @@ public class FlurryEventGameOver : FlurryEventBase
 	protected override Dictionary<string, string> GetParams()
 	{
 		Dictionary<string, string> eventParams = new Dictionary<string, string>();
-		eventParams.Add( "Game", Application.loadedLevelName );
 		eventParams.Add( scoreParamKey, score.ToString() );
 		return eventParams;
 	}
