@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>The MainMenu scene, where the app starts: the island, its intro, the menu panels and the
@@ -9,24 +10,63 @@ static class MainMenuScene
 	static void Build()
 	{
 		// Services.
-		SceneKit.Add<TokenManager>("TokenManager");
 		SceneKit.Add<MusicHandler>("MusicHandler");
-		SceneKit.Add<AudioManager>("AudioManager");
+		AudioManager audio = SceneKit.Add<AudioManager>("AudioManager");
+		Sfx("IntroThunder", audio.gameObject, 2f);
+		Sfx("SackboyScream", audio.gameObject, 1f);
 		AssetBundleManager bundles = SceneKit.Add<AssetBundleManager>("AssetBundleManager");
 		bundles.games = new[] { new AssetBundleGame { gameID = "LBPK", unlockable = true } };
 		bundles.pointsToUnlockGame = 100000f;
 		bundles.assetBundleDownloadErrorLocalizationID = "MAIN MENU ERROR DOWNLOAD";
 
-		// The NGUI root: panels, the fade from black, the logo and the pop-up.
+		// The menu itself, the NGUI root with the panels, the fade from black, the logo and the pop-up.
+		MainMenuManager menu = SceneKit.Add<MainMenuManager>("MainMenuManager");
 		GameObject ui = SceneKit.Obj("UI Root");
+		menu.flurryEventError = SceneKit.Add<FlurryEventError>("FlurryEventError", menu.gameObject);
+		menu.flurryEventError.eventName = "Main Menu Error";
+		menu.assetBundleUpdateErrorLocalizationID = "MAIN MENU ERROR UPDATE";
+		menu.updateInformationDownloadURL = UpdateServer.Address + "/LBPKBundleInfo.txt";
+		menu.introMusic = SceneKit.Sound("IntroMusic", 20f);
+		menu.mainMenuMusic = SceneKit.Sound("MainMenuMusic", 60f);
+
 		PanelManager panels = SceneKit.Add<PanelManager>("PanelManager", ui);
+		PanelTransitionContainer general = Container("GeneralGameMenu", ui, 0.5f);
+		menu.generalGameMenuTransitionContainer = general;
+		menu.lbpkGameMenuTransitionContainer = Container("LBPKGameMenu", ui, 0.8f);
+		menu.infamousGameMenuTransitionContainer = Container("INFGameMenu", ui, 0.8f);
+		menu.unchartedGameMenuTransitionContainer = Container("UNCGameMenu", ui, 0.8f);
+		menu.gravityRushGameMenuTransitionContainer = Container("GRGameMenu", ui, 0.8f);
+		PanelTransitionContainer islandMenu = Container("IslandMenu", ui, 0.5f);
+		PanelTransitionContainer infoScreen = Container("InfoScreen", ui, 0.5f);
 		panels.panels = new[]
 		{
 			Panel("Cinematic", Container("CinematicBars", ui, 0.5f)),
-			Panel("MainMenu", Container("IslandMenu", ui, 0.5f)),
+			Panel("MainMenu", islandMenu),
 			Panel("FadeOut", Container("FadeToBlack", ui, 0.5f)),
 			Panel("Updater", Container("UpdaterMessage", ui, 0.5f)),
+			Panel("LBPKGameMenu", general, menu.lbpkGameMenuTransitionContainer),
+			Panel("INFGameMenu", general, menu.infamousGameMenuTransitionContainer),
+			Panel("UNCGameMenu", general, menu.unchartedGameMenuTransitionContainer),
+			Panel("GRGameMenu", general, menu.gravityRushGameMenuTransitionContainer),
+			Panel("LBPKComingSoon", Container("LBPKComingSoon", ui, 0.5f)),
+			Panel("INFComingSoon", Container("INFComingSoon", ui, 0.5f)),
+			Panel("GRComingSoon", Container("GRComingSoon", ui, 0.5f)),
+			Panel("AchievementsMenu", Container("AchievementsMenu", ui, 0.5f)),
+			Panel("UpdateInformation", Container("UpdateInformation", ui, 0.5f)),
+			Panel("InfoScreen", infoScreen),
+			Panel("DownloadConfirmation", DownloadConfirmation(ui)),
+			Panel("ARIntro", Container("ARIntro", ui, 0.5f)),
+			Panel("ARIntroLBPK", Container("ARIntroLBPK", ui, 0.5f)),
+			Panel("AR", Container("ARScanning", ui, 0.5f)),
+			Panel("ARUnlockSuccess", Container("ARUnlockSuccess", ui, 0.5f)),
 		};
+		menu.achievementManagerRoot = SceneKit.Obj("Achievements", ui).transform;
+		TokenManager tokens = SceneKit.Add<TokenManager>("TokenManager");
+		tokens.tokenHUD = Container("TokenHUD", ui, 0.3f);
+		tokens.tokenLabel = SceneKit.Add<UILabel>("TokenCount", tokens.tokenHUD.gameObject);
+		tokens.progressSlider = SceneKit.Add<UISlider>("TokenProgress", tokens.tokenHUD.gameObject);
+		Options(islandMenu.gameObject);
+		InfoScreens(infoScreen.gameObject);
 		GUIPopUp popUp = SceneKit.Add<GUIPopUp>("GUIPopUp", ui);
 		popUp.popUpContainer = Container("PopUpWindow", popUp.gameObject, 0.3f);
 		popUp.titleLabel = SceneKit.Add<UILabel>("PopUpTitle", popUp.popUpContainer.gameObject);
@@ -34,14 +74,6 @@ static class MainMenuScene
 		popUp.closeButton = SceneKit.Obj("PopUpCloseButton", popUp.popUpContainer.gameObject);
 		popUp.closeButtonLabel = SceneKit.Add<UILabel>("PopUpCloseButtonLabel", popUp.closeButton);
 		popUp.closeButtonLabel.text = "OK";
-
-		// The menu itself.
-		MainMenuManager menu = SceneKit.Add<MainMenuManager>("MainMenuManager");
-		menu.achievementManagerRoot = SceneKit.Obj("Achievements", ui).transform;
-		menu.flurryEventError = SceneKit.Add<FlurryEventError>("FlurryEventError", menu.gameObject);
-		menu.assetBundleUpdateErrorLocalizationID = "MAIN MENU ERROR UPDATE";
-		menu.introMusic = SceneKit.Sound("IntroMusic", 20f);
-		menu.mainMenuMusic = SceneKit.Sound("MainMenuMusic", 60f);
 
 		UISprite black = SceneKit.Add<UISprite>("InitialBlack", ui);
 		black.color = Color.black;
@@ -93,6 +125,170 @@ static class MainMenuScene
 		menu.introLogoAnimationDelay = 7f;
 		menu.sackboyFaceRenderer = SceneKit.Add<MeshRenderer>("SackboyFace", sackboy);
 		menu.sackboyScaredFaceOffset = new Vector2(0.5f, 0f);
+
+		// The game buttons around the island: the one nearest the spot in front of the camera shows.
+		Transform spot = SceneKit.Obj("ButtonSpot").transform;
+		spot.position = new Vector3(0f, 3f, -5f);
+		Downloadable(GameButton("LBPKButton", island, spot, 0, 0f, false).gameObject, 0);
+		GameButton("INFButton", island, spot, 1, 90f, true);
+		GameButton("UNCButton", island, spot, 2, 180f, true);
+		GameButton("GRButton", island, spot, 3, 270f, true);
+		Sound(islandMenu.gameObject, menu.threeDCamera.gameObject.AddComponent<AudioListener>());
+		SceneKit.Add<ResetGame>("ResetButton", islandMenu.gameObject);
+
+		// The AR scan: its cameras and the image targets of each scan type.
+		menu.camerasToDeactivateOnAR = new[] { menu.threeDCamera };
+		menu.arManager = SceneKit.Add<ARManager>("ARManager");
+		menu.arManager.arCameraObject = SceneKit.Add<Camera>("ARCamera", menu.arManager.gameObject).gameObject;
+		menu.arManager.bgCameraObject = SceneKit.Add<Camera>("BGCamera", menu.arManager.gameObject).gameObject;
+		menu.arManager.scanImageInfo = new[]
+		{
+			new ARManager.ScanImageInfo { objectRoots = new GameObject[0] },
+			new ARManager.ScanImageInfo { objectRoots = new[] { ImageTargets("TokenTargets", menu.arManager, "Tokens") } },
+			new ARManager.ScanImageInfo { objectRoots = new[] { ImageTargets("LBPKTargets", menu.arManager, "LBPKUnlock", "LBPKUnlockFR") } },
+		};
+	}
+
+	/// <summary>The scene between the menu and a game: it loads LoadingInfo.levelToLoad.</summary>
+	[Scene("Loading")]
+	static void BuildLoading()
+	{
+		SceneKit.Add<LoadingManager>("LoadingManager");
+	}
+
+	/// <summary>A game button standing over its place on the island: it fades in as the island turns it
+	/// towards the spot, with a line down to the island.</summary>
+	static ButtonFadeController GameButton(string name, GameObject island, Transform spot, int gameID, float angle, bool prepackaged)
+	{
+		Transform place = SceneKit.Obj(name + "Place", island).transform;
+		place.localPosition = Quaternion.Euler(0f, angle, 0f) * new Vector3(0f, 0f, -5f);
+		ButtonFadeController fade = SceneKit.Add<ButtonFadeController>(name, island);
+		fade.transform.localPosition = place.localPosition + Vector3.up * 3f;
+		fade.targetTransform = spot;
+		fade.gameID = gameID;
+		fade.prepackaged = prepackaged;
+		fade.curve = AnimationCurve.Linear(0f, 1f, 10f, 0f);
+		fade.spotlightCurve = AnimationCurve.Linear(0f, 1f, 3f, 0f);
+		fade.widgets = new UIWidget[] { SceneKit.Add<UISprite>(name + "Icon", fade.gameObject) };
+		fade.spotlightWidget = SceneKit.Add<UISprite>(name + "Spotlight", fade.gameObject);
+		fade.gameDownloadedWidget = SceneKit.Add<UISprite>(name + "Downloaded", fade.gameObject);
+		if (!prepackaged) fade.gameNotDownloadedWidget = SceneKit.Add<UISprite>(name + "NotDownloaded", fade.gameObject);
+		fade.buttonCollider = fade.gameObject.AddComponent<BoxCollider>();
+		MainMenuGameButtonLineHandler line = SceneKit.Add<MainMenuGameButtonLineHandler>(name + "Line", fade.gameObject);
+		line.positionTransform = fade.transform;
+		line.targetTransform = place;
+		line.spriteTransforms = new[] { SceneKit.Add<UISprite>(name + "LineSprite", line.gameObject).transform };
+		line.scaleModifier = 0.5f;
+		return fade;
+	}
+
+	/// <summary>What a downloadable game's button has: while locked it starts the unlock scan, while
+	/// not downloaded it offers the download (with a progress bar), once downloaded it opens the
+	/// game's menu. It is hidden in offline mode.</summary>
+	static void Downloadable(GameObject button, int gameID)
+	{
+		button.AddComponent<DeactivateInOfflineMode>();
+		button.AddComponent<DeactivateIfNotReleased>().gameIntID = gameID;
+		LoadGame load = button.AddComponent<LoadGame>();
+		load.gameID = gameID;
+		load.characterSprites = new UIWidget[] { SceneKit.Add<UISprite>(button.name + "Character", button) };
+		load.downloadFeedbackAnimation = SceneKit.Anim(SceneKit.Obj(button.name + "Feedback", button), SceneKit.Clip("DownloadStarted", 0.5f));
+		AssetBundleDownloadStateSubscriber notDownloaded = button.AddComponent<AssetBundleDownloadStateSubscriber>();
+		notDownloaded.gameID = gameID;
+		notDownloaded.inverted = true;
+		notDownloaded.gameObjects = new GameObject[0];
+		notDownloaded.behaviours = new Behaviour[] { load };
+		AssetBundleDownloadStateSubscriber downloaded = button.AddComponent<AssetBundleDownloadStateSubscriber>();
+		downloaded.gameID = gameID;
+		downloaded.gameObjects = new[] { SceneKit.Obj(button.name + "OpenMenu", button) };
+		downloaded.behaviours = new Behaviour[0];
+		AssetBundleDownloadIndicatorSubscriber indicator = button.AddComponent<AssetBundleDownloadIndicatorSubscriber>();
+		indicator.gameID = gameID;
+		indicator.objectsToActivate = new[] { SceneKit.Obj(button.name + "Downloading", button) };
+		AssetBundleDownloadProgressSlider progress = button.AddComponent<AssetBundleDownloadProgressSlider>();
+		progress.gameID = gameID;
+		progress.slider = SceneKit.Add<UISlider>(button.name + "Progress", indicator.objectsToActivate[0]);
+	}
+
+	/// <summary>The panel that asks whether to download, with its yes and no buttons.</summary>
+	static PanelTransitionContainer DownloadConfirmation(GameObject ui)
+	{
+		PanelTransitionContainer panel = Container("DownloadConfirmation", ui, 0.5f);
+		SetField(SceneKit.Add<DownloadConfirmationButton>("DownloadYesButton", panel.gameObject), "tryDownloadState", AssetBundleManager.TryDownloadState.Yes);
+		SetField(SceneKit.Add<DownloadConfirmationButton>("DownloadNoButton", panel.gameObject), "tryDownloadState", AssetBundleManager.TryDownloadState.No);
+		return panel;
+	}
+
+	/// <summary>A root of image targets, one a name: each a trackable with its handler, an appear and a
+	/// loop animation and particles. The root starts active, so that each handler finds its trackable.</summary>
+	static GameObject ImageTargets(string rootName, ARManager manager, params string[] images)
+	{
+		GameObject root = SceneKit.Obj(rootName, manager.gameObject);
+		foreach (string image in images)
+		{
+			GameObject target = SceneKit.Obj(image, root);
+			target.AddComponent<TrackableBehaviour>().TrackableName = image;
+			CustomTrackableEventHandler handler = target.AddComponent<CustomTrackableEventHandler>();
+			handler.manager = manager;
+			handler.appearAnimationName = "Appear";
+			handler.loopAnimationName = "Loop";
+			handler.targetAnimation = SceneKit.Anim(SceneKit.Obj(image + "Model", target), SceneKit.Clip("Appear", 1f), SceneKit.Clip("Loop", 2f, WrapMode.Loop));
+			SceneKit.Add<MeshRenderer>(image + "Mesh", handler.targetAnimation.gameObject);
+			handler.startParticleSystem = SceneKit.Add<ParticleSystem>(image + "Burst", target);
+			handler.loopParticleSystem = SceneKit.Add<ParticleSystem>(image + "Sparkle", target);
+		}
+		return root;
+	}
+
+	/// <summary>The island menu's options button, which slides the options panel in and out, and its
+	/// sound button, which turns the listener off and on.</summary>
+	static void Options(GameObject islandMenu)
+	{
+		OptionsToggle options = SceneKit.Add<OptionsToggle>("OptionsButton", islandMenu);
+		options.objectToTween = SceneKit.Obj("OptionsPanel", islandMenu);
+	}
+
+	static void Sound(GameObject islandMenu, AudioListener listener)
+	{
+		ActivateBehavioursOnClick sound = SceneKit.Add<ActivateBehavioursOnClick>("SoundButton", islandMenu);
+		sound.defaultState = true;
+		sound.behaviours = new Behaviour[] { listener };
+	}
+
+	/// <summary>The info screens and their buttons, inside the InfoScreen panel.</summary>
+	static void InfoScreens(GameObject panel)
+	{
+		InfoScreenManager manager = SceneKit.Add<InfoScreenManager>("InfoScreenManager", panel);
+		List<InfoScreen> screens = new List<InfoScreen>();
+		foreach (string name in new[] { "Credits", "Help" })
+		{
+			InfoScreen screen = SceneKit.Add<InfoScreen>(name, manager.gameObject);
+			TweenAlpha page = SceneKit.Add<UISprite>(name + "Page", screen.gameObject).gameObject.AddComponent<TweenAlpha>();
+			page.from = 0f;
+			page.to = 1f;
+			page.duration = 0.5f;
+			screens.Add(screen);
+			InfoScreenButton button = SceneKit.Add<InfoScreenButton>(name + "Button", panel);
+			SetField(button, "manager", manager);
+			SetField(button, "infoScreen", name);
+		}
+		SetField(manager, "screens", screens.ToArray());
+	}
+
+	/// <summary>Sets a private inspector field, as the scene file does.</summary>
+	static void SetField(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+
+	/// <summary>A sound effect known to the AudioManager by its object's name.</summary>
+	static void Sfx(string name, GameObject audioManager, float length)
+	{
+		RandomSFX sfx = SceneKit.Add<RandomSFX>(name, audioManager);
+		AudioSource source = sfx.gameObject.AddComponent<AudioSource>();
+		source.playOnAwake = false;
+		source.clip = SceneKit.Sound(name, length);
+		sfx.sfxAudioSources = new[] { source };
 	}
 
 	static PanelManager.PanelInfo Panel(string name, params PanelTransitionContainer[] containers)

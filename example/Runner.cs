@@ -29,7 +29,7 @@ public class Runner
 	public int exceptions { get { return Engine.exceptionCount; } }
 	public readonly List<string> lines = new List<string>();
 	public readonly string dataPath;
-	string lastPanel;
+	string lastPanel, lastScene, lastPopUp;
 
 	public Runner(Action<string> output) : this(output, Path.Combine(Path.GetTempPath(), "example-" + Guid.NewGuid().ToString("N"))) { }
 	public Runner(Action<string> output, string dataPath)
@@ -53,11 +53,19 @@ public class Runner
 
 	void Write(string line) { lines.Add(line); output(line); }
 
+	/// <summary>Reports each scene loaded, each change of the current panel and each pop-up shown.</summary>
 	void ReportPanel()
 	{
-		string panel = null;
+		if (Application.loadedLevelName != lastScene) Write(string.Format("[{0,8:F3}] scene: {1}", Time.realtimeSinceStartup, Application.loadedLevelName));
+		lastScene = Application.loadedLevelName;
+		if (PanelManager.instance == null) return;
+		string panel = PanelManager.instance.currentPanel;
 		if (panel != lastPanel) Write(string.Format("[{0,8:F3}] panel: {1}", Time.realtimeSinceStartup, panel == "" ? "(none)" : panel));
 		lastPanel = panel;
+		GUIPopUp p = GUIPopUp.instance;
+		string popUp = p != null && p.popUpContainer.gameObject.activeSelf ? p.titleLabel.text + ": " + p.messageLabel.text : null;
+		if (popUp != null && popUp != lastPopUp) Write(string.Format("[{0,8:F3}] pop-up: {1}", Time.realtimeSinceStartup, popUp));
+		lastPopUp = popUp;
 	}
 
 	/// <summary>Loads the scene; set: steps before the first wait go in before it wakes.</summary>
