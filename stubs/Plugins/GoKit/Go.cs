@@ -86,8 +86,7 @@ public class Go : MonoBehaviour
 
 	static Go Host()
 	{
-		// A host left from an earlier engine start is no longer run, so it is looked up again.
-		if (instance == null || FindObjectOfType(typeof(Go)) != instance)
+		if (instance == null)
 		{
 			GameObject go = new GameObject("GoKit");
 			DontDestroyOnLoad(go);
