@@ -148,10 +148,12 @@ public class UIDraggablePanel : MonoBehaviour
 	public Vector3 scale = new Vector3(0f, 1f, 0f);
 
 	Vector3 mStartPosition;
+	bool mStartKept;
 
 	void Awake()
 	{
 		mStartPosition = transform.localPosition;
+		mStartKept = true;
 	}
 
 	public void Drag(Vector2 delta)
@@ -159,9 +161,10 @@ public class UIDraggablePanel : MonoBehaviour
 		transform.localPosition += Vector3.Scale(new Vector3(delta.x, delta.y, 0f), scale);
 	}
 
+	/// <summary>A panel that has not woken yet has not moved, so it stays where it is.</summary>
 	public void ResetPosition()
 	{
-		transform.localPosition = mStartPosition;
+		if (mStartKept) transform.localPosition = mStartPosition;
 	}
 }
 
