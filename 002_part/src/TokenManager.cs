@@ -6,7 +6,7 @@ using System;
 /// token of progress becomes a token; the daily AR scan adds tokensPerScan. Tokens and progress
 /// are saved. In a game's menu the boost buttons book free tokens; starting a run spends the booked
 /// ones and turns on their boosts for that run. The token HUD shows the free tokens and the
-/// progress towards the next one.
+/// progress towards the next one; in the main menu a click on it starts the daily token scan.
 /// </summary>
 public class TokenManager : MonoBehaviour
 {
@@ -23,6 +23,10 @@ public class TokenManager : MonoBehaviour
 	public BoostButtonController superOrbsButton;
 	
 	public int tokensPerScan = 1;
+	/// <summary>
+	/// The image targets of the token scan.
+	/// </summary>
+	public string[] tokenScanImageIDs;
 	
 	/// <summary>
 	/// The boosts of the current run, set by UseTokens.
@@ -74,6 +78,17 @@ public class TokenManager : MonoBehaviour
 		if( instance == this )
 		{
 			instance = null;
+		}
+	}
+	
+	/// <summary>
+	/// Opens the token scan's intro; its start (MainMenuManager.ShowAR) refuses it while waiting.
+	/// </summary>
+	void OnClick()
+	{
+		if( MainMenuManager.instance != null )
+		{
+			MainMenuManager.instance.InitializeAR( tokenScanImageIDs, ARScanType.Tokens );
 		}
 	}
 	
