@@ -118,6 +118,30 @@ public class SharedTests
 		Assert.Equal(0f, input.verticalInputNoDeadzone, 2);
 	}
 
+	[Fact]
+	public void ATutorialShowsOnceAndWaitsWhileInactive()
+	{
+		new Runner(_ => { });
+		GameObject root = new GameObject("Tutorials"), tutorial = new GameObject("UNCTutorial04");
+		tutorial.transform.parent = root.transform;
+		TutorialPanelManager tutorials = root.AddComponent<TutorialPanelManager>();
+		tutorials.SetActiveState(false);
+		tutorials.PlayTutorial("UNCTutorial04");
+		Engine.Run(1f);
+		Assert.False(tutorial.activeSelf);
+
+		tutorials.SetActiveState(true);
+		Engine.Step();
+		Assert.True(tutorial.activeSelf);
+		Assert.Equal(1, PlayerPrefs.GetInt("UNCTutorial04_Seen"));
+		Engine.Run(tutorials.tutorialDuration + 0.1f);
+		Assert.False(tutorial.activeSelf);
+
+		tutorials.PlayTutorial("UNCTutorial04");
+		Engine.Step();
+		Assert.False(tutorial.activeSelf);
+	}
+
 	class WaitHost : MonoBehaviour
 	{
 		public bool done;
