@@ -129,8 +129,8 @@ static class MainMenuScene
 		// The game buttons around the island: the one nearest the spot in front of the camera shows.
 		Transform spot = SceneKit.Obj("ButtonSpot").transform;
 		spot.position = new Vector3(0f, 3f, -5f);
-		Downloadable(GameButton("LBPKButton", island, spot, 0, 0f, false).gameObject, 0);
-		GameButton("INFButton", island, spot, 1, 90f, true);
+		GameButton("INFButton", island, spot, 1, 0f, true);
+		Downloadable(GameButton("LBPKButton", island, spot, 0, 90f, false).gameObject, 0);
 		GameButton("UNCButton", island, spot, 2, 180f, true);
 		GameButton("GRButton", island, spot, 3, 270f, true);
 		Sound(islandMenu.gameObject, menu.threeDCamera.gameObject.AddComponent<AudioListener>());

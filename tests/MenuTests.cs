@@ -46,4 +46,64 @@ public class MenuTests
 		second.Run("MainMenu", Offline, "wait:3", "send:MainMenuManager.SkipIntro", "wait:1.5");
 		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
 	}
+
+	[Fact]
+	public void AGameMenuFadesTheIslandButtonsOutAndTheIslandMenuBackIn()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "wait:14");
+		ButtonFadeController inf = SceneKit.Find("INFButton").GetComponent<ButtonFadeController>();
+		Assert.True(inf.buttonCollider.enabled);
+
+		r.Apply("send:MainMenuManager.ShowInfamousMenu");
+		r.Apply("wait:1");
+		Assert.Equal("INFGameMenu", PanelManager.instance.currentPanel);
+		Assert.False(inf.buttonCollider.enabled);
+		Assert.Equal(0f, inf.widgets[0].alpha);
+
+		r.Apply("send:MainMenuManager.ShowIslandMenu");
+		r.Apply("wait:1");
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+		Assert.True(inf.buttonCollider.enabled);
+	}
+
+	[Fact]
+	public void InfoScreensChangeOneAtATimeAndRefuseUnknownNames()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "wait:14", "send:MainMenuManager.ShowInfoScreen", "wait:1",
+			"click:CreditsButton", "click:HelpButton", "wait:1");
+		Assert.True(SceneKit.Find("Credits").activeSelf);
+		Assert.False(SceneKit.Find("Help").activeSelf);
+
+		r.Apply("send:InfoScreenManager.ShowScreen:Legal");
+		Assert.Contains(r.lines, l => l.EndsWith("SCREEN MISSING FROM MANAGER: Legal"));
+		r.Apply("click:HelpButton");
+		r.Apply("wait:1");
+		Assert.False(SceneKit.Find("Credits").activeSelf);
+		Assert.True(SceneKit.Find("Help").activeSelf);
+
+		r.Apply("send:InfoScreenManager.DoBackFunction");
+		r.Apply("wait:1");
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+		Transform options = SceneKit.Find("OptionsPanel").transform;
+		Assert.Equal(-300f, options.localPosition.y);
+		r.Apply("click:OptionsButton");
+		r.Apply("wait:1");
+		Assert.Equal(0f, options.localPosition.y, 3);
+	}
+
+	[Fact]
+	public void PlayGoesThroughLoadingAndBackWithoutTheIntro()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "set:MainMenuManager.MainMenuManager.gravityRushLevelName=MainMenu", "wait:14",
+			"send:MainMenuManager.ShowGravityRushMenu", "wait:1", "send:MainMenuManager.PlayGravityRush", "wait:6");
+		Assert.Equal("MainMenu", LoadingInfo.levelToLoad);
+		int loading = r.lines.FindIndex(l => l.EndsWith("scene: Loading"));
+		Assert.True(loading > 0);
+		Assert.Contains(r.lines.GetRange(loading, r.lines.Count - loading), l => l.EndsWith("scene: MainMenu"));
+		Assert.Equal(1, Count(r, "panel: Cinematic"));
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+	}
 }
