@@ -106,4 +106,62 @@ public class MenuTests
 		Assert.Equal(1, Count(r, "panel: Cinematic"));
 		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
 	}
+
+	static bool Active(string name) { return SceneKit.Find(name).activeSelf; }
+
+	[Fact]
+	public void TheUpdateCheckSetsTheGameStateAndAFailedOneShowsTheErrorPopUp()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", "wait:16");
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+		Assert.True(SceneKit.Find("LBPKButton").GetComponent<LoadGame>().enabled);
+		Assert.False(Active("LBPKButtonOpenMenu"));
+		Assert.Equal(Color.black, SceneKit.Find("LBPKButtonCharacter").GetComponent<UIWidget>().color);
+
+		r = Start();
+		r.Run("MainMenu", "set:MainMenuManager.MainMenuManager.updateInformationDownloadURL=" + UpdateServer.Address + "/LBPK.unity3d", "wait:16");
+		Assert.Contains(r.lines, l => l.EndsWith("pop-up: ERROR: MAIN MENU ERROR UPDATE"));
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+	}
+
+	[Fact]
+	public void ADownloadRunsOnlyWhenConfirmedAndResetWorksTheStateOutAgain()
+	{
+		Runner r = Start();
+		PlayerPrefs.SetInt("LBPK_Unlocked", 1);
+		string file = Path.Combine(r.dataPath, "LBPK.unity3d");
+		r.Run("MainMenu", "wait:16", "click:LBPKButton", "wait:1", "click:DownloadNoButton", "wait:1");
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+		Assert.False(File.Exists(file));
+
+		r.Apply("click:LBPKButton");
+		r.Apply("click:DownloadYesButton");
+		r.Apply("wait:1");
+		Assert.True(File.Exists(file));
+		Assert.True(Active("LBPKButtonOpenMenu"));
+		Assert.False(SceneKit.Find("LBPKButton").GetComponent<LoadGame>().enabled);
+
+		Predicate<string> load = l => l.Contains("Loading from local");
+		int loads = r.lines.FindAll(load).Count;
+		r.Apply("click:ResetButton");
+		r.Apply("wait:1");
+		Assert.Equal(loads + 1, r.lines.FindAll(load).Count);
+		Assert.True(Active("LBPKButtonOpenMenu"));
+	}
+
+	[Fact]
+	public void ADeclinedUpdateIsOfferedAgainOnTheNextStart()
+	{
+		Runner r = Start();
+		PlayerPrefs.SetInt("LBPK_Unlocked", 1);
+		r.Run("MainMenu", "wait:16", "click:LBPKButton", "click:DownloadYesButton", "wait:1");
+		string v2 = "set:MainMenuManager.MainMenuManager.updateInformationDownloadURL=" + UpdateServer.Address + "/LBPKBundleInfoV2.txt";
+		for (int start = 0; start < 2; start++)
+		{
+			r = Start(r.dataPath);
+			r.Run("MainMenu", v2, "wait:16");
+			Assert.False(Active("LBPKButtonOpenMenu"));
+		}
+	}
 }

@@ -118,10 +118,7 @@ public class AssetBundleGame
             if (currentVersionHash.Contains("AndroidURL") && currentVersionHash.Contains("BundleVersion"))
             {
                 bundleURL = (string)currentVersionHash["AndroidURL"];
-                PlayerPrefs.SetString(gameID + " Bundle URL", bundleURL);
-
                 bundleVersion = System.Convert.ToInt32(currentVersionHash["BundleVersion"]);
-                PlayerPrefs.SetInt(gameID + " Bundle Version", bundleVersion);
                 return;
             }
         }
@@ -155,6 +152,10 @@ public class AssetBundleGame
             Debug.Log("Retrieved");
             string[] tmp = url.Split("/"[0]);
             localURL = tmp[tmp.Length - 1];
+            // The saved URL and version describe the bundle on the device, so they change only
+            // with a finished download.
+            PlayerPrefs.SetString(gameID + " Bundle URL", bundleURL);
+            PlayerPrefs.SetInt(gameID + " Bundle Version", bundleVersion);
 
             SaveBytesAsFile(Application.persistentDataPath + "/" + localURL, www.bytes);
             downloadSuccess = true;
