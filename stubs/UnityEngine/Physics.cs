@@ -106,7 +106,7 @@ namespace UnityEngine
 			velocity += force * dt;
 			force = Vector3.zero;
 			velocity *= Mathf.Clamp01(1f - drag * dt);
-			transform.position += velocity * dt;
+			MoveAndCollide(velocity * dt);
 		}
 	}
 
