@@ -512,21 +512,48 @@ static class GRScene
 
 	// The UI and the singletons.
 
-	/// <summary>The panels the manager names, the score labels and the touch input.</summary>
+	/// <summary>The NGUI root: the panels the scripts name, each a container that fades in, the score
+	/// labels, the minigame intro's character sprite, the extra-life panel and the touch input.</summary>
 	static void BuildUI(GameObject ui)
 	{
-		Add<TweenColor>("InitialBlack", ui);
-		Add<UISprite>("CZCharacter", ui);
-		Add<PanelTransitionContainer>("ExtraLifePanel", ui);
+		// The fade from black at the start: its tween is the fade panel's.
+		PanelTransitionContainer fade = Container("FadeToBlack", ui, 0.5f);
+		UISprite black = Add<UISprite>("InitialBlack", fade.gameObject);
+		black.color = Color.black;
+		TweenColor initialBlack = black.gameObject.AddComponent<TweenColor>();
+		initialBlack.from = new Color(0f, 0f, 0f, 0f);
+		initialBlack.to = Color.black;
+		initialBlack.duration = 0.5f;
 
-		UILabel score = Add<UILabel>("ScoreLabel", ui);
+		PanelTransitionContainer hud = Container("HUD", ui, 0.3f);
+		UILabel score = Add<UILabel>("ScoreLabel", hud.gameObject);
 		score.gameObject.AddComponent<GRScoreLabelSubscriber>();
-		Add<UILabel>("HighScoreLabel", ui).gameObject.AddComponent<GRScoreLabelSubscriber>().highScore = true;
+		PanelTransitionContainer summary = Container("ScoreSummary", ui, 0.5f);
+		Add<UILabel>("SummaryScoreLabel", summary.gameObject).gameObject.AddComponent<GRScoreLabelSubscriber>();
+		Add<UILabel>("HighScoreLabel", summary.gameObject).gameObject.AddComponent<GRScoreLabelSubscriber>().highScore = true;
+		PanelTransitionContainer czIntro = Container("CZIntro", ui, 0.5f);
+		Add<UISprite>("CZCharacter", czIntro.gameObject);
+
+		PanelManager panels = Add<PanelManager>("PanelManager", ui);
+		panels.panels = new[]
+		{
+			Panel("GRFadeOut", fade),
+			Panel("GRMenu", Container("Menu", ui, 0.5f)),
+			Panel("GRGUI", hud),
+			Panel("GRPause", hud, Container("PauseMenu", ui, 0.3f)),
+			Panel("GRScoreSummary", summary),
+			Panel("GRCZIntro", czIntro),
+			Panel("GRCZ1GUI", Container("CZ1HUD", ui, 0.3f), hud),
+			Panel("GRCZ2GUI", Container("CZ2HUD", ui, 0.3f), hud),
+		};
+		Container("ExtraLifePanel", ui, 0.3f);
 
 		TouchInputHandler touch = Add<TouchInputHandler>("TouchInput", ui);
 		touch.isGenericEventHandler = true;
 	}
 
+	/// <summary>The singletons that the scripts reach: score, colour, music, sounds, tokens, input,
+	/// special power, tutorials, missions and achievements.</summary>
 	static void BuildSingletons(GameObject root, GameObject ui)
 	{
 		GRScoreManager score = Add<GRScoreManager>("GRScoreManager", root);
@@ -536,6 +563,114 @@ static class GRScene
 		Set(score, "scoreTokenGetFlurryEvent", Flurry<FlurryEventParams>(root, "GR Token Progress"));
 
 		Add<GlobalColorManager>("GlobalColorManager", root);
+		Add<MusicHandler>("MusicHandler");
+		Add<TokenManager>("TokenManager");
+		Add<InputManager>("InputManager");
+		Add<SpecialPowerManager>("SpecialPowerManager").maxSpecialPower = 3;
+		Add<TutorialPanelManager>("TutorialPanelManager", ui);
+
+		AudioManager audio = Add<AudioManager>("AudioManager");
+		foreach (string id in new[] { "KatKick", "KatKickVO", "KatJump", "KatLand", "KatLandHard", "KatFootstep", "FreeFallEnter", "FreeFallExit",
+			"KatDies", "KatFallDeath", "NeviSmallCoreHit", "NeviDeath", "CrystalPickup", "Countdown1", "Countdown2", "Countdown3" })
+			SFX(audio.gameObject, id, false);
+		SFX(audio.gameObject, "FreeFallLoop", true);
+
+		// Missions: the outstanding GR achievements, shown over the start and the pause.
+		MissionController missions = Add<MissionController>("MissionController", ui);
+		GameObject branch = Obj("Missions", missions.gameObject);
+		TweenAlpha slide = Add<UISprite>("MissionsWidget", branch).gameObject.AddComponent<TweenAlpha>();
+		slide.from = 0f;
+		slide.to = 1f;
+		slide.duration = 0.3f;
+		Set(missions, "missionLabels", new[] { Add<UILabel>("Mission1", branch), Add<UILabel>("Mission2", branch) });
+		Set(missions, "missionGUIBranch", branch);
+		Set(missions, "gameCategory", AchievementCategory.GR);
+
+		BuildAchievements(root, ui);
+	}
+
+	/// <summary>The GR achievements, the handler that the scripts report to and the pop-up.</summary>
+	static void BuildAchievements(GameObject root, GameObject ui)
+	{
+		AchievementManager manager = Add<AchievementManager>("AchievementManager");
+		List<AchievementInfo> infos = new List<AchievementInfo>();
+		GRAchievementHandler handler = Add<GRAchievementHandler>("GRAchievementHandler", root);
+		GameObject go = handler.gameObject;
+		handler.destroyNeviAchievements = new[] { Counter(go, infos, "GR_DESTROY_NEVI_5", 5), Counter(go, infos, "GR_DESTROY_NEVI_50", 50) };
+		handler.destroyNeviChallengeAchievement = Counter(go, infos, "GR_DESTROY_NEVI_IN_A_ROW", 3);
+		handler.lastMinuteSaveAchievement = Counter(go, infos, "GR_LAST_MINUTE_SAVE", 1);
+		handler.grcz1ScorePickupAchievement = Counter(go, infos, "GR_CZ1_CRYSTALS", 10);
+		handler.grcz2ScorePickupAchievement = Counter(go, infos, "GR_CZ2_CRYSTALS", 10);
+		handler.grcz2NoWallAchievement = Counter(go, infos, "GR_CZ2_NO_WALL", 1);
+		ProgressAchievement challenge = Add<ProgressAchievement>("GR_PICKUP_CHALLENGE", go);
+		challenge.achievementID = "GR_PICKUP_CHALLENGE";
+		infos.Add(Info("GR_PICKUP_CHALLENGE"));
+		handler.progressAchievementList = new[] { challenge };
+		handler.visitedAreasAchievement = Bools(go, infos, "GR_VISIT_AREAS", "GR_VISITED_AreaA", "GR_VISITED_AreaB");
+		CheckBoolsAchievement played = Bools(go, infos, "GR_PLAY_BOTH_MINIGAMES", "GRCZ1_Played", "GRCZ2_Played");
+		Find("GRCZ1Game").GetComponent<GRCZ1Game>().hasPlayedAchievements = new[] { played };
+		Find("GRCZ2Game").GetComponent<GRCZ2Game>().hasPlayedAchievements = new[] { played };
+		ScoreAchievement score = go.AddComponent<ScoreAchievement>();
+		score.achievementID = "GR_SCORE_1000";
+		score.scoreToUnlock = 1000f;
+		infos.Add(Info("GR_SCORE_1000"));
+
+		manager.achievements = infos.ToArray();
+		manager.flurryEvent = Flurry<FlurryEventParams>(manager.gameObject, "Achievement Unlocked");
+		AchievementPopUp popUp = Add<AchievementPopUp>("AchievementPopUp", ui);
+		popUp.titleLabel = Add<UILabel>("AchievementTitle", popUp.gameObject);
+		popUp.messageLabel = Add<UILabel>("AchievementMessage", popUp.gameObject);
+		manager.achievementPopUp = popUp;
+	}
+
+	static AchievementInfo Info(string id)
+	{
+		return new AchievementInfo { achievementID = id, titleID = id + " TITLE", messageID = id + " MESSAGE", category = AchievementCategory.GR };
+	}
+
+	static IncrementalAchievement Counter(GameObject go, List<AchievementInfo> infos, string id, int countToUnlock)
+	{
+		IncrementalAchievement a = go.AddComponent<IncrementalAchievement>();
+		a.achievementID = id;
+		a.countToUnlock = countToUnlock;
+		infos.Add(Info(id));
+		return a;
+	}
+
+	static CheckBoolsAchievement Bools(GameObject go, List<AchievementInfo> infos, string id, params string[] bools)
+	{
+		CheckBoolsAchievement a = go.AddComponent<CheckBoolsAchievement>();
+		a.achievementID = id;
+		a.bools = bools;
+		infos.Add(Info(id));
+		return a;
+	}
+
+	/// <summary>A sound effect by ID: one source with a blank clip.</summary>
+	static void SFX(GameObject audio, string id, bool loop)
+	{
+		RandomSFX sfx = Add<RandomSFX>(id, audio);
+		AudioSource source = sfx.gameObject.AddComponent<AudioSource>();
+		source.clip = Sound(id, loop ? 2f : 0.5f);
+		source.loop = loop;
+		source.playOnAwake = false;
+		sfx.sfxAudioSources = new[] { source };
+	}
+
+	static PanelManager.PanelInfo Panel(string name, params PanelTransitionContainer[] containers)
+	{
+		return new PanelManager.PanelInfo { name = name, containers = containers };
+	}
+
+	/// <summary>A panel part: a widget that fades in over length seconds.</summary>
+	static PanelTransitionContainer Container(string name, GameObject parent, float length)
+	{
+		PanelTransitionContainer container = Add<PanelTransitionContainer>(name, parent);
+		TweenAlpha fade = Add<UISprite>(name + "Widget", container.gameObject).gameObject.AddComponent<TweenAlpha>();
+		fade.from = 0f;
+		fade.to = 1f;
+		fade.duration = length;
+		return container;
 	}
 
 	// Helpers.
@@ -566,6 +701,12 @@ static class GRScene
 	static Spline MakeSpline(GameObject go, params Vector3[] points)
 	{
 		Spline spline = go.GetComponent<Spline>() ?? go.AddComponent<Spline>();
+		for (int i = 0; i < points.Length; i++)
+		{
+			GameObject node = Obj("Node" + i, go);
+			node.transform.localPosition = points[i];
+			spline.splineNodesArray.Add(node.AddComponent<SplineNode>());
+		}
 		return spline;
 	}
 

@@ -55,7 +55,7 @@ public class Runner
 
 	void ReportPanel()
 	{
-		string panel = null;
+		string panel = PanelManager.instance != null ? PanelManager.instance.currentPanel : null;
 		if (panel != lastPanel) Write(string.Format("[{0,8:F3}] panel: {1}", Time.realtimeSinceStartup, panel == "" ? "(none)" : panel));
 		lastPanel = panel;
 	}
