@@ -124,6 +124,7 @@ static class GRScene
 		go.transform.position = new Vector3(0f, -2.5f, 0f);
 		Rigidbody body = go.AddComponent<Rigidbody>();
 		body.useGravity = false;
+		body.drag = 1f;
 		Box(go, Vector3.one, false);
 
 		GRPlayerController pc = go.AddComponent<GRPlayerController>();

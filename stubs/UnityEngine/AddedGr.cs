@@ -12,29 +12,33 @@ namespace UnityEngine
 
 	public partial class Rigidbody
 	{
-		/// <summary>Moves axis by axis, as the integration step does; a solid box in the way stops the
-		/// body's colliders at its face and ends the body's speed along that axis.</summary>
+		/// <summary>Moves axis by axis, as the integration step does. A step that runs the body's colliders
+		/// into a solid box stops them at its face; a step that takes them deeper into a box they were
+		/// already in (after a turn or a jump of the transform) is undone. Either ends the body's speed
+		/// along that axis.</summary>
 		internal void MoveAndCollide(Vector3 motion)
 		{
 			List<Collider> own = new List<Collider>();
 			foreach (Collider c in GetComponentsInChildren<Collider>()) if (!c.isTrigger && c.Live && c.attachedRigidbody == this) own.Add(c);
+			List<Collider> solids = own.Count == 0 ? new List<Collider>() : Physics.Solids().FindAll(c => c.attachedRigidbody != this);
 			for (int axis = 0; axis < 3; axis++)
 			{
 				if (motion[axis] == 0f) continue;
+				List<Bounds> before = own.ConvertAll(c => c.bounds);
 				Vector3 step = Vector3.zero;
 				step[axis] = motion[axis];
 				transform.position += step;
-				if (own.Count == 0) continue;
-				foreach (Collider solid in Physics.Solids())
+				foreach (Collider solid in solids)
 				{
-					if (solid.attachedRigidbody == this) continue;
 					Bounds other = solid.bounds;
-					foreach (Collider me in own)
+					for (int i = 0; i < own.Count; i++)
 					{
-						Bounds mine = me.bounds;
-						if (!Overlaps(mine, other)) continue;
+						Bounds mine = own[i].bounds;
+						float was = Penetration(before[i], other), now = Penetration(mine, other);
+						if (now <= 1e-4f || now <= was + 1e-6f) continue;
 						Vector3 p = transform.position;
-						p[axis] += motion[axis] > 0f ? other.min[axis] - mine.max[axis] : other.max[axis] - mine.min[axis];
+						if (was <= 1e-4f) p[axis] += motion[axis] > 0f ? other.min[axis] - mine.max[axis] : other.max[axis] - mine.min[axis];
+						else p[axis] -= motion[axis];
 						transform.position = p;
 						Vector3 v = velocity;
 						v[axis] = 0f;
@@ -44,11 +48,12 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Overlapping by more than a hair on every axis: resting on a face is not overlapping.</summary>
-		static bool Overlaps(Bounds a, Bounds b)
+		/// <summary>How deep the boxes are in each other: the least overlap over the axes (0 or less when apart).</summary>
+		static float Penetration(Bounds a, Bounds b)
 		{
-			for (int i = 0; i < 3; i++) if (a.min[i] >= b.max[i] - 1e-4f || a.max[i] <= b.min[i] + 1e-4f) return false;
-			return true;
+			float least = float.PositiveInfinity;
+			for (int i = 0; i < 3; i++) least = Mathf.Min(least, Mathf.Min(a.max[i] - b.min[i], b.max[i] - a.min[i]));
+			return least;
 		}
 	}
 }
