@@ -46,4 +46,122 @@ public class MenuTests
 		second.Run("MainMenu", Offline, "wait:3", "send:MainMenuManager.SkipIntro", "wait:1.5");
 		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
 	}
+
+	[Fact]
+	public void AGameMenuFadesTheIslandButtonsOutAndTheIslandMenuBackIn()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "wait:14");
+		ButtonFadeController inf = SceneKit.Find("INFButton").GetComponent<ButtonFadeController>();
+		Assert.True(inf.buttonCollider.enabled);
+
+		r.Apply("send:MainMenuManager.ShowInfamousMenu");
+		r.Apply("wait:1");
+		Assert.Equal("INFGameMenu", PanelManager.instance.currentPanel);
+		Assert.False(inf.buttonCollider.enabled);
+		Assert.Equal(0f, inf.widgets[0].alpha);
+
+		r.Apply("send:MainMenuManager.ShowIslandMenu");
+		r.Apply("wait:1");
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+		Assert.True(inf.buttonCollider.enabled);
+	}
+
+	[Fact]
+	public void InfoScreensChangeOneAtATimeAndRefuseUnknownNames()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "wait:14", "send:MainMenuManager.ShowInfoScreen", "wait:1",
+			"click:CreditsButton", "click:HelpButton", "wait:1");
+		Assert.True(SceneKit.Find("Credits").activeSelf);
+		Assert.False(SceneKit.Find("Help").activeSelf);
+
+		r.Apply("send:InfoScreenManager.ShowScreen:Legal");
+		Assert.Contains(r.lines, l => l.EndsWith("SCREEN MISSING FROM MANAGER: Legal"));
+		r.Apply("click:HelpButton");
+		r.Apply("wait:1");
+		Assert.False(SceneKit.Find("Credits").activeSelf);
+		Assert.True(SceneKit.Find("Help").activeSelf);
+
+		r.Apply("send:InfoScreenManager.DoBackFunction");
+		r.Apply("wait:1");
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+		Transform options = SceneKit.Find("OptionsPanel").transform;
+		Assert.Equal(-300f, options.localPosition.y);
+		r.Apply("click:OptionsButton");
+		r.Apply("wait:1");
+		Assert.Equal(0f, options.localPosition.y, 3);
+	}
+
+	[Fact]
+	public void PlayGoesThroughLoadingAndBackWithoutTheIntro()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "set:MainMenuManager.MainMenuManager.gravityRushLevelName=MainMenu", "wait:14",
+			"send:MainMenuManager.ShowGravityRushMenu", "wait:1", "send:MainMenuManager.PlayGravityRush", "wait:6");
+		Assert.Equal("MainMenu", LoadingInfo.levelToLoad);
+		int loading = r.lines.FindIndex(l => l.EndsWith("scene: Loading"));
+		Assert.True(loading > 0);
+		Assert.Contains(r.lines.GetRange(loading, r.lines.Count - loading), l => l.EndsWith("scene: MainMenu"));
+		Assert.Equal(1, Count(r, "panel: Cinematic"));
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+	}
+
+	static bool Active(string name) { return SceneKit.Find(name).activeSelf; }
+
+	[Fact]
+	public void TheUpdateCheckSetsTheGameStateAndAFailedOneShowsTheErrorPopUp()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", "wait:16");
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+		Assert.True(SceneKit.Find("LBPKButton").GetComponent<LoadGame>().enabled);
+		Assert.False(Active("LBPKButtonOpenMenu"));
+		Assert.Equal(Color.black, SceneKit.Find("LBPKButtonCharacter").GetComponent<UIWidget>().color);
+
+		r = Start();
+		r.Run("MainMenu", "set:MainMenuManager.MainMenuManager.updateInformationDownloadURL=" + UpdateServer.Address + "/LBPK.unity3d", "wait:16");
+		Assert.Contains(r.lines, l => l.EndsWith("pop-up: ERROR: MAIN MENU ERROR UPDATE"));
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+	}
+
+	[Fact]
+	public void ADownloadRunsOnlyWhenConfirmedAndResetWorksTheStateOutAgain()
+	{
+		Runner r = Start();
+		PlayerPrefs.SetInt("LBPK_Unlocked", 1);
+		string file = Path.Combine(r.dataPath, "LBPK.unity3d");
+		r.Run("MainMenu", "wait:16", "click:LBPKButton", "wait:1", "click:DownloadNoButton", "wait:1");
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+		Assert.False(File.Exists(file));
+
+		r.Apply("click:LBPKButton");
+		r.Apply("click:DownloadYesButton");
+		r.Apply("wait:1");
+		Assert.True(File.Exists(file));
+		Assert.True(Active("LBPKButtonOpenMenu"));
+		Assert.False(SceneKit.Find("LBPKButton").GetComponent<LoadGame>().enabled);
+
+		Predicate<string> load = l => l.Contains("Loading from local");
+		int loads = r.lines.FindAll(load).Count;
+		r.Apply("click:ResetButton");
+		r.Apply("wait:1");
+		Assert.Equal(loads + 1, r.lines.FindAll(load).Count);
+		Assert.True(Active("LBPKButtonOpenMenu"));
+	}
+
+	[Fact]
+	public void ADeclinedUpdateIsOfferedAgainOnTheNextStart()
+	{
+		Runner r = Start();
+		PlayerPrefs.SetInt("LBPK_Unlocked", 1);
+		r.Run("MainMenu", "wait:16", "click:LBPKButton", "click:DownloadYesButton", "wait:1");
+		string v2 = "set:MainMenuManager.MainMenuManager.updateInformationDownloadURL=" + UpdateServer.Address + "/LBPKBundleInfoV2.txt";
+		for (int start = 0; start < 2; start++)
+		{
+			r = Start(r.dataPath);
+			r.Run("MainMenu", v2, "wait:16");
+			Assert.False(Active("LBPKButtonOpenMenu"));
+		}
+	}
 }
