@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The player rides forward through the level modules at speed while the main game is active, and
-/// the camera follows (INFGameMoveManager) at its place along the current module's spline. Shoot
-/// throws a shock grenade from the pool named grenadePoolName into the screen. Damage goes to
+/// The player rides forward through the level modules at speed while a run is on and the main game
+/// is active, and the camera follows (INFGameMoveManager) at its place along the current module's
+/// spline. Shoot throws a shock grenade from the pool named grenadePoolName into the screen. Damage goes to
 /// INFHealthManager, at most once per damageCooldown; a health of 0 kills the player, which ends
 /// the run.
 /// </summary>
@@ -23,6 +23,7 @@ public class INFPlayer : MonoBehaviour {
     private float damageCooldown = 1f;
 
     private bool mActive;
+    private bool mRunning;
     private bool mDead;
     private float mDamageTimer;
     private float mSplinePos;
@@ -45,6 +46,7 @@ public class INFPlayer : MonoBehaviour {
         INFGame.onActivateGame += Activate;
         INFGame.onDeactivateGame += Deactivate;
         INFGame.onGameStart += GameStart;
+        INFGame.onGameEnd += GameEnd;
         INFGame.onPlayerReset += PlayerReset;
     }
 
@@ -52,6 +54,7 @@ public class INFPlayer : MonoBehaviour {
         INFGame.onActivateGame -= Activate;
         INFGame.onDeactivateGame -= Deactivate;
         INFGame.onGameStart -= GameStart;
+        INFGame.onGameEnd -= GameEnd;
         INFGame.onPlayerReset -= PlayerReset;
     }
 
@@ -64,17 +67,25 @@ public class INFPlayer : MonoBehaviour {
     }
 
     /// <summary>
-    /// Each run starts alive at the start position, with the camera on its starting splines.
+    /// The ride starts with the run, alive, with the camera on its starting splines.
     /// </summary>
     void GameStart() {
         mDead = false;
+        mRunning = true;
         mDamageTimer = 0f;
-        mSplinePos = 0f;
-        mModule = null;
-        transform.position = mStartPos;
         if (moveManager) {
             moveManager.ResetCamera();
         }
+    }
+
+    /// <summary>
+    /// Back to the start position, as the modules go back to their start layout.
+    /// </summary>
+    void GameEnd() {
+        mRunning = false;
+        mSplinePos = 0f;
+        mModule = null;
+        transform.position = mStartPos;
     }
 
     /// <summary>
@@ -89,7 +100,7 @@ public class INFPlayer : MonoBehaviour {
     }
 
     void Update() {
-        if (!mActive || mDead) {
+        if (!mActive || !mRunning || mDead) {
             return;
         }
         mDamageTimer -= Time.deltaTime;
@@ -105,8 +116,10 @@ public class INFPlayer : MonoBehaviour {
 
     void OnTriggerEnter(Collider other) {
         INFLevelModule module = other.GetComponent<INFLevelModule>();
-        if (module) {
+        if (module && module != mModule) {
             mModule = module;
+            Debug.Log("Player entered " + module.name + (module.nextModule ? ", next " + module.nextModule.name : "")
+                + (module.nextModule && module.nextModule.nextModule ? ", then " + module.nextModule.nextModule.name : ""));
         }
         INFCollisionDamage collisionDamage = other.GetComponent<INFCollisionDamage>();
         if (collisionDamage) {
@@ -115,7 +128,7 @@ public class INFPlayer : MonoBehaviour {
     }
 
     public void Shoot() {
-        if (!mActive || mDead) {
+        if (!mActive || !mRunning || mDead) {
             return;
         }
         if (!mGrenadePool) {

@@ -80,6 +80,7 @@ public class INFScoreManager : MonoBehaviour {
         }
 
         currentScore += scoreToAdd * scoreMultiplier;
+        Debug.Log("Score +" + scoreToAdd * scoreMultiplier + " = " + currentScore);
         if (INFHealthManager.instance) {
             INFHealthManager.instance.AddHealthFromScore(scoreToAdd * scoreMultiplier);
         }
@@ -112,6 +113,7 @@ public class INFScoreManager : MonoBehaviour {
 
         // The combo value is already multiplied, so it is added as it is.
         currentScore += scoreComboValue;
+        Debug.Log("Combo +" + scoreComboValue + " = " + currentScore);
         scoreComboValue = 0;
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Spawn point in a level module. Spawn withdraws an object from the pool named poolName and places
 /// it at this transform; Despawn returns it. A rusher gets this point's spline, a waypoint flyer
-/// its waypoints.
+/// its waypoints, and a pickup waits from now on for the player to come into range.
 /// </summary>
 public class INFSpawn : MonoBehaviour {
 
@@ -30,6 +30,10 @@ public class INFSpawn : MonoBehaviour {
         pObject.transform.rotation = transform.rotation;
         mSpawned = pObject;
 
+        INFPickup pickup = pObject.GetComponent<INFPickup>();
+        if (pickup) {
+            pickup.StartMove();
+        }
         INFEnemyRusher rusher = pObject.GetComponent<INFEnemyRusher>();
         if (rusher && spline) {
             rusher.spline = spline;
