@@ -1,0 +1,327 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>The "Uncharted" scene: the endless run (jungle, orb tutorial, temple, climb, balance) and
+/// its two minigames, with the fewest objects their scripts reach.</summary>
+static class UNCScene
+{
+	/// <summary>Sets a saved field, private or inherited, as the scene file would.</summary>
+	static T Set<T>(T target, string field, object value)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(target, value); return target; }
+		}
+		throw new ArgumentException("no field " + field + " on " + target.GetType().Name);
+	}
+
+	static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
+
+	/// <summary>An object at a local position under the parent.</summary>
+	static GameObject At(string name, GameObject parent, float x, float y, float z)
+	{
+		GameObject go = SceneKit.Obj(name, parent);
+		go.transform.localPosition = new Vector3(x, y, z);
+		return go;
+	}
+
+	/// <summary>A straight path from the object's origin along +z: the pieces are simple boxes.</summary>
+	static Spline Path(GameObject module, float length)
+	{
+		Spline s = Add<Spline>(SceneKit.Obj("Spline", module));
+		s.nodes = new[] { At("Node0", s.gameObject, 0f, 0f, 0f).transform, At("Node1", s.gameObject, 0f, 0f, length).transform };
+		return s;
+	}
+
+	static BoxCollider Box(GameObject go, Vector3 size, bool trigger)
+	{
+		BoxCollider b = Add<BoxCollider>(go);
+		b.size = size;
+		b.isTrigger = trigger;
+		return b;
+	}
+
+	static readonly string[] playerClips =
+	{
+		"idle", "run", "runRoll", "runJump", "runHit", "runHitLow", "runLeft", "runRight",
+		"balance", "balanceLowLeft", "balanceLowRight", "balanceHighLeft", "balanceHighRight", "balanceFallLeft", "balanceFallRight",
+		"climbHang", "climbJump", "climbFall", "climbUp", "climbIntro", "climbJog",
+	};
+
+	static AnimationClip PlayerClip(string name)
+	{
+		switch (name)
+		{
+			case "idle": case "run": case "runLeft": case "runRight": case "climbHang": case "climbJog":
+			case "balance": case "balanceLowLeft": case "balanceLowRight": case "balanceHighLeft": case "balanceHighRight":
+				return SceneKit.Clip(name, 0.8f, WrapMode.Loop);
+			case "balanceFallLeft": case "balanceFallRight": case "climbFall":
+				return SceneKit.Clip(name, 1f, WrapMode.ClampForever);
+			case "runHitLow": return SceneKit.Clip(name, 1.5f, WrapMode.Once);
+			case "runHit": case "climbUp": case "climbIntro": return SceneKit.Clip(name, 1f, WrapMode.Once);
+			default: return SceneKit.Clip(name, 0.8f, WrapMode.Once);
+		}
+	}
+
+	[Scene("Uncharted")]
+	static void Build()
+	{
+		// Managers that live beside the games.
+		GameObject managers = SceneKit.Obj("Managers");
+		Add<PanelManager>(managers);
+		Add<InputManager>(managers);
+		Add<TokenManager>(managers);
+		Add<MusicHandler>(managers);
+		Add<SpecialPowerManager>(managers);
+		Add<TutorialPanelManager>(managers);
+		Add<MissionController>(managers);
+		Add<AchievementManager>(managers);
+		Add<TouchInputHandler>(managers);
+		Add<UNCScoreManager>(managers);
+		Add<UNCTimeScaleController>(managers);
+		Add<UNCTemplePistonShared>(managers);
+		Add<UNCGamePlayerStrafeManager>(managers);
+		UNCGamePickUpTrackerManager trackers = Add<UNCGamePickUpTrackerManager>(managers);
+		trackers.coinsInRowTracker = new UNCGamePickUpTracker { achievement = Add<IncrementalAchievement>(SceneKit.Obj("CoinsInRow", managers)) };
+		trackers.czInRowTracker = new UNCGamePickUpTracker { achievement = Add<IncrementalAchievement>(SceneKit.Obj("OrbsInRow", managers)) };
+
+		UNCGameAudioManager audio = Add<UNCGameAudioManager>(SceneKit.Obj("Audio", managers));
+		foreach (FieldInfo f in typeof(UNCGameAudioManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
+			if (f.FieldType == typeof(BaseSFX)) f.SetValue(audio, Add<BaseSFX>(SceneKit.Obj(f.Name, audio.gameObject)));
+
+		// The player: one drake root that every segment's player moves.
+		GameObject game = SceneKit.Obj("UNCGame");
+		UNCGame uncGame = Add<UNCGame>(game);
+		GameObject drake = SceneKit.Obj("Drake", game);
+		Box(drake, new Vector3(1f, 2f, 1f), false);
+		Rigidbody body = Add<Rigidbody>(drake);
+		body.isKinematic = true;
+		body.useGravity = false;
+		List<AnimationClip> clips = new List<AnimationClip>();
+		foreach (string n in playerClips) clips.Add(PlayerClip(n));
+		clips.Add(SceneKit.Clip("ResetHip", 0.1f, WrapMode.Once));
+		Animation drakeAnimation = SceneKit.Anim(drake, clips.ToArray());
+		UNCGamePlayerAnimation playerAnimation = Add<UNCGamePlayerAnimation>(drake);
+		playerAnimation.drakeAnimation = drakeAnimation;
+		for (int i = 0; i < playerClips.Length; i++)
+		{
+			UNCGamePlayerAnimation.PlayerAnimation pa = new UNCGamePlayerAnimation.PlayerAnimation(drakeAnimation) { animationName = playerClips[i], layer = i + 1 };
+			typeof(UNCGamePlayerAnimation).GetField(playerClips[i]).SetValue(playerAnimation, pa);
+		}
+		UNCGamePlayerStepManager steps = Add<UNCGamePlayerStepManager>(drake);
+		steps.run = new UNCGamePlayerStepManager.StepInfo { clip = clips[1], lengthInFrames = 24, stepFrames = new float[] { 6f, 18f } };
+		steps.balance = new UNCGamePlayerStepManager.StepInfo { clip = clips[8], lengthInFrames = 24, stepFrames = new float[] { 6f, 18f } };
+
+		GameObject anchors = SceneKit.Obj("Anchors", game);
+		UNCGamePlayerRun runner = Add<UNCGamePlayerRun>(drake);
+		runner.drakeRoot = drake.transform;
+		runner.playerAnchor = SceneKit.Obj("RunAnchor", anchors).transform;
+
+		// Pools, filled by the pool manager when the scene starts.
+		GameObject prefabs = SceneKit.Obj("Prefabs");
+		prefabs.SetActive(false);
+		GameObject pools = SceneKit.Obj("Pools");
+		Add<UNCPoolManager>(pools);
+		Set(Add<UNCCoinPool>(pools), "coinPoolPartPrefab", Part<UNCCoinPoolPart>("Coin", prefabs));
+		Set(Add<UNCStatuePool>(pools), "statuePoolPartPrefab", Part<UNCStatuePoolPart>("Statue", prefabs));
+		UNCCZOrbPoolPart orb = Part<UNCCZOrbPoolPart>("Orb", prefabs);
+		orb.mySuperParticleSystem = Add<ParticleSystem>(SceneKit.Obj("SuperParticles", orb.gameObject));
+		orb.superVisual = Add<MeshRenderer>(SceneKit.Obj("SuperVisual", orb.gameObject));
+		orb.superHalo = SceneKit.Obj("SuperHalo", orb.gameObject);
+		Set(Add<UNCCZOrbPool>(pools), "orbPoolPartPrefab", orb);
+		UNCRunObstacleChooserPool chooserPool = Add<UNCRunObstacleChooserPool>(pools);
+		Set(chooserPool, "player", runner);
+		Set(chooserPool, "runObstacleChooserPrefab", Chooser(prefabs));
+		Set(chooserPool, "prepopulatedPoolNumber", 12);
+		UNCTemplePistonTrapPool trapPool = Add<UNCTemplePistonTrapPool>(pools);
+		Set(trapPool, "prepopulatedPoolNumber", 0);
+
+		// The track: the controller keeps the window of pieces, each piece a box with a path.
+		GameObject track = SceneKit.Obj("ModuleController", game);
+		UNCGameModuleController controller = Add<UNCGameModuleController>(track);
+		UNCCameraShared cameraShared = Add<UNCCameraShared>(SceneKit.Obj("CameraShared", game));
+		Set(cameraShared, "startLookAt", At("StartLookAt", game, 0f, 1f, 10f).transform);
+		GameObject gameCamera = SceneKit.Obj("GameCamera");
+		Camera camera = Add<Camera>(gameCamera);
+		UNCCameraControllerRun runCamera = CameraControl<UNCCameraControllerRun>("RunCamera", game, camera, cameraShared);
+
+		List<UNCGameModuleBase> modules = new List<UNCGameModuleBase>();
+		List<UNCRunObstacleSet> sets = new List<UNCRunObstacleSet>();
+
+		UNCGameModuleCategory jungle = Add<UNCGameModuleCategory>(SceneKit.Obj("Jungle", game));
+		UNCRunModuleTier jungleTier = Add<UNCRunModuleTier>(SceneKit.Obj("JungleTier0", jungle.gameObject));
+		UNCGameModuleRunEnter jungleEnter = RunPiece<UNCGameModuleRunEnter>("JungleEnter", track, jungle, 20f, runner, runCamera, modules);
+		Set(jungleEnter, "visitAllAchivementTrigger", Add<AchievementBoolTrigger>(jungleEnter.gameObject));
+		UNCGameModuleRun run1 = RunPiece<UNCGameModuleRun>("JungleRun1", track, jungle, 30f, runner, runCamera, modules);
+		UNCGameModuleRun run2 = RunPiece<UNCGameModuleRun>("JungleRun2", track, jungle, 30f, runner, runCamera, modules);
+		UNCGameModuleRunExit jungleExit = RunPiece<UNCGameModuleRunExit>("JungleExit", track, jungle, 20f, runner, runCamera, modules);
+		Set(jungleTier, "modules", new UNCGameModuleBase[] { run1, run2 });
+		Set(jungleTier, "obstacleSetsNormal", new[] { ObstacleSet("ObstacleSet1", game, sets), ObstacleSet("ObstacleSet2", game, sets) });
+		Set(jungleTier, "obstacleSetsTurn", new UNCRunObstacleSet[0]);
+		Set(jungle, "tiers", new UNCGameModuleTier[] { jungleTier });
+		Set(jungle, "exitModule", jungleExit);
+		Set(jungle, "minModules", 2);
+		Set(jungle, "maxModules", 2);
+
+		// The orb tutorial piece, which follows the jungle until the tutorial has been seen.
+		UNCGameModuleCategory czCategory = Add<UNCGameModuleCategory>(SceneKit.Obj("OrbTutorial", game));
+		UNCGameModuleTier czTier = Add<UNCGameModuleTier>(SceneKit.Obj("OrbTutorialTier0", czCategory.gameObject));
+		UNCGameModuleCZ czModule = RunPiece<UNCGameModuleCZ>("OrbTutorialRun", track, czCategory, 30f, runner, runCamera, modules);
+		Set(czModule, "pickUpControllers", new[] { PickUps("OrbTutorialPickUps", czModule.gameObject, 30f, 5, true) });
+		UNCGameModuleCZExit czExit = RunPiece<UNCGameModuleCZExit>("OrbTutorialExit", track, czCategory, 20f, runner, runCamera, modules);
+		Set(czTier, "modules", new UNCGameModuleBase[] { czModule });
+		Set(czCategory, "tiers", new UNCGameModuleTier[] { czTier });
+		Set(czCategory, "exitModule", czExit);
+		Set(jungleExit, "czTutorialModule", czModule);
+
+		Set(jungleExit, "possibleSuccessors", new UNCGameModuleBase[] { jungleEnter });
+		Set(czExit, "possibleSuccessors", new UNCGameModuleBase[] { jungleEnter });
+
+		Set(controller, "possibleStartingModules", new UNCGameModuleBase[] { jungleEnter });
+		Set(controller, "allModules", modules.ToArray());
+		Set(controller, "player", drake.transform);
+		Set(controller, "cameraTargetsShared", cameraShared);
+		Set(controller, "deathFlurryEvent", Add<FlurryEventParams>(SceneKit.Obj("DeathFlurryEvent", track)));
+
+		DeathInformationContainer deathInfo = Add<DeathInformationContainer>(SceneKit.Obj("DeathInformation", game));
+
+		// The main run.
+		Set(uncGame, "renderSettings", new RenderValues());
+		Set(uncGame, "gameCamera", gameCamera);
+		Set(uncGame, "countdownTransitionAnimations", new Animation[0]);
+		Set(uncGame, "onGameStartFlurryEvents", new FlurryEventBase[] { Add<FlurryEventBase>(SceneKit.Obj("GameStartFlurryEvent", game)) });
+		Set(uncGame, "onGameEndFlurryEvents", new FlurryEventBase[] { Add<FlurryEventBase>(SceneKit.Obj("GameEndFlurryEvent", game)) });
+
+		// The minigames.
+		GameBase cz1 = Add<GameBase>(SceneKit.Obj("UNCCZ1"));
+		GameBase cz2 = Add<GameBase>(SceneKit.Obj("UNCCZ2"));
+
+		// The level flow.
+		GameObject level = SceneKit.Obj("UNCGameManager");
+		UNCGameManager gm = Add<UNCGameManager>(level);
+		Set(runner, "gameManager", gm);
+		GameObject intro = SceneKit.Obj("IntroModule", level);
+		Set(gm, "introModule", intro);
+		Set(gm, "introScene", SceneKit.Anim(intro, SceneKit.Clip("Intro", 2f), SceneKit.Clip("IntroLoop", 2f, WrapMode.Loop), SceneKit.Clip("IntroEscape", 3f)));
+		Set(gm, "introAnimName", "Intro");
+		Set(gm, "introLoopName", "IntroLoop");
+		Set(gm, "introEscapeName", "IntroEscape");
+		Set(gm, "music", SceneKit.Sound("UNCMusic", 60f));
+		Set(gm, "czMusic", SceneKit.Sound("UNCCZMusic", 60f));
+		Set(gm, "subGames", new GameBase[] { uncGame, cz1, cz2 });
+		Set(gm, "initialBlack", Add<TweenColor>(SceneKit.Obj("InitialBlack", level)));
+		Set(gm, "seesAllCamera", Add<Camera>(SceneKit.Obj("SeesAllCamera", level)));
+		Set(gm, "microphone", Add<AudioListener>(SceneKit.Obj("Microphone", level)));
+		Set(gm, "microphoneSetIntro", SceneKit.Obj("MicrophoneIntro", level).transform);
+		Set(gm, "microphoneSetGame", SceneKit.Obj("MicrophoneGame", drake).transform);
+		Set(gm, "microphoneSetCZ1", SceneKit.Obj("MicrophoneCZ1", level).transform);
+		Set(gm, "microphoneSetCZ2", SceneKit.Obj("MicrophoneCZ2", level).transform);
+		Set(gm, "escapeSound", audio.mercSighting);
+		Set(gm, "loadingTweener", Add<UITweener>(SceneKit.Obj("LoadingTweener", level)));
+		Set(gm, "respawnFlurryEvent", Add<FlurryEventBase>(SceneKit.Obj("RespawnFlurryEvent", level)));
+		Set(gm, "extraLifePowerPanel", Add<PanelTransitionContainer>(SceneKit.Obj("ExtraLifePowerPanel", level)));
+		Set(gm, "extraLifePowerPanelDuration", 1f);
+		Set(gm, "characterSprite", Add<UISprite>(SceneKit.Obj("CharacterSprite", level)));
+		Set(gm, "characterSpriteAtlases", new UIAtlas[] { Add<UIAtlas>(SceneKit.Obj("CZ1Atlas", level)), Add<UIAtlas>(SceneKit.Obj("CZ2Atlas", level)) });
+		Set(gm, "characterSpriteIDs", new[] { "Kat", "Clank" });
+		Set(gm, "bubble", SceneKit.Anim(SceneKit.Obj("Bubble", level), SceneKit.Clip("BubbleIdle", 1f, WrapMode.Loop), SceneKit.Clip("BubbleContract", 0.5f, WrapMode.ClampForever)));
+		Set(gm, "bubbleIdleName", "BubbleIdle");
+		Set(gm, "bubbleContractName", "BubbleContract");
+		Set(gm, "bubbleIdleTime", 1f);
+		Set(gm, "hideMissionOnStartDelay", 2f);
+	}
+
+	/// <summary>A pooled visual's template: it waits, inactive, under the prefab holder.</summary>
+	static T Part<T>(string name, GameObject prefabs) where T : Component
+	{
+		GameObject go = SceneKit.Obj(name, prefabs);
+		T part = Add<T>(go);
+		Set(part, "myParticleSystem", Add<ParticleSystem>(SceneKit.Obj("Particles", go)));
+		Set(part, "visual", Add<MeshRenderer>(SceneKit.Obj("Visual", go)));
+		return part;
+	}
+
+	/// <summary>The obstacle chooser's template: entry 0 the roll obstacle, entry 1 the jump obstacle.</summary>
+	static UNCRunObstacleChooser Chooser(GameObject prefabs)
+	{
+		UNCRunObstacleChooser chooser = Add<UNCRunObstacleChooser>(SceneKit.Obj("ObstacleChooser", prefabs));
+		UNCRunObstacle roll = Add<UNCRunObstacle>(At("RollObstacle", chooser.gameObject, 0f, 1.5f, 0f));
+		roll.requireRolling = true;
+		UNCRunObstacle jump = Add<UNCRunObstacle>(At("JumpObstacle", chooser.gameObject, 0f, 0.5f, 0f));
+		jump.requireJumping = true;
+		foreach (UNCRunObstacle o in new[] { roll, jump })
+		{
+			Box(o.gameObject, new Vector3(6f, 1f, 0.5f), true);
+			Set(o, "visuals", new GameObject[0]);
+			o.gameObject.SetActive(false);
+		}
+		chooser.obstacles = new[] { roll, jump };
+		chooser.spawnsRoll = false;
+		return chooser;
+	}
+
+	/// <summary>An obstacle set: one obstacle halfway along a 30-unit piece, and a row of coins before it.</summary>
+	static UNCRunObstacleSet ObstacleSet(string name, GameObject parent, List<UNCRunObstacleSet> sets)
+	{
+		UNCRunObstacleSet set = Add<UNCRunObstacleSet>(SceneKit.Obj(name, parent));
+		Set(set, "obstacleSpawns", new[] { Add<UNCRunObstacleChooserSpawn>(At("ObstacleChooserSpawn_00", set.gameObject, 0f, 0f, 15f)) });
+		Set(set, "strafeObstacles", new UNCRunStrafeObstacle[0]);
+		Set(set, "pickUpControllers", new[] { PickUps("PickUps", set.gameObject, 10f, 5, false) });
+		sets.Add(set);
+		return set;
+	}
+
+	/// <summary>A row of coins (or orbs) along a path, and the orb that may take one coin's place.</summary>
+	static UNCPickUpController PickUps(string name, GameObject parent, float length, int count, bool orbs)
+	{
+		GameObject go = At(name, parent, 0f, 0f, 2f);
+		UNCPickUpController c = Add<UNCPickUpController>(go);
+		Set(c, "spline", Path(go, length));
+		UNCPickUp[] pickUps = new UNCPickUp[count];
+		for (int i = 0; i < count; i++)
+		{
+			GameObject p = SceneKit.Obj(name + "_Pickup" + i.ToString("_00"), go);
+			pickUps[i] = orbs ? (UNCPickUp)Add<UNCPickUpCZ>(p) : Add<UNCPickUpCoin>(p);
+			Box(p, Vector3.one, true);
+		}
+		Set(c, "scorePickUps", pickUps);
+		GameObject czOrb = SceneKit.Obj(name + "_Orb", go);
+		Set(c, "czOrb", Add<UNCPickUpCZ>(czOrb));
+		Box(czOrb, Vector3.one, true);
+		Set(c, "czOrbChance", orbs ? 0f : 0.3f);
+		Set(c, "onlyCZ", orbs);
+		Set(c, "CZOnlyAfterTutorial", true);
+		return c;
+	}
+
+	static T CameraControl<T>(string name, GameObject parent, Camera camera, UNCCameraShared shared) where T : UNCCameraControllerBase
+	{
+		T c = Add<T>(SceneKit.Obj(name, parent));
+		Set(c, "controlCamera", camera);
+		Set(c, "shared", shared);
+		c.cameraTargets = SceneKit.Obj(name + "Targets", parent).transform;
+		Set(c, "positionTarget", At("Position", c.cameraTargets.gameObject, 0f, 3f, -6f).transform);
+		Set(c, "lookAtTarget", At("LookAt", c.cameraTargets.gameObject, 0f, 1f, 6f).transform);
+		Set(c, "positionSpeed", 5f);
+		Set(c, "lookAtSpeed", 5f);
+		Set(c, "changePosSpeedSpeed", 5f);
+		Set(c, "changeRotSpeedSpeed", 5f);
+		return c;
+	}
+
+	/// <summary>A running piece: a box along +z with its path, steered by the runner.</summary>
+	static T RunPiece<T>(string name, GameObject track, UNCGameModuleCategory category, float length, UNCGamePlayerRun runner, UNCCameraControllerRun camera, List<UNCGameModuleBase> modules) where T : UNCGameModuleBase
+	{
+		T m = Add<T>(SceneKit.Obj(name, track));
+		m.category = category;
+		Set(m, "spline", Path(m.gameObject, length));
+		Set(m, "playerControl", runner);
+		Set(m, "cameraControl", camera);
+		if (m is UNCGameModuleRun) Set(m, "pickUpControllers", new UNCPickUpController[0]);
+		modules.Add(m);
+		return m;
+	}
+}
