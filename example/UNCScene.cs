@@ -32,7 +32,8 @@ static class UNCScene
 	static Spline Path(GameObject module, float length)
 	{
 		Spline s = Add<Spline>(SceneKit.Obj("Spline", module));
-		s.nodes = new[] { At("Node0", s.gameObject, 0f, 0f, 0f).transform, At("Node1", s.gameObject, 0f, 0f, length).transform };
+		s.splineNodesArray.Add(Add<SplineNode>(At("Node0", s.gameObject, 0f, 0f, 0f)));
+		s.splineNodesArray.Add(Add<SplineNode>(At("Node1", s.gameObject, 0f, 0f, length)));
 		return s;
 	}
 
@@ -71,7 +72,12 @@ static class UNCScene
 	{
 		// Managers that live beside the games.
 		GameObject managers = SceneKit.Obj("Managers");
-		Add<PanelManager>(managers);
+		GameObject ui = SceneKit.Obj("UI Root");
+		PanelManager panels = SceneKit.Add<PanelManager>("PanelManager", ui);
+		List<PanelManager.PanelInfo> panelList = new List<PanelManager.PanelInfo>();
+		foreach (string n in new[] { "UNCFadeOut", "UNCMenu", "UNCGUI", "UNCCZIntro", "UNCPause", "UNCCZ1GUI", "UNCCZ2GUI", "UNCScoreSummary" })
+			panelList.Add(new PanelManager.PanelInfo { name = n, containers = new[] { Container(n, ui, 0.5f) } });
+		panels.panels = panelList.ToArray();
 		Add<InputManager>(managers);
 		Add<TokenManager>(managers);
 		Add<MusicHandler>(managers);
@@ -90,7 +96,7 @@ static class UNCScene
 
 		UNCGameAudioManager audio = Add<UNCGameAudioManager>(SceneKit.Obj("Audio", managers));
 		foreach (FieldInfo f in typeof(UNCGameAudioManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
-			if (f.FieldType == typeof(BaseSFX)) f.SetValue(audio, Add<BaseSFX>(SceneKit.Obj(f.Name, audio.gameObject)));
+			if (f.FieldType == typeof(BaseSFX)) f.SetValue(audio, Sfx(f.Name, audio.gameObject));
 
 		// The player: one drake root that every segment's player moves.
 		GameObject game = SceneKit.Obj("UNCGame");
@@ -196,8 +202,8 @@ static class UNCScene
 		Set(uncGame, "onGameEndFlurryEvents", new FlurryEventBase[] { Add<FlurryEventBase>(SceneKit.Obj("GameEndFlurryEvent", game)) });
 
 		// The minigames.
-		GameBase cz1 = Add<GameBase>(SceneKit.Obj("UNCCZ1"));
-		GameBase cz2 = Add<GameBase>(SceneKit.Obj("UNCCZ2"));
+		GameBase cz1 = Add<UNCCZ1>(SceneKit.Obj("UNCCZ1"));
+		GameBase cz2 = Add<UNCCZ2>(SceneKit.Obj("UNCCZ2"));
 
 		// The level flow.
 		GameObject level = SceneKit.Obj("UNCGameManager");
@@ -212,7 +218,7 @@ static class UNCScene
 		Set(gm, "music", SceneKit.Sound("UNCMusic", 60f));
 		Set(gm, "czMusic", SceneKit.Sound("UNCCZMusic", 60f));
 		Set(gm, "subGames", new GameBase[] { uncGame, cz1, cz2 });
-		Set(gm, "initialBlack", Add<TweenColor>(SceneKit.Obj("InitialBlack", level)));
+		Set(gm, "initialBlack", SceneKit.Add<UISprite>("InitialBlack", ui).gameObject.AddComponent<TweenColor>());
 		Set(gm, "seesAllCamera", Add<Camera>(SceneKit.Obj("SeesAllCamera", level)));
 		Set(gm, "microphone", Add<AudioListener>(SceneKit.Obj("Microphone", level)));
 		Set(gm, "microphoneSetIntro", SceneKit.Obj("MicrophoneIntro", level).transform);
@@ -220,11 +226,11 @@ static class UNCScene
 		Set(gm, "microphoneSetCZ1", SceneKit.Obj("MicrophoneCZ1", level).transform);
 		Set(gm, "microphoneSetCZ2", SceneKit.Obj("MicrophoneCZ2", level).transform);
 		Set(gm, "escapeSound", audio.mercSighting);
-		Set(gm, "loadingTweener", Add<UITweener>(SceneKit.Obj("LoadingTweener", level)));
+		Set(gm, "loadingTweener", SceneKit.Add<UISprite>("Loading", ui).gameObject.AddComponent<TweenAlpha>());
 		Set(gm, "respawnFlurryEvent", Add<FlurryEventBase>(SceneKit.Obj("RespawnFlurryEvent", level)));
-		Set(gm, "extraLifePowerPanel", Add<PanelTransitionContainer>(SceneKit.Obj("ExtraLifePowerPanel", level)));
+		Set(gm, "extraLifePowerPanel", Container("ExtraLifePowerPanel", ui, 0.5f));
 		Set(gm, "extraLifePowerPanelDuration", 1f);
-		Set(gm, "characterSprite", Add<UISprite>(SceneKit.Obj("CharacterSprite", level)));
+		Set(gm, "characterSprite", SceneKit.Add<UISprite>("CharacterSprite", ui));
 		Set(gm, "characterSpriteAtlases", new UIAtlas[] { Add<UIAtlas>(SceneKit.Obj("CZ1Atlas", level)), Add<UIAtlas>(SceneKit.Obj("CZ2Atlas", level)) });
 		Set(gm, "characterSpriteIDs", new[] { "Kat", "Clank" });
 		Set(gm, "bubble", SceneKit.Anim(SceneKit.Obj("Bubble", level), SceneKit.Clip("BubbleIdle", 1f, WrapMode.Loop), SceneKit.Clip("BubbleContract", 0.5f, WrapMode.ClampForever)));
@@ -232,6 +238,28 @@ static class UNCScene
 		Set(gm, "bubbleContractName", "BubbleContract");
 		Set(gm, "bubbleIdleTime", 1f);
 		Set(gm, "hideMissionOnStartDelay", 2f);
+	}
+
+	/// <summary>A panel part: a widget that fades in over length seconds.</summary>
+	static PanelTransitionContainer Container(string name, GameObject parent, float length)
+	{
+		PanelTransitionContainer container = SceneKit.Add<PanelTransitionContainer>(name, parent);
+		TweenAlpha fade = SceneKit.Add<UISprite>(name + "Widget", container.gameObject).gameObject.AddComponent<TweenAlpha>();
+		fade.from = 0f;
+		fade.to = 1f;
+		fade.duration = length;
+		return container;
+	}
+
+	/// <summary>A sound effect with one blank sound.</summary>
+	static BaseSFX Sfx(string name, GameObject parent)
+	{
+		RandomSFX sfx = Add<RandomSFX>(SceneKit.Obj(name, parent));
+		AudioSource source = Add<AudioSource>(sfx.gameObject);
+		source.playOnAwake = false;
+		source.clip = SceneKit.Sound(name, 0.5f);
+		sfx.sfxAudioSources = new[] { source };
+		return sfx;
 	}
 
 	/// <summary>A pooled visual's template: it waits, inactive, under the prefab holder.</summary>
