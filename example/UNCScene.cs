@@ -29,12 +29,78 @@ static class UNCScene
 	}
 
 	/// <summary>A straight path from the object's origin along +z: the pieces are simple boxes.</summary>
-	static Spline Path(GameObject module, float length)
+	static Spline Path(GameObject module, float length) { return PathFrom(module, 0f, length); }
+
+	static Spline PathFrom(GameObject module, float from, float to)
 	{
 		Spline s = Add<Spline>(SceneKit.Obj("Spline", module));
-		s.splineNodesArray.Add(Add<SplineNode>(At("Node0", s.gameObject, 0f, 0f, 0f)));
-		s.splineNodesArray.Add(Add<SplineNode>(At("Node1", s.gameObject, 0f, 0f, length)));
+		s.splineNodesArray.Add(Add<SplineNode>(At("Node0", s.gameObject, 0f, 0f, from)));
+		s.splineNodesArray.Add(Add<SplineNode>(At("Node1", s.gameObject, 0f, 0f, to)));
 		return s;
+	}
+
+	/// <summary>A climb hold at that height; it crumbles 2 s after it is grabbed.</summary>
+	static UNCClimbNode Hold(string name, GameObject wall, float height, UNCGamePlayerClimb climber)
+	{
+		GameObject go = At(name, wall, 0f, height, 0f);
+		UNCClimbNode node = Add<UNCClimbNode>(go);
+		Set(node, "player", climber);
+		Set(node, "shakeParticles", new ParticleSystem[0]);
+		Set(node, "stableTime", 2f);
+		node.pickup = Add<UNCClimbPickUp>(SceneKit.Obj("PickUp", go));
+		node.playerAnchorPoint = At("Anchor", go, 0f, -1f, -0.5f).transform;
+		Set(node, "blockAnimations", SceneKit.Anim(SceneKit.Obj("Block", go), SceneKit.Clip("Idle", 1f, WrapMode.Loop), SceneKit.Clip("Loosen1", 1f, WrapMode.Loop), SceneKit.Clip("Loosen2", 1f, WrapMode.Loop), SceneKit.Clip("Loosen3", 1f, WrapMode.Loop), SceneKit.Clip("Fall", 1f, WrapMode.ClampForever)));
+		Set(node, "blockIdleName", "Idle");
+		Set(node, "blockLoosen1Name", "Loosen1");
+		Set(node, "blockLoosen2Name", "Loosen2");
+		Set(node, "blockLoosen3Name", "Loosen3");
+		Set(node, "blockFallName", "Fall");
+		Set(node, "loosen1Progress", 0.75f);
+		Set(node, "loosen2Progress", 0.5f);
+		Set(node, "loosen3Progress", 0.25f);
+		Set(node, "togglingAnimations", SceneKit.Anim(SceneKit.Obj("Toggle", go), SceneKit.Clip("Warning", 1f), SceneKit.Clip("ToggleIn", 0.5f), SceneKit.Clip("ToggleOut", 0.5f)));
+		Set(node, "warningName", "Warning");
+		Set(node, "blockToggleInName", "ToggleIn");
+		Set(node, "blockToggleOutName", "ToggleOut");
+		node.climbableNodes = new UNCClimbNode[0];
+		node.climbableNodeTargetVectors = new Vector2[0];
+		node.activatesDangers = new UNCClimbDangerFalling[0];
+		return node;
+	}
+
+	/// <summary>The temple trap's template: four pistons, three hit slots across the lanes, a coin and an orb.</summary>
+	static UNCTemplePistonTrap Trap(GameObject prefabs)
+	{
+		GameObject go = SceneKit.Obj("TemplePistonTrap", prefabs);
+		Box(go, new Vector3(6f, 3f, 1f), true);
+		UNCTemplePistonTrap trap = Add<UNCTemplePistonTrap>(go);
+		trap.trapObject = SceneKit.Obj("TrapObject", go);
+		GameObject coin = SceneKit.Obj("Coin", go);
+		trap.coin = Add<UNCPickUpCoin>(coin);
+		Box(coin, Vector3.one, true);
+		GameObject orb = SceneKit.Obj("Orb", go);
+		trap.cz = Add<UNCPickUpCZ>(orb);
+		Box(orb, Vector3.one, true);
+		Set(trap, "particlesLeft", Add<ParticleSystem>(SceneKit.Obj("ParticlesLeft", go)));
+		Set(trap, "particlesRight", Add<ParticleSystem>(SceneKit.Obj("ParticlesRight", go)));
+		foreach (string n in new[] { "leftDownPiston", "leftUpPiston", "rightDownPiston", "rightUpPiston" })
+		{
+			UNCTemplePiston piston = Add<UNCTemplePiston>(SceneKit.Obj(n, trap.trapObject));
+			Set(trap, n, piston);
+			bool left = n.StartsWith("left");
+			Set(piston, "speed", left ? -20f : 20f);
+			Set(piston, "moveBlock", SceneKit.Obj("Block", piston.gameObject).transform);
+			Set(piston, "moveShadow", SceneKit.Obj("Shadow", piston.gameObject).transform);
+			Set(piston, "inPosX", left ? -5f : 5f);
+			Set(piston, "halfPosX", left ? -3f : 3f);
+			Set(piston, "outPosX", left ? -1f : 1f);
+			Set(piston, "inPosXShadow", left ? -5f : 5f);
+			Set(piston, "outPosXShadow", left ? -1f : 1f);
+		}
+		Set(trap, "leftHitArea", new UNCTemplePistonTrap.HitArea { minHitX = -3f, maxHitX = -1f });
+		Set(trap, "middleHitArea", new UNCTemplePistonTrap.HitArea { minHitX = -1f, maxHitX = 1f });
+		Set(trap, "rightHitArea", new UNCTemplePistonTrap.HitArea { minHitX = 1f, maxHitX = 3f });
+		return trap;
 	}
 
 	static BoxCollider Box(GameObject go, Vector3 size, bool trigger)
@@ -62,7 +128,8 @@ static class UNCScene
 			case "balanceFallLeft": case "balanceFallRight": case "climbFall":
 				return SceneKit.Clip(name, 1f, WrapMode.ClampForever);
 			case "runHitLow": return SceneKit.Clip(name, 1.5f, WrapMode.Once);
-			case "runHit": case "climbUp": case "climbIntro": return SceneKit.Clip(name, 1f, WrapMode.Once);
+			case "runHit": case "climbIntro": return SceneKit.Clip(name, 1f, WrapMode.Once);
+			case "climbUp": return SceneKit.Clip(name, 1f, WrapMode.ClampForever);
 			default: return SceneKit.Clip(name, 0.8f, WrapMode.Once);
 		}
 	}
@@ -162,15 +229,14 @@ static class UNCScene
 		UNCGameModuleRunEnter jungleEnter = RunPiece<UNCGameModuleRunEnter>("JungleEnter", track, jungle, 20f, runner, runCamera, modules);
 		Set(jungleEnter, "visitAllAchivementTrigger", Add<AchievementBoolTrigger>(jungleEnter.gameObject));
 		UNCGameModuleRun run1 = RunPiece<UNCGameModuleRun>("JungleRun1", track, jungle, 30f, runner, runCamera, modules);
-		UNCGameModuleRun run2 = RunPiece<UNCGameModuleRun>("JungleRun2", track, jungle, 30f, runner, runCamera, modules);
 		UNCGameModuleRunExit jungleExit = RunPiece<UNCGameModuleRunExit>("JungleExit", track, jungle, 20f, runner, runCamera, modules);
-		Set(jungleTier, "modules", new UNCGameModuleBase[] { run1, run2 });
-		Set(jungleTier, "obstacleSetsNormal", new[] { ObstacleSet("ObstacleSet1", game, sets), ObstacleSet("ObstacleSet2", game, sets) });
+		Set(jungleTier, "modules", new UNCGameModuleBase[] { run1 });
+		Set(jungleTier, "obstacleSetsNormal", new[] { ObstacleSet("ObstacleSet", game, sets) });
 		Set(jungleTier, "obstacleSetsTurn", new UNCRunObstacleSet[0]);
 		Set(jungle, "tiers", new UNCGameModuleTier[] { jungleTier });
 		Set(jungle, "exitModule", jungleExit);
-		Set(jungle, "minModules", 2);
-		Set(jungle, "maxModules", 2);
+		Set(jungle, "minModules", 1);
+		Set(jungle, "maxModules", 1);
 
 		// The orb tutorial piece, which follows the jungle until the tutorial has been seen.
 		UNCGameModuleCategory czCategory = Add<UNCGameModuleCategory>(SceneKit.Obj("OrbTutorial", game));
@@ -183,16 +249,152 @@ static class UNCScene
 		Set(czCategory, "exitModule", czExit);
 		Set(jungleExit, "czTutorialModule", czModule);
 
-		Set(jungleExit, "possibleSuccessors", new UNCGameModuleBase[] { jungleEnter });
-		Set(czExit, "possibleSuccessors", new UNCGameModuleBase[] { jungleEnter });
+		// The temple: piston traps close as the runner nears them.
+		UNCGamePlayerTemple templeRunner = Add<UNCGamePlayerTemple>(drake);
+		templeRunner.drakeRoot = drake.transform;
+		templeRunner.playerAnchor = SceneKit.Obj("TempleAnchor", anchors).transform;
+		Set(trapPool, "player", templeRunner);
+		Set(trapPool, "templePistonTrapPrefab", Trap(prefabs));
+		Set(trapPool, "prepopulatedPoolNumber", 4);
+		UNCCameraControllerTemple templeCamera = CameraControl<UNCCameraControllerTemple>("TempleCamera", game, camera, cameraShared);
+		UNCGameModuleCategory temple = Add<UNCGameModuleCategory>(SceneKit.Obj("Temple", game));
+		UncTempleModuleTier templeTier = Add<UncTempleModuleTier>(SceneKit.Obj("TempleTier0", temple.gameObject));
+		Set(templeTier, "minDistanceTraps", 10f);
+		Set(templeTier, "trapActivationRange", 12f);
+		Set(templeTier, "minOpenSpacesInTraps", 3);
+		Set(templeTier, "maxOpenSpacesInTraps", 5);
+		UNCGameModuleTempleEnter templeEnter = Add<UNCGameModuleTempleEnter>(SceneKit.Obj("TempleEnter", track));
+		templeEnter.category = temple;
+		Set(templeEnter, "jungleSpline", Path(templeEnter.gameObject, 10f));
+		Set(templeEnter, "templeSpline", PathFrom(templeEnter.gameObject, 10f, 20f));
+		Set(templeEnter, "cameraJungleSpline", Path(templeEnter.gameObject, 10f));
+		Set(templeEnter, "cameraTempleSpline", PathFrom(templeEnter.gameObject, 10f, 20f));
+		Set(templeEnter, "playerControl", templeRunner);
+		Set(templeEnter, "cameraControl", templeCamera);
+		Set(templeEnter, "visitAllAchivementTrigger", Add<AchievementBoolTrigger>(templeEnter.gameObject));
+		Set(templeEnter, "pickUpControllers", new UNCPickUpController[0]);
+		modules.Add(templeEnter);
+		UNCGameModuleTemple templeRun = Add<UNCGameModuleTemple>(SceneKit.Obj("TempleRun", track));
+		templeRun.category = temple;
+		Set(templeRun, "spline", Path(templeRun.gameObject, 40f));
+		Set(templeRun, "playerControl", templeRunner);
+		Set(templeRun, "cameraControl", templeCamera);
+		Set(templeRun, "pistonTrapSpawns", new[] { Add<UNCTemplePistonTrapSpawn>(At("PistonTrapSpawn_00", templeRun.gameObject, 0f, 0f, 15f)), Add<UNCTemplePistonTrapSpawn>(At("PistonTrapSpawn_01", templeRun.gameObject, 0f, 0f, 30f)) });
+		modules.Add(templeRun);
+		UNCGameModuleTempleExit templeExit = Add<UNCGameModuleTempleExit>(SceneKit.Obj("TempleExit", track));
+		templeExit.category = temple;
+		Set(templeExit, "templeSpline", Path(templeExit.gameObject, 10f));
+		Set(templeExit, "jungleSpline", PathFrom(templeExit.gameObject, 10f, 20f));
+		Set(templeExit, "playerControl", templeRunner);
+		Set(templeExit, "cameraControl", templeCamera);
+		Set(templeExit, "achievement", Add<ProgressAchievement>(templeExit.gameObject));
+		Set(templeExit, "achivementOnTier", 3);
+		modules.Add(templeExit);
+		Set(templeTier, "modules", new UNCGameModuleBase[] { templeRun });
+		Set(temple, "tiers", new UNCGameModuleTier[] { templeTier });
+		Set(temple, "exitModule", templeExit);
+		Set(temple, "minModules", 1);
+		Set(temple, "maxModules", 1);
+
+		// The climb: three holds one above the other, swiped up from one to the next.
+		UNCGamePlayerClimb climber = Add<UNCGamePlayerClimb>(drake);
+		climber.drakeRoot = drake.transform;
+		climber.playerAnchor = SceneKit.Obj("ClimbAnchor", anchors).transform;
+		Set(climber, "cameraTargets", SceneKit.Obj("ClimbCameraTargets", anchors).transform);
+		Set(climber, "inputOkTimeBeforeLanding", 0.2f);
+		UNCCameraControllerClimb climbCamera = CameraControl<UNCCameraControllerClimb>("ClimbCamera", game, camera, cameraShared);
+		foreach (string n in new[] { "positionInEnter", "lookAtInEnter", "positionInExit", "lookAtInExit" }) Set(climbCamera, n, SceneKit.Obj(n, climbCamera.cameraTargets.gameObject).transform);
+		UNCGameModuleCategory climbCategory = Add<UNCGameModuleCategory>(SceneKit.Obj("Climb", game));
+		UNCClimbModuleTier climbTier = Add<UNCClimbModuleTier>(SceneKit.Obj("ClimbTier0", climbCategory.gameObject));
+		UNCGameModuleClimbEnter climbEnter = Add<UNCGameModuleClimbEnter>(SceneKit.Obj("ClimbEnter", track));
+		climbEnter.category = climbCategory;
+		Set(climbEnter, "playerControl", climber);
+		Set(climbEnter, "cameraControl", climbCamera);
+		Set(climbEnter, "spline", Path(climbEnter.gameObject, 10f));
+		Set(climbEnter, "jumpSpline", PathFrom(climbEnter.gameObject, 10f, 12f));
+		Set(climbEnter, "nextPosition", At("NextPosition", climbEnter.gameObject, 0f, 0f, 12f).transform);
+		Set(climbEnter, "visitAllAchivementTrigger", Add<AchievementBoolTrigger>(climbEnter.gameObject));
+		modules.Add(climbEnter);
+		UNCGameModuleClimb climbWall = Add<UNCGameModuleClimb>(SceneKit.Obj("ClimbWall", track));
+		climbWall.category = climbCategory;
+		Set(climbWall, "playerControl", climber);
+		Set(climbWall, "cameraControl", climbCamera);
+		Set(climbWall, "tutorialID", "UNCTutorial05");
+		Set(climbWall, "nextPosition", At("NextPosition", climbWall.gameObject, 0f, 6f, 0f).transform);
+		Set(climbWall, "waterfallAudioPosition", SceneKit.Obj("WaterfallAudioPosition", climbWall.gameObject).transform);
+		Set(climbWall, "freeCoins", new UNCPickUpCoin[0]);
+		Set(climbWall, "randomObjects", new GameObject[0]);
+		climbWall.dangers = new UNCClimbDangerFalling[0];
+		climbWall.climbNodes = new[] { Hold("Node_00", climbWall.gameObject, 0f, climber), Hold("Node_01", climbWall.gameObject, 3f, climber), Hold("Node_02", climbWall.gameObject, 6f, climber) };
+		for (int i = 0; i < 2; i++)
+		{
+			climbWall.climbNodes[i].climbableNodes = new[] { climbWall.climbNodes[i + 1] };
+			climbWall.climbNodes[i].climbableNodeTargetVectors = new[] { Vector2.up };
+		}
+		Set(climbWall, "startNode", climbWall.climbNodes[0]);
+		modules.Add(climbWall);
+		UNCGameModuleClimbExit climbExit = Add<UNCGameModuleClimbExit>(SceneKit.Obj("ClimbExit", track));
+		climbExit.category = climbCategory;
+		Set(climbExit, "playerControl", climber);
+		Set(climbExit, "cameraControl", climbCamera);
+		Set(climbExit, "spline", Path(climbExit.gameObject, 10f));
+		Set(climbExit, "accelerationTime", 2f);
+		modules.Add(climbExit);
+		Set(climbTier, "modules", new UNCGameModuleBase[] { climbWall });
+		Set(climbCategory, "tiers", new UNCGameModuleTier[] { climbTier });
+		Set(climbCategory, "exitModule", climbExit);
+		Set(climbCategory, "minModules", 1);
+		Set(climbCategory, "maxModules", 1);
+
+		// The balance: a beam over the river, held level by tilting against the wind.
+		UNCGamePlayerBalance balancer = Add<UNCGamePlayerBalance>(drake);
+		Set(balancer, "drakeRoot", drake.transform);
+		balancer.playerAnchor = SceneKit.Obj("BalanceAnchor", anchors).transform;
+		Set(balancer, "cameraTarget", SceneKit.Obj("BalanceCameraTarget", anchors).transform);
+		Set(balancer, "cameraTiltMax", new Vector3(0f, 0f, 10f));
+		Set(balancer, "instaKillTilt", 1.5f);
+		Set(balancer, "perfectBalanceAchievement", "UNC PERFECT BALANCE");
+		Set(balancer, "recoverBalanceAchievement", "UNC RECOVER BALANCE");
+		balancer.runSpeedInOut = 10f;
+		UNCCameraControllerBalance balanceCamera = CameraControl<UNCCameraControllerBalance>("BalanceCamera", game, camera, cameraShared);
+		UNCBalanceCategory balanceCategory = Add<UNCBalanceCategory>(SceneKit.Obj("Balance", game));
+		UNCBalanceModuleTier balanceTier = Add<UNCBalanceModuleTier>(SceneKit.Obj("BalanceTier0", balanceCategory.gameObject));
+		UNCBalanceBlowZone blowZone = Add<UNCBalanceBlowZone>(SceneKit.Obj("BlowZone", balanceTier.gameObject));
+		Set(blowZone, "playerControl", balancer);
+		Set(blowZone, "minStrenght", 0.1f);
+		Set(blowZone, "maxStrenght", 0.2f);
+		Set(balanceTier, "playerControl", balancer);
+		Set(balanceTier, "blowZones", new[] { blowZone });
+		Set(balanceTier, "runSpeed", 5f);
+		UNCBalanceModuleCombined beam = Add<UNCBalanceModuleCombined>(SceneKit.Obj("BalanceBeam", track));
+		beam.category = balanceCategory;
+		Set(beam, "playerControl", balancer);
+		Set(beam, "cameraControl", balanceCamera);
+		Set(beam, "visitAllAchivementTrigger", Add<AchievementBoolTrigger>(beam.gameObject));
+		Set(beam, "RiverSoundPosition", SceneKit.Obj("RiverSoundPosition", beam.gameObject).transform);
+		Set(beam, "enterSpline", Path(beam.gameObject, 10f));
+		Set(beam, "balanceSpline", PathFrom(beam.gameObject, 10f, 30f));
+		Set(beam, "exitSpline", PathFrom(beam.gameObject, 30f, 40f));
+		beam.possibleSuccessors = new UNCGameModuleBase[] { templeEnter, climbEnter };
+		modules.Add(beam);
+		Set(balanceTier, "modules", new UNCGameModuleBase[] { beam });
+		Set(balanceCategory, "tiers", new UNCGameModuleTier[] { balanceTier });
+		Set(balanceCategory, "exitModule", beam);
+
+		Set(jungleExit, "possibleSuccessors", new UNCGameModuleBase[] { templeEnter, climbEnter, beam });
+		Set(czExit, "possibleSuccessors", new UNCGameModuleBase[] { templeEnter, climbEnter, beam });
+		Set(templeExit, "possibleSuccessors", new UNCGameModuleBase[] { jungleEnter });
+		Set(climbExit, "possibleSuccessors", new UNCGameModuleBase[] { jungleEnter });
 
 		Set(controller, "possibleStartingModules", new UNCGameModuleBase[] { jungleEnter });
 		Set(controller, "allModules", modules.ToArray());
 		Set(controller, "player", drake.transform);
+		UNCResetTransform resetDrake = Add<UNCResetTransform>(drake);
 		Set(controller, "cameraTargetsShared", cameraShared);
 		Set(controller, "deathFlurryEvent", Add<FlurryEventParams>(SceneKit.Obj("DeathFlurryEvent", track)));
 
 		DeathInformationContainer deathInfo = Add<DeathInformationContainer>(SceneKit.Obj("DeathInformation", game));
+
 
 		// The main run.
 		Set(uncGame, "renderSettings", new RenderValues());
@@ -208,7 +410,7 @@ static class UNCScene
 		// The level flow.
 		GameObject level = SceneKit.Obj("UNCGameManager");
 		UNCGameManager gm = Add<UNCGameManager>(level);
-		Set(runner, "gameManager", gm);
+		foreach (UNCGamePlayer player in drake.GetComponents<UNCGamePlayer>()) Set(player, "gameManager", gm);
 		GameObject intro = SceneKit.Obj("IntroModule", level);
 		Set(gm, "introModule", intro);
 		Set(gm, "introScene", SceneKit.Anim(intro, SceneKit.Clip("Intro", 2f), SceneKit.Clip("IntroLoop", 2f, WrapMode.Loop), SceneKit.Clip("IntroEscape", 3f)));
