@@ -1,8 +1,5 @@
-// Engine stand-in: the members that the UNC scripts call beyond the core.
+// Engine stand-in: the members that the UNC scripts call beyond the core. (Animation.CrossFadeQueued(string),
+// which UNC calls too, is in AddedInf.cs.)
 namespace UnityEngine
 {
-	public partial class Animation
-	{
-		public AnimationState CrossFadeQueued(string stateName) { return PlayQueued(stateName); }
-	}
 }

@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The LBPK scene: one test a job, driven like the example, then the rules the jobs rest on.</summary>
+public class LBPKTests
+{
+	static readonly string[] Start = { "wait:1", "send:LBPK.StartMainGame", "wait:4" };
+
+	/// <summary>Each run starts as a fresh app would: the scripts' static events forget the objects of the
+	/// run before, which may have been left in mid-race, still subscribed, and the device lies flat.</summary>
+	static Runner NewRunner()
+	{
+		foreach (Type t in typeof(LBPKGame).Assembly.GetTypes())
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !t.ContainsGenericParameters) f.SetValue(null, null);
+		Input.acceleration = new Vector3(0f, 0f, -1f);
+		return new Runner(_ => { });
+	}
+
+	static Runner Run(params string[] steps) { return Run(null, steps); }
+
+	/// <summary>Runs the steps; listen subscribes the test to the scripts' events first.</summary>
+	static Runner Run(Action listen, params string[] steps)
+	{
+		Runner runner = NewRunner();
+		if (listen != null) listen();
+		runner.Run("LBPK", steps);
+		return runner;
+	}
+
+	static string[] Steps(string[] first, params string[] more)
+	{
+		List<string> all = new List<string>(first);
+		all.AddRange(more);
+		return all.ToArray();
+	}
+
+	static T Get<T>(string name) where T : Component { return SceneKit.Find(name).GetComponent<T>(); }
+
+	static LBPKCarController Kart { get { return Get<LBPKCarController>("Kart"); } }
+
+	static int ActivePickups<T>(float fromZ, float toZ) where T : LBPKDynamicObjectBase
+	{
+		int n = 0;
+		foreach (T p in UnityEngine.Object.FindObjectsOfType<T>())
+			if (p.isEnabled && p.transform.position.z >= fromZ && p.transform.position.z <= toZ) n++;
+		return n;
+	}
+
+	// Issue 10: the race.
+
+	[Fact]
+	public void EnterShowsTheMenuWithAttractMode()
+	{
+		Runner r = Run("wait:1");
+		Assert.Equal("LBPKMenu", PanelManager.instance.currentPanel);
+		Assert.True(Get<Animation>("Camera").IsPlaying("AttractMode"));
+		Assert.False(SceneKit.Find("CZ1").activeSelf);
+		Assert.False(SceneKit.Find("CZ2").activeSelf);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void StartMainGameCountsDownIntoTheRace()
+	{
+		Runner r = Run(Steps(Start));
+		Assert.Equal("LBPKGUI", PanelManager.instance.currentPanel);
+		Assert.True(Kart.isActive);
+		Assert.False(Get<Animation>("Camera").IsPlaying("AttractMode"));
+		Assert.Equal(5, ActivePickups<LBPKPickupScore>(0f, 40f));
+		Assert.True(SceneKit.Find("Opponent").transform.Find("MotorAudio").gameObject.activeSelf);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void TiltSteersAndAReleasedChargedDriftBoosts()
+	{
+		Runner r = Run(Steps(Start, "tilt:0.3,0,-0.95", "wait:1", "tilt:0,0,-1", "send:InputManager.Button3Down", "wait:1.5"));
+		Assert.True(Kart.transform.position.x > 1f);
+		float speed = Kart.currentVelocity;
+		r.Apply("send:InputManager.Button3Up");
+		Assert.Equal(Mathf.Max(speed * 1.5f, 15f), Kart.currentVelocity, 3);
+		r.Apply("wait:0.1");
+		Assert.True(Kart.GetComponent<LBPKCarAnimationController>().isBoosting);
+		Assert.Equal(0.1f, PlayerPrefs.GetFloat("LBPK_DRIFT_BOOSTS"), 3);
+	}
+
+	[Fact]
+	public void ObstaclesAreKnockedAwayAndRailsHoldTheKart()
+	{
+		Run(Steps(Start, "wait:7"));
+		LBPKObstacle crate = UnityEngine.Object.FindObjectOfType<LBPKObstacle>();
+		Assert.True(crate.transform.position.z > 101f || !crate.isEnabled);
+		Runner r = Run(Steps(Start, "tilt:0.5,0,-0.85", "wait:1.5", "tilt:0,0,-1", "wait:3"));
+		Assert.True(Kart.transform.position.x < 29.5f);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void CheckpointsAddTimeAndALapReplacesThePickups()
+	{
+		List<int> laps = new List<int>();
+		List<float> combos = new List<float>();
+		LBPKCheckpointManager.LapHandler lap = n => laps.Add(n);
+		LBPKTimeManager.ComboHandler combo = (c, m) => { if (c > 0f) combos.Add(c); };
+		Run(() => { LBPKCheckpointManager.onLapFinished += lap; LBPKTimeManager.onTimeComboUpdate += combo; }, Steps(Start, "wait:8.3"));
+		Assert.Equal(new[] { 0, 1 }, laps);
+		Assert.Equal(new[] { 5f, 5f, 15f }, combos);
+		Assert.Equal(0, ActivePickups<LBPKPickupScore>(0f, 120f));
+		Assert.Equal(5, ActivePickups<LBPKPickupScore>(125f, 145f));
+		Assert.Equal(1f, PlayerPrefs.GetFloat("LBPK_TACKLES") * 5f, 3);
+	}
+
+	[Fact]
+	public void AKillzoneKillsAndTheKartRespawnsAtItsCheckpoint()
+	{
+		List<Vector3> respawns = new List<Vector3>();
+		LBPKGame.GameStateHandler reset = () => respawns.Add(Kart.transform.position);
+		Runner r = Run(Steps(Start, "wait:4.5"));
+		LBPKGame.onPlayerReset += reset;
+		foreach (string step in new[] { "tilt:-0.5,0,-0.85", "wait:1.5", "tilt:0,0,-1", "wait:6" }) r.Apply(step);
+		Assert.Single(respawns);
+		Assert.Equal(new Vector3(0f, 0.5f, 42f), respawns[0]);
+	}
+
+	[Fact]
+	public void TheClockRunsOutIntoTheScoreSummaryAndSavesTheHighScore()
+	{
+		Run(Steps(new[] { "set:TimeManager.LBPKTimeManager.startTime=3" }, Steps(Start, "wait:3")));
+		Assert.Equal("LBPKScoreSummary", PanelManager.instance.currentPanel);
+		Assert.True(PlayerPrefs.GetInt("LBPKHighScore") > 0);
+		Assert.True(Kart.gameOver);
+	}
+
+	[Fact]
+	public void PauseResumeRestartAndQuit()
+	{
+		Runner r = Run(Steps(Start, "send:LBPK.PauseGame", "wait:1"));
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal("LBPKPause", PanelManager.instance.currentPanel);
+		r.Apply("send:LBPK.ResumeGame");
+		r.Apply("wait:1");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal("LBPKGUI", PanelManager.instance.currentPanel);
+		r.Apply("send:LBPK.RestartGame");
+		r.Apply("wait:1");
+		Assert.Equal("LBPKCountdown", PanelManager.instance.currentPanel);
+		Assert.True(Kart.transform.position.z < 1f);
+		r.Apply("wait:4");
+		Assert.Equal("LBPKGUI", PanelManager.instance.currentPanel);
+		r.Apply("send:LBPK.QuitToMainMenu");
+		r.Apply("wait:1");
+		Assert.Equal("MainMenu", LoadingInfo.levelToLoad);
+		Assert.False(SceneKit.Find("Race").activeSelf);
+	}
+
+	// Issue 11: the bonus minigames.
+
+	[Fact]
+	public void AFullSpecialPowerOnButton2StartsAMinigameAndPausesTheClock()
+	{
+		Runner r = Run(Steps(Start, "wait:2", "send:InputManager.Button2Click", "wait:0.2"));
+		Assert.False(SceneKit.Find("CZ1").activeSelf || SceneKit.Find("CZ2").activeSelf);
+		r.Apply("wait:2");
+		Assert.True(SpecialPowerManager.instance.specialPowerFull);
+		r.Apply("send:InputManager.Button2Click");
+		r.Apply("wait:2");
+		Assert.True(SceneKit.Find("CZ1").activeSelf || SceneKit.Find("CZ2").activeSelf);
+		Assert.False(SceneKit.Find("Race").activeSelf);
+		Assert.True(LBPKTimeManager.instance.IsPaused);
+		Assert.False(SpecialPowerManager.instance.specialPowerFull);
+	}
+
+	static float MaxScore(params string[] steps)
+	{
+		float score = 0f;
+		Run(() => LBPKTimeManager.onAchievementScore += s => score = Mathf.Max(score, s), steps);
+		return score;
+	}
+
+	[Fact]
+	public void CZ1RiderJumpsByTiltAndScoresThePickups()
+	{
+		float score = MaxScore(Steps(Start, "send:LBPK.PlayLBPKCZ1", "wait:4", "tilt:0.5,0,-0.85", "wait:1"));
+		Assert.Equal(5f, SceneKit.Find("CZ1Rider").transform.localPosition.x, 3);
+		Assert.True(score >= 1000f);
+		Assert.Equal(1, PlayerPrefs.GetInt("LBPKCZ1_Played"));
+	}
+
+	[Fact]
+	public void CZ2RunnerSteersByTiltAndScoresThePickups()
+	{
+		float score = MaxScore(Steps(Start, "send:LBPK.PlayLBPKCZ2", "wait:3", "tilt:-0.2,0,-0.95", "wait:8"));
+		Assert.True(score >= 100f);
+		Assert.True(SceneKit.Find("CZ2Runner").transform.localPosition.x > 0f);
+		Assert.Equal(1, PlayerPrefs.GetInt("LBPKCZ2_Played"));
+	}
+
+	[Fact]
+	public void TheRaceResumesAtTheCreditedCheckpointWithTheClockRunning()
+	{
+		List<Vector3> respawns = new List<Vector3>();
+		LBPKGame.GameStateHandler reset = () => respawns.Add(Kart.transform.position);
+		Runner r = Run(Steps(Start, "wait:4.5", "send:LBPK.PlayLBPKCZ2", "wait:10"));
+		Assert.True(LBPKTimeManager.instance.IsPaused);
+		LBPKGame.onPlayerReset += reset;
+		r.Apply("wait:6");
+		Assert.False(SceneKit.Find("CZ2").activeSelf);
+		Assert.Equal("LBPKGUI", PanelManager.instance.currentPanel);
+		Assert.Equal(new[] { new Vector3(0f, 0.5f, 82f) }, respawns);
+		Assert.False(LBPKTimeManager.instance.IsPaused);
+		Assert.True(Kart.isActive);
+		SpecialPowerManager.instance.AddSpecialPower(3);
+		Assert.True(SpecialPowerManager.instance.UseSpecialPower());
+		Assert.Equal(0, r.exceptions);
+	}
+
+	// The rules the jobs rest on.
+
+	[Fact]
+	public void AWrongCheckpointKillsButTheRespawnCheckpointDoesNot()
+	{
+		int deaths = 0;
+		Run(() => LBPKGame.onPlayerDie += () => deaths++, Steps(Start, "wait:4.5"));
+		LBPKCheckpointManager manager = Get<LBPKCheckpointManager>("Checkpoints");
+		manager.HandleCheck(0);
+		Assert.Equal(0, deaths);
+		manager.HandleCheck(2);
+		Assert.Equal(1, deaths);
+	}
+
+	[Fact]
+	public void TimeCombosSumInTheirWindowAndLandOnce()
+	{
+		List<float> combos = new List<float>();
+		LBPKTimeManager.ComboHandler combo = (c, m) => combos.Add(c);
+		Runner r = Run(Steps(new[] { "set:TimeManager.LBPKTimeManager.startTime=1" }, Start));
+		LBPKTimeManager.onTimeComboUpdate += combo;
+		LBPKTimeManager.instance.AddTimeCombo(2f);
+		r.Apply("wait:0.2");
+		LBPKTimeManager.instance.AddTimeCombo(3f);
+		r.Apply("wait:2");
+		Assert.Equal(new[] { 2f, 5f, 0f }, combos);
+		Assert.Equal("LBPKGUI", PanelManager.instance.currentPanel);
+	}
+
+	[Fact]
+	public void ALowerScoreKeepsTheHighScore()
+	{
+		Runner r = NewRunner();
+		PlayerPrefs.SetInt("LBPKHighScore", 99999);
+		r.Run("LBPK", Steps(new[] { "set:TimeManager.LBPKTimeManager.startTime=3" }, Steps(Start, "wait:3")));
+		Assert.Equal("LBPKScoreSummary", PanelManager.instance.currentPanel);
+		Assert.Equal(99999, PlayerPrefs.GetInt("LBPKHighScore"));
+	}
+
+	[Fact]
+	public void Button2WithoutFullSpecialPowerStartsNoMinigame()
+	{
+		Run(Steps(Start, "send:InputManager.Button2Click", "wait:2"));
+		Assert.False(SceneKit.Find("CZ1").activeSelf || SceneKit.Find("CZ2").activeSelf);
+		Assert.Equal("LBPKGUI", PanelManager.instance.currentPanel);
+	}
+}
