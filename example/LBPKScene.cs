@@ -442,8 +442,13 @@ static class LBPKScene
 		Add<InputManager>("InputManager", root);
 		Add<MusicHandler>("MusicHandler", root);
 		Add<SpecialPowerManager>("SpecialPowerManager", root).maxSpecialPower = 3;
-		Add<TokenManager>("TokenManager", root);
-		Add<TutorialPanelManager>("TutorialPanelManager", root);
+		// The boosts that a token buys before a race: an extra life and super orbs.
+		TokenManager tokens = Add<TokenManager>("TokenManager", root);
+		tokens.extraLifeButton = BoostButton("ExtraLifeButton", root);
+		tokens.superOrbsButton = BoostButton("SuperOrbsButton", root);
+		TutorialPanelManager tutorials = Add<TutorialPanelManager>("TutorialPanelManager", root);
+		Obj("LBPKCZ1", tutorials.gameObject);
+		Obj("LBPKCZ2", tutorials.gameObject);
 
 		AudioManager audio = Add<AudioManager>("AudioManager", root);
 		foreach (string id in new[] { "DeathWhistle", "DeathPop", "DeathCart", "CheckpointSpawn", "Drift", "DriftLoop", "Boost", "Collision",
@@ -484,6 +489,15 @@ static class LBPKScene
 		{
 			this.id = id; this.count = count; this.fromZ = fromZ; this.toZ = toZ; this.superOrb = superOrb;
 		}
+	}
+
+	static BoostButtonController BoostButton(string name, GameObject parent)
+	{
+		BoostButtonController button = Add<BoostButtonController>(name, parent);
+		button.checkbox = button.gameObject.AddComponent<UICheckbox>();
+		button.checkbox.startsChecked = false;
+		button.colorControlledWidgets = button.alphaToggleTrueWidgets = button.alphaToggleFalseWidgets = new GameObject[0];
+		return button;
 	}
 
 	static LBPKLapGroup LapGroup(GameObject parent, string name)

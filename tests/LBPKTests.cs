@@ -248,6 +248,26 @@ public class LBPKTests
 	}
 
 	[Fact]
+	public void ABookedExtraLifeAddsTimeOnceWhenTheClockRunsOut()
+	{
+		Run("set:TimeManager.LBPKTimeManager.startTime=3", "wait:1", "send:TokenManager.MadeScan", "click:ExtraLifeButton",
+			"send:LBPK.StartMainGame", "wait:8");
+		Assert.True(TokenManager.instance.usedExtraLife);
+		Assert.Equal("LBPKGUI", PanelManager.instance.currentPanel);
+		Assert.Equal(0, PlayerPrefs.GetInt("Tokens"));
+		Assert.True(LBPKTimeManager.instance.HasTimeLeft());
+	}
+
+	[Fact]
+	public void ARestartInsideACheckpointsComboWindowStillEndsTheNextRun()
+	{
+		Runner r = Run(Steps(Steps(new[] { "set:TimeManager.LBPKTimeManager.startTime=8" }, Start), "wait:3.6", "send:LBPK.PauseGame", "wait:0.5",
+			"send:LBPK.RestartGame", "wait:40"));
+		Assert.Equal("LBPKScoreSummary", PanelManager.instance.currentPanel);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
 	public void ALowerScoreKeepsTheHighScore()
 	{
 		Runner r = NewRunner();

@@ -172,6 +172,10 @@ public class LBPKTimeManager : MonoBehaviour {
 		
 		timeComboValue = 0f;
 		scoreComboValue = 0f;
+		// A run cut short by StopAllCoroutines leaves these set, which would block the next run's combos and end.
+		timeComboTimer = 0f;
+		scoreComboTimer = 0f;
+		respawning = false;
 		if (onTimeComboUpdate != null)
 			onTimeComboUpdate(timeComboValue, 0f);
 		if (onScoreComboUpdate != null)
