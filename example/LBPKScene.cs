@@ -49,6 +49,21 @@ static class LBPKScene
 		Box(killzone, new Vector3(40f, 4f, 2000f), true);
 
 		LBPKCarController car = BuildKart(raceGO);
+
+		// Scenery shown or hidden by a trigger across the track, and a trigger that has the rider cheer.
+		LBPKOcclusionHandler occlusion = Add<LBPKOcclusionHandler>("Occlusion", raceGO);
+		occlusion.occlusionRoots = new[] { Add<LBPKOcclusionRoot>("NearScenery", occlusion.gameObject), Add<LBPKOcclusionRoot>("FarScenery", occlusion.gameObject) };
+		foreach (LBPKOcclusionRoot r in occlusion.occlusionRoots) Obj("Mesh", r.gameObject).AddComponent<MeshRenderer>();
+		LBPKOcclusionTrigger occlusionTrigger = Add<LBPKOcclusionTrigger>("OcclusionTrigger", raceGO);
+		occlusionTrigger.transform.position = new Vector3(0f, 1f, 35f);
+		Box(occlusionTrigger.gameObject, new Vector3(400f, 4f, 1f), true);
+		occlusionTrigger.handler = occlusion;
+		occlusionTrigger.bools = new[] { true, false };
+		LBPKPlayerAnimationTrigger cheer = Add<LBPKPlayerAnimationTrigger>("CheerTrigger", raceGO);
+		cheer.transform.position = new Vector3(0f, 1f, 65f);
+		Box(cheer.gameObject, new Vector3(400f, 4f, 1f), true);
+		cheer.animationName = "Cheer";
+		cheer.layer = 30;
 		Transform listenerRace = Obj("ListenerAnchor", car.gameObject).transform;
 
 		LBPKCameraController rig = Add<LBPKCameraController>("CameraRig", raceGO);
@@ -167,7 +182,9 @@ static class LBPKScene
 		foreach (string n in new[] { "Jump", "Land", "Boost", "PadBoost", "EnterCart", "LeaveCart", "Death", "LandInKart", "Wave", "Wink" })
 			clips.Add(Clip(n, 1f));
 		clips.Add(Clip("AttractWave", 2.5f));
+		clips.Add(Clip("Cheer", 1.5f));
 		Animation riderAnim = Anim(rider, clips.ToArray());
+		rider.AddComponent<LBPKPlayerAnimationListener>().playerAnimation = riderAnim;
 		anim.carController = car;
 		anim.carAnimationNode = riderAnim;
 		anim.normalIdle = "Idle";

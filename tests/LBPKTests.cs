@@ -157,6 +157,20 @@ public class LBPKTests
 		Assert.False(SceneKit.Find("Race").activeSelf);
 	}
 
+	[Fact]
+	public void OcclusionZonesTrackSideCheersAndSkippingToTheNextCheckpoint()
+	{
+		Runner r = Run(Steps(Start, "wait:4"));
+		Assert.True(SceneKit.Find("NearScenery").GetComponentInChildren<Renderer>().enabled);
+		Assert.False(SceneKit.Find("FarScenery").transform.Find("Mesh").GetComponent<Renderer>().enabled);
+		r.Apply("wait:2");
+		Assert.True(Get<Animation>("Rider").IsPlaying("Cheer"));
+		List<Vector3> respawns = new List<Vector3>();
+		LBPKGame.onPlayerReset += () => respawns.Add(Kart.transform.position);
+		r.Apply("send:LBPK.JumpToNextCheckpoint");
+		Assert.Equal(new[] { new Vector3(0f, 0.5f, 122f) }, respawns);
+	}
+
 	// Issue 11: the bonus minigames.
 
 	[Fact]
