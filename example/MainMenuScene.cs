@@ -65,6 +65,7 @@ static class MainMenuScene
 		tokens.tokenHUD = Container("TokenHUD", ui, 0.3f);
 		tokens.tokenLabel = SceneKit.Add<UILabel>("TokenCount", tokens.tokenHUD.gameObject);
 		tokens.progressSlider = SceneKit.Add<UISlider>("TokenProgress", tokens.tokenHUD.gameObject);
+		tokens.scanImageIDs = new[] { "TokenCard" };
 		Options(islandMenu.gameObject);
 		InfoScreens(infoScreen.gameObject);
 		GUIPopUp popUp = SceneKit.Add<GUIPopUp>("GUIPopUp", ui);
@@ -144,7 +145,7 @@ static class MainMenuScene
 		menu.arManager.scanImageInfo = new[]
 		{
 			new ARManager.ScanImageInfo { objectRoots = new GameObject[0] },
-			new ARManager.ScanImageInfo { objectRoots = new[] { ImageTargets("TokenTargets", menu.arManager, "Tokens") } },
+			new ARManager.ScanImageInfo { objectRoots = new[] { ImageTargets("TokenTargets", menu.arManager, "TokenCard") } },
 			new ARManager.ScanImageInfo { objectRoots = new[] { ImageTargets("LBPKTargets", menu.arManager, "LBPKUnlock", "LBPKUnlockFR") } },
 		};
 	}

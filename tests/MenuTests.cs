@@ -164,4 +164,39 @@ public class MenuTests
 			Assert.False(Active("LBPKButtonOpenMenu"));
 		}
 	}
+
+	[Fact]
+	public void ScanningTheImageUnlocksTheLockedGameButLosingItEarlyDoesNot()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", "wait:16", "click:LBPKButton", "wait:1", "send:MainMenuManager.ShowAR", "wait:2",
+			"scan:LBPKUnlockFR", "wait:2", "scan:none", "wait:3");
+		Assert.Equal("AR", PanelManager.instance.currentPanel);
+		Assert.Equal(0, PlayerPrefs.GetInt("LBPK_Unlocked"));
+
+		r.Apply("scan:LBPKUnlock");
+		r.Apply("wait:3.5");
+		Assert.Equal("ARUnlockSuccess", PanelManager.instance.currentPanel);
+		Assert.Equal(1, PlayerPrefs.GetInt("LBPK_Unlocked"));
+		Assert.Equal(Color.white, SceneKit.Find("LBPKButtonCharacter").GetComponent<UIWidget>().color);
+		r.Apply("send:MainMenuManager.HideAR");
+		r.Apply("wait:2");
+		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+	}
+
+	[Fact]
+	public void TheTokenScanIsRewardedOnceThenRefusedWhileWaiting()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "wait:14", "send:TokenManager.StartTokenScan", "send:MainMenuManager.ShowAR", "wait:2",
+			"scan:TokenCard", "wait:3.5", "send:MainMenuManager.HideAR", "wait:2");
+		Assert.Equal(1, TokenManager.instance.tokens);
+
+		r.Apply("send:TokenManager.StartTokenScan");
+		r.Apply("send:MainMenuManager.ShowAR");
+		r.Apply("wait:1");
+		Assert.Contains(r.lines, l => l.EndsWith("pop-up: MAIN MENU AR MENU CONTINUE BUTTON: MAIN MENU AR MENU ONCE A DAY"));
+		Assert.Equal("ARIntro", PanelManager.instance.currentPanel);
+		Assert.Equal(1, TokenManager.instance.tokens);
+	}
 }

@@ -24,6 +24,10 @@ public class TokenManager : MonoBehaviour
 	
 	public int tokensPerScan = 1;
 	/// <summary>
+	/// The AR image targets of the daily token scan.
+	/// </summary>
+	public string[] scanImageIDs;
+	/// <summary>
 	/// The image targets of the token scan.
 	/// </summary>
 	public string[] tokenScanImageIDs;
@@ -132,6 +136,14 @@ public class TokenManager : MonoBehaviour
 	public void AddAchievementToQueue( AchievementInfo achievement )
 	{
 		AddProgress( achievement.progressValue );
+	}
+	
+	/// <summary>
+	/// UI message of the token HUD's scan button: opens the daily token scan's intro.
+	/// </summary>
+	void StartTokenScan()
+	{
+		MainMenuManager.instance.InitializeAR( scanImageIDs, ARScanType.Tokens );
 	}
 	
 	/// <summary>
