@@ -199,4 +199,25 @@ public class MenuTests
 		Assert.Equal("ARIntro", PanelManager.instance.currentPanel);
 		Assert.Equal(1, TokenManager.instance.tokens);
 	}
+
+	[Fact]
+	public void ADragTurnsTheIslandWhichThenEasesBackToItsIdleSpin()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "wait:14");
+		Transform island = SceneKit.Find("Island").transform;
+		float before = island.eulerAngles.y;
+		r.Apply("press:IslandInput");
+		for (int i = 0; i < 3; i++) r.Apply("drag:IslandInput:40,0");
+		r.Apply("release:IslandInput");
+		Assert.True(Mathf.DeltaAngle(before, island.eulerAngles.y) > 2f);
+
+		r.Apply("wait:2");
+		before = island.eulerAngles.y;
+		r.Apply("wait:1");
+		Assert.Equal(-2f, Mathf.DeltaAngle(before, island.eulerAngles.y), 0);
+		Transform line = SceneKit.Find("INFButtonLineSprite").transform;
+		Assert.Equal(1.5f, line.localScale.y, 3);
+		Assert.Equal(1f, line.localScale.z);
+	}
 }

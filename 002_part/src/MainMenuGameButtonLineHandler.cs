@@ -22,7 +22,7 @@ public class MainMenuGameButtonLineHandler : MonoBehaviour
 		foreach(Transform spriteTransform in spriteTransforms)
 		{
 			// Stretches the y scale to the gap: distance 2 with scaleModifier 0.5 gives y = 1.
-			spriteTransform.localScale = new Vector3(spriteTransform.localScale.x , distance * scaleModifier , spriteTransform.localScale.y);
+			spriteTransform.localScale = new Vector3(spriteTransform.localScale.x , distance * scaleModifier , spriteTransform.localScale.z);
 		}
 	}
 }
