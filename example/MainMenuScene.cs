@@ -38,6 +38,7 @@ static class MainMenuScene
 		menu.gravityRushGameMenuTransitionContainer = Container("GRGameMenu", ui, 0.8f);
 		PanelTransitionContainer islandMenu = Container("IslandMenu", ui, 0.5f);
 		PanelTransitionContainer infoScreen = Container("InfoScreen", ui, 0.5f);
+		PanelTransitionContainer achievementsMenu = Container("AchievementsMenu", ui, 0.5f);
 		panels.panels = new[]
 		{
 			Panel("Cinematic", Container("CinematicBars", ui, 0.5f)),
@@ -51,7 +52,7 @@ static class MainMenuScene
 			Panel("LBPKComingSoon", Container("LBPKComingSoon", ui, 0.5f)),
 			Panel("INFComingSoon", Container("INFComingSoon", ui, 0.5f)),
 			Panel("GRComingSoon", Container("GRComingSoon", ui, 0.5f)),
-			Panel("AchievementsMenu", Container("AchievementsMenu", ui, 0.5f)),
+			Panel("AchievementsMenu", achievementsMenu),
 			Panel("UpdateInformation", Container("UpdateInformation", ui, 0.5f)),
 			Panel("InfoScreen", infoScreen),
 			Panel("DownloadConfirmation", DownloadConfirmation(ui)),
@@ -60,7 +61,8 @@ static class MainMenuScene
 			Panel("AR", Container("ARScanning", ui, 0.5f)),
 			Panel("ARUnlockSuccess", Container("ARUnlockSuccess", ui, 0.5f)),
 		};
-		menu.achievementManagerRoot = SceneKit.Obj("Achievements", ui).transform;
+		Achievements(ui);
+		menu.achievementManagerRoot = AchievementsMenu(achievementsMenu.gameObject);
 		TokenManager tokens = SceneKit.Add<TokenManager>("TokenManager");
 		tokens.tokenHUD = Container("TokenHUD", ui, 0.3f);
 		tokens.tokenLabel = SceneKit.Add<UILabel>("TokenCount", tokens.tokenHUD.gameObject);
@@ -155,6 +157,84 @@ static class MainMenuScene
 	static void BuildLoading()
 	{
 		SceneKit.Add<LoadingManager>("LoadingManager");
+	}
+
+	/// <summary>The achievements, one or two a game, with the pop-up that shows each newly completed one and
+	/// the analytics event sent for it.</summary>
+	public static AchievementManager Achievements(GameObject ui)
+	{
+		AchievementManager manager = SceneKit.Add<AchievementManager>("AchievementManager");
+		manager.achievements = new[]
+		{
+			Achievement("INF_FirstRun", AchievementCategory.INF),
+			Achievement("INF_Score", AchievementCategory.INF),
+			Achievement("UNC_FirstRun", AchievementCategory.UNC),
+			Achievement("GR_FirstRun", AchievementCategory.GR),
+			Achievement("LBPK_FirstRun", AchievementCategory.LBPK),
+		};
+		manager.flurryEvent = SceneKit.Add<FlurryEventParams>("AchievementFlurryEvent", manager.gameObject);
+		manager.flurryEvent.eventName = "Achievement Completed";
+		AchievementPopUp popUp = SceneKit.Add<AchievementPopUp>("AchievementPopUp", ui);
+		popUp.titleLabel = SceneKit.Add<UILabel>("AchievementPopUpTitle", popUp.gameObject);
+		popUp.messageLabel = SceneKit.Add<UILabel>("AchievementPopUpMessage", popUp.gameObject);
+		TweenAlpha fade = SceneKit.Add<UISprite>("AchievementPopUpWindow", popUp.gameObject).gameObject.AddComponent<TweenAlpha>();
+		fade.from = 0f;
+		fade.to = 1f;
+		fade.duration = 0.5f;
+		AudioSource audio = popUp.gameObject.AddComponent<AudioSource>();
+		audio.playOnAwake = false;
+		audio.clip = SceneKit.Sound("AchievementJingle", 1f);
+		SetField(popUp, "popupAudio", audio);
+		SetField(popUp, "popupParticle", SceneKit.Add<ParticleSystem>("AchievementPopUpSparkle", popUp.gameObject));
+		manager.achievementPopUp = popUp;
+		return manager;
+	}
+
+	static AchievementInfo Achievement(string id, AchievementCategory category)
+	{
+		return new AchievementInfo { achievementID = id, titleID = id + " TITLE", messageID = id + " MESSAGE", category = category };
+	}
+
+	/// <summary>The achievements menu: two pages that a swipe or a page dot turns, the first listing the games
+	/// on the device, the second the downloadable one (offline, only the first). Each list builds its rows from
+	/// a row that has a debug button. Returns the root of the lists.</summary>
+	static Transform AchievementsMenu(GameObject panel)
+	{
+		GameObject prefabs = SceneKit.Obj("Prefabs");
+		prefabs.SetActive(false);
+		MainMenuAchievementInfo row = SceneKit.Add<MainMenuAchievementInfo>("AchievementRow", prefabs);
+		row.titleLabel = SceneKit.Add<UILabel>("RowTitle", row.gameObject);
+		row.achievementLabel = SceneKit.Add<UILabel>("RowMessage", row.gameObject);
+		row.widgetsRoot = row.transform;
+		row.gameObject.AddComponent<AchievementDebugButton>().info = row;
+		PageIndicator dot = SceneKit.Add<PageIndicator>("PageIndicator", prefabs);
+		dot.checkedWidget = SceneKit.Add<UISprite>("PageIndicatorChecked", dot.gameObject);
+
+		GameObject pages = SceneKit.Obj("AchievementPages", panel);
+		AchievementsMenuSwipeHandler swipe = SceneKit.Add<AchievementsMenuSwipeHandler>("AchievementsSwipe", panel);
+		swipe.gameObject.AddComponent<BoxCollider>();
+		swipe.menuRoot = pages.transform;
+		swipe.pageIndicatorPrefab = dot;
+		swipe.pageIndicatorRoot = SceneKit.Obj("PageIndicators", panel).transform;
+		AchievementMenuForwardEvents forward = swipe.gameObject.AddComponent<AchievementMenuForwardEvents>();
+		forward.swipeBehaviour = swipe;
+		string[][] pageCategories = { new[] { "INF", "UNC", "GR" }, new[] { "LBPK" } };
+		for (int i = 0; i < pageCategories.Length; i++)
+		{
+			GameObject page = SceneKit.Obj("AchievementPage" + i, pages);
+			page.transform.localPosition = Vector3.right * swipe.pageSize * i;
+			UIDraggablePanel list = page.AddComponent<UIDraggablePanel>();
+			if (i == 0) forward.dragPanelBehaviour = swipe.gameObject.AddComponent<UIDragPanelContents>();
+			if (i == 0) forward.dragPanelBehaviour.draggablePanel = list;
+			foreach (string category in pageCategories[i])
+			{
+				MainMenuAchievementManager achievements = SceneKit.Add<MainMenuAchievementManager>(category + "Achievements", page);
+				achievements.achievementCategory = (AchievementCategory)System.Enum.Parse(typeof(AchievementCategory), category);
+				achievements.mainMenuAchievementPrefab = row;
+				achievements.grid = achievements.gameObject.AddComponent<UIGrid>();
+			}
+		}
+		return pages.transform;
 	}
 
 	/// <summary>A game button standing over its place on the island: it fades in as the island turns it

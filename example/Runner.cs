@@ -29,7 +29,7 @@ public class Runner
 	public int exceptions { get { return Engine.exceptionCount; } }
 	public readonly List<string> lines = new List<string>();
 	public readonly string dataPath;
-	string lastPanel, lastScene, lastPopUp;
+	string lastPanel, lastScene, lastPopUp, lastAchievement;
 
 	public Runner(Action<string> output) : this(output, Path.Combine(Path.GetTempPath(), "example-" + Guid.NewGuid().ToString("N"))) { }
 	public Runner(Action<string> output, string dataPath)
@@ -66,6 +66,10 @@ public class Runner
 		string popUp = p != null && p.popUpContainer.gameObject.activeSelf ? p.titleLabel.text + ": " + p.messageLabel.text : null;
 		if (popUp != null && popUp != lastPopUp) Write(string.Format("[{0,8:F3}] pop-up: {1}", Time.realtimeSinceStartup, popUp));
 		lastPopUp = popUp;
+		AchievementPopUp a = AchievementPopUp.instance;
+		string achievement = a != null && a.titleLabel != null && a.titleLabel.text != "" ? a.titleLabel.text + ": " + a.messageLabel.text : null;
+		if (achievement != null && achievement != lastAchievement) Write(string.Format("[{0,8:F3}] achievement pop-up: {1}", Time.realtimeSinceStartup, achievement));
+		lastAchievement = achievement;
 	}
 
 	/// <summary>Loads the scene; set: steps before the first wait go in before it wakes.</summary>

@@ -220,4 +220,42 @@ public class MenuTests
 		Assert.Equal(1.5f, line.localScale.y, 3);
 		Assert.Equal(1f, line.localScale.z);
 	}
+
+	static UILabel FirstRowTitle() { return SceneKit.Find("AchievementRow(Clone)").GetComponent<MainMenuAchievementInfo>().titleLabel; }
+
+	[Fact]
+	public void ADebugButtonCompletesAnAchievementOnceAndItsRowStaysUnlocked()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "wait:14", "send:MainMenuManager.ShowAchievementsMenu", "wait:1");
+		Assert.Equal(Color.gray, FirstRowTitle().color);
+		r.Apply("click:AchievementRow(Clone)");
+		r.Apply("wait:4");
+		Assert.Equal(1, Count(r, "achievement pop-up: INF_FirstRun TITLE: INF_FirstRun MESSAGE"));
+		Assert.Equal(1f, PlayerPrefs.GetFloat("INF_FirstRun"));
+
+		r.Apply("load:MainMenu");
+		r.Apply("wait:4");
+		r.Apply("send:MainMenuManager.ShowAchievementsMenu");
+		r.Apply("wait:1");
+		Assert.Equal(Color.white, FirstRowTitle().color);
+		r.Apply("click:AchievementRow(Clone)");
+		r.Apply("wait:4");
+		Assert.Equal(1, Count(r, "achievement pop-up: INF_FirstRun TITLE: INF_FirstRun MESSAGE"));
+	}
+
+	[Fact]
+	public void TheAchievementsMenuPagesBySwipeAndByItsDots()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", "wait:16", "send:MainMenuManager.ShowAchievementsMenu", "wait:1",
+			"press:AchievementsSwipe", "drag:AchievementsSwipe:-100,0", "release:AchievementsSwipe", "wait:2");
+		Transform pages = SceneKit.Find("AchievementPages").transform;
+		Assert.Equal(-1024f, pages.localPosition.x, 0);
+
+		r.Apply("press:PageIndicator(Clone)");
+		r.Apply("release:PageIndicator(Clone)");
+		r.Apply("wait:2");
+		Assert.Equal(0f, pages.localPosition.x, 0);
+	}
 }
