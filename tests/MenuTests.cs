@@ -54,6 +54,7 @@ public class MenuTests
 		r.Run("MainMenu", Offline, "wait:14");
 		ButtonFadeController inf = SceneKit.Find("INFButton").GetComponent<ButtonFadeController>();
 		Assert.True(inf.buttonCollider.enabled);
+		Assert.False(SceneKit.Find("LBPKButton").activeSelf);
 
 		r.Apply("send:MainMenuManager.ShowInfamousMenu");
 		r.Apply("wait:1");
@@ -257,5 +258,17 @@ public class MenuTests
 		r.Apply("release:PageIndicator(Clone)");
 		r.Apply("wait:2");
 		Assert.Equal(0f, pages.localPosition.x, 0);
+	}
+
+	[Fact]
+	public void PanelsChangeInRealTimeWhileTheGameIsPaused()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "wait:14");
+		Time.timeScale = 0f;
+		PanelManager.instance.ActivatePanel("INFGameMenu");
+		r.Apply("wait:1");
+		Assert.True(SceneKit.Find("INFGameMenu").activeSelf);
+		Assert.False(SceneKit.Find("IslandMenu").activeSelf);
 	}
 }
