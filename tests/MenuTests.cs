@@ -271,4 +271,16 @@ public class MenuTests
 		Assert.True(SceneKit.Find("INFGameMenu").activeSelf);
 		Assert.False(SceneKit.Find("IslandMenu").activeSelf);
 	}
+
+	[Fact]
+	public void AFailedDownloadShowsTheErrorPopUpAndLeavesTheGameInactive()
+	{
+		Runner r = Start();
+		PlayerPrefs.SetInt("LBPK_Unlocked", 1);
+		r.Run("MainMenu", "set:MainMenuManager.MainMenuManager.updateInformationDownloadURL=" + UpdateServer.Address + "/LBPKBundleInfoMissing.txt",
+			"wait:16", "click:LBPKButton", "click:DownloadYesButton", "wait:1");
+		Assert.Contains(r.lines, l => l.EndsWith("pop-up: ERROR: MAIN MENU ERROR DOWNLOAD"));
+		Assert.False(File.Exists(Path.Combine(r.dataPath, "Missing.unity3d")));
+		Assert.False(Active("LBPKButtonOpenMenu"));
+	}
 }
