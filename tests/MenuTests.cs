@@ -54,6 +54,7 @@ public class MenuTests
 		r.Run("MainMenu", Offline, "wait:14");
 		ButtonFadeController inf = SceneKit.Find("INFButton").GetComponent<ButtonFadeController>();
 		Assert.True(inf.buttonCollider.enabled);
+		Assert.False(SceneKit.Find("LBPKButton").activeSelf);
 
 		r.Apply("send:MainMenuManager.ShowInfamousMenu");
 		r.Apply("wait:1");
@@ -219,5 +220,67 @@ public class MenuTests
 		Transform line = SceneKit.Find("INFButtonLineSprite").transform;
 		Assert.Equal(1.5f, line.localScale.y, 3);
 		Assert.Equal(1f, line.localScale.z);
+	}
+
+	static UILabel FirstRowTitle() { return SceneKit.Find("AchievementRow(Clone)").GetComponent<MainMenuAchievementInfo>().titleLabel; }
+
+	[Fact]
+	public void ADebugButtonCompletesAnAchievementOnceAndItsRowStaysUnlocked()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "wait:14", "send:MainMenuManager.ShowAchievementsMenu", "wait:1");
+		Assert.Equal(Color.gray, FirstRowTitle().color);
+		r.Apply("click:AchievementRow(Clone)");
+		r.Apply("wait:4");
+		Assert.Equal(1, Count(r, "achievement pop-up: INF_FirstRun TITLE: INF_FirstRun MESSAGE"));
+		Assert.Equal(1f, PlayerPrefs.GetFloat("INF_FirstRun"));
+
+		r.Apply("load:MainMenu");
+		r.Apply("wait:4");
+		r.Apply("send:MainMenuManager.ShowAchievementsMenu");
+		r.Apply("wait:1");
+		Assert.Equal(Color.white, FirstRowTitle().color);
+		r.Apply("click:AchievementRow(Clone)");
+		r.Apply("wait:4");
+		Assert.Equal(1, Count(r, "achievement pop-up: INF_FirstRun TITLE: INF_FirstRun MESSAGE"));
+	}
+
+	[Fact]
+	public void TheAchievementsMenuPagesBySwipeAndByItsDots()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", "wait:16", "send:MainMenuManager.ShowAchievementsMenu", "wait:1",
+			"press:AchievementsSwipe", "drag:AchievementsSwipe:-100,0", "release:AchievementsSwipe", "wait:2");
+		Transform pages = SceneKit.Find("AchievementPages").transform;
+		Assert.Equal(-1024f, pages.localPosition.x, 0);
+
+		r.Apply("press:PageIndicator(Clone)");
+		r.Apply("release:PageIndicator(Clone)");
+		r.Apply("wait:2");
+		Assert.Equal(0f, pages.localPosition.x, 0);
+	}
+
+	[Fact]
+	public void PanelsChangeInRealTimeWhileTheGameIsPaused()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "wait:14");
+		Time.timeScale = 0f;
+		PanelManager.instance.ActivatePanel("INFGameMenu");
+		r.Apply("wait:1");
+		Assert.True(SceneKit.Find("INFGameMenu").activeSelf);
+		Assert.False(SceneKit.Find("IslandMenu").activeSelf);
+	}
+
+	[Fact]
+	public void AFailedDownloadShowsTheErrorPopUpAndLeavesTheGameInactive()
+	{
+		Runner r = Start();
+		PlayerPrefs.SetInt("LBPK_Unlocked", 1);
+		r.Run("MainMenu", "set:MainMenuManager.MainMenuManager.updateInformationDownloadURL=" + UpdateServer.Address + "/LBPKBundleInfoMissing.txt",
+			"wait:16", "click:LBPKButton", "click:DownloadYesButton", "wait:1");
+		Assert.Contains(r.lines, l => l.EndsWith("pop-up: ERROR: MAIN MENU ERROR DOWNLOAD"));
+		Assert.False(File.Exists(Path.Combine(r.dataPath, "Missing.unity3d")));
+		Assert.False(Active("LBPKButtonOpenMenu"));
 	}
 }
