@@ -535,14 +535,17 @@ static class GRScene
 		PanelTransitionContainer czIntro = Container("CZIntro", ui, 0.5f);
 		Add<UISprite>("CZCharacter", czIntro.gameObject);
 
+		// The boost buttons, on the menu and on the score summary: a checked one books a token for the
+		// next run's extra life or super orbs.
+		PanelTransitionContainer boosts = Container("Boosts", ui, 0.3f);
 		PanelManager panels = Add<PanelManager>("PanelManager", ui);
 		panels.panels = new[]
 		{
 			Panel("GRFadeOut", fade),
-			Panel("GRMenu", Container("Menu", ui, 0.5f)),
+			Panel("GRMenu", Container("Menu", ui, 0.5f), boosts),
 			Panel("GRGUI", hud),
 			Panel("GRPause", hud, Container("PauseMenu", ui, 0.3f)),
-			Panel("GRScoreSummary", summary),
+			Panel("GRScoreSummary", summary, boosts),
 			Panel("GRCZIntro", czIntro),
 			Panel("GRCZ1GUI", Container("CZ1HUD", ui, 0.3f), hud),
 			Panel("GRCZ2GUI", Container("CZ2HUD", ui, 0.3f), hud),
@@ -565,7 +568,12 @@ static class GRScene
 
 		Add<GlobalColorManager>("GlobalColorManager", root);
 		Add<MusicHandler>("MusicHandler");
-		Add<TokenManager>("TokenManager");
+		TokenManager tokens = Add<TokenManager>("TokenManager");
+		tokens.tokenHUD = Container("TokenHUD", ui, 0.3f);
+		tokens.tokenLabel = Add<UILabel>("TokenLabel", tokens.tokenHUD.gameObject);
+		tokens.progressSlider = Add<UISlider>("TokenProgress", tokens.tokenHUD.gameObject);
+		tokens.extraLifeButton = Boost(Find("Boosts"), "ExtraLifeBoost");
+		tokens.superOrbsButton = Boost(Find("Boosts"), "SuperOrbsBoost");
 		Add<InputManager>("InputManager");
 		Add<SpecialPowerManager>("SpecialPowerManager").maxSpecialPower = 3;
 		Add<TutorialPanelManager>("TutorialPanelManager", ui);
@@ -621,7 +629,21 @@ static class GRScene
 		AchievementPopUp popUp = Add<AchievementPopUp>("AchievementPopUp", ui);
 		popUp.titleLabel = Add<UILabel>("AchievementTitle", popUp.gameObject);
 		popUp.messageLabel = Add<UILabel>("AchievementMessage", popUp.gameObject);
+		Set(popUp, "popupAudio", popUp.gameObject.AddComponent<AudioSource>());
+		Set(popUp, "popupParticle", Add<ParticleSystem>("AchievementSparkle", popUp.gameObject));
 		manager.achievementPopUp = popUp;
+	}
+
+	static BoostButtonController Boost(GameObject parent, string name)
+	{
+		UICheckbox checkbox = Add<UICheckbox>(name, parent);
+		checkbox.startsChecked = false;
+		BoostButtonController boost = checkbox.gameObject.AddComponent<BoostButtonController>();
+		boost.checkbox = checkbox;
+		boost.colorControlledWidgets = new GameObject[0];
+		boost.alphaToggleTrueWidgets = new GameObject[0];
+		boost.alphaToggleFalseWidgets = new GameObject[0];
+		return boost;
 	}
 
 	static AchievementInfo Info(string id)
@@ -685,9 +707,11 @@ static class GRScene
 
 	static ParticleEmissionInfo Emission(ParticleSystem system, int rate) { return new ParticleEmissionInfo { particleSystem = system, emissionRate = rate }; }
 
-	static T Flurry<T>(GameObject parent, string eventName) where T : Component
+	static T Flurry<T>(GameObject parent, string eventName) where T : FlurryEventBase
 	{
-		return Add<T>(eventName, parent);
+		T e = Add<T>(eventName, parent);
+		e.eventName = eventName;
+		return e;
 	}
 
 	static BoxCollider Box(GameObject go, Vector3 size, bool trigger)

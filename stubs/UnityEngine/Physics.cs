@@ -210,7 +210,7 @@ namespace UnityEngine
 			}
 			foreach (KeyValuePair<Collider, Collider> p in now) Report(p, touching.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
 			foreach (KeyValuePair<Collider, Collider> p in touching)
-				if (!now.Contains(p) && p.Key.alive && p.Value.alive) Report(p, "OnTriggerExit");
+				if (!now.Contains(p) && p.Key.Live && p.Value.Live) Report(p, "OnTriggerExit");
 			touching.Clear();
 			touching.UnionWith(now);
 		}
