@@ -134,7 +134,8 @@ public class INFGrabbable : MonoBehaviour {
     }
 
     /// <summary>
-    /// A thrown grabbable kills the enemy it hits. Killing a rusher counts for a thrown obstacle.
+    /// A thrown grabbable kills the enemy it hits. Killing a rusher counts for a thrown obstacle
+    /// (INFObstacle.KilledRusher).
     /// </summary>
     void OnCollisionEnter(Collision collision) {
         if (mState != State.thrown) {
@@ -149,9 +150,8 @@ public class INFGrabbable : MonoBehaviour {
             return;
         }
         enemy.Die();
-        INFObstacle obstacle = this as INFObstacle;
-        if (obstacle && enemy is INFEnemyRusher) {
-            obstacle.KilledRusher();
+        if (enemy is INFEnemyRusher) {
+            SendMessage("KilledRusher", SendMessageOptions.DontRequireReceiver);
         }
     }
 

@@ -1,0 +1,326 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>The INF scene "TestSceneLevelModules": the manager with its three games, the panels, the
+/// player on its rail, two start modules and a pool of modules to stream, the pools of grenades,
+/// explosions, rockets, rushers and pickups, a billboard, the bonus games' props and a building
+/// factory. Modules are plain boxes; art is blank.</summary>
+static class INFScene
+{
+	[Scene("TestSceneLevelModules")]
+	static void Build()
+	{
+		// Services.
+		SceneKit.Add<MusicHandler>("MusicHandler");
+		SceneKit.Add<AudioManager>("AudioManager").audioParent3d = SceneKit.Obj("Audio3D").transform;
+		SceneKit.Add<SpecialPowerManager>("SpecialPowerManager");
+		SceneKit.Add<InputManager>("InputManager");
+		INFScoreManager score = SceneKit.Add<INFScoreManager>("INFScoreManager");
+
+		// Cameras and tagged objects that the pools look up.
+		Camera world = SceneKit.Add<Camera>("MainCamera");
+		world.tag = "MainCamera";
+		world.transform.position = new Vector3(0f, 3f, -12f);
+		GameObject ui = SceneKit.Obj("UI Root");
+		Camera gui = SceneKit.Add<Camera>("GUICamera", ui);
+		gui.tag = "INFAMOUS GUICamera";
+		gui.orthographic = true;
+		gui.orthographicSize = 1f;
+		gui.transform.position = new Vector3(0f, 0f, -1000f);
+		SceneKit.Obj("NGUITargets", ui).tag = "INFAMOUS NGUITargets";
+
+		// Panels.
+		PanelManager panels = SceneKit.Add<PanelManager>("PanelManager", ui);
+		panels.panels = new[]
+		{
+			Panel("INFFadeOut", Container("FadeToBlack", ui, 0.5f)),
+			Panel("INFMenu", Container("INFMenuPanel", ui, 0.5f)),
+			Panel("INFGUI", Container("INFGUIPanel", ui, 0.5f)),
+			Panel("INFCZ1GUI", Container("INFCZ1GUIPanel", ui, 0.5f)),
+			Panel("INFPause", Container("INFPausePanel", ui, 0.5f)),
+			Panel("INFScoreSummary", Container("INFScoreSummaryPanel", ui, 0.5f)),
+		};
+
+		// The manager and its games, each on its own object.
+		INFGameManager manager = SceneKit.Add<INFGameManager>("INFGameManager");
+		UISprite black = SceneKit.Add<UISprite>("InitialBlack", ui);
+		TweenColor initialBlack = black.gameObject.AddComponent<TweenColor>();
+		initialBlack.from = Color.black;
+		initialBlack.to = new Color(0f, 0f, 0f, 0f);
+		initialBlack.duration = 1f;
+		Set(manager, "introScene", SceneKit.Obj("IntroScene"));
+		Set(manager, "initialBlack", initialBlack);
+		Set(manager, "menuMusic", SceneKit.Sound("INFMenuMusic", 60f));
+		Set(manager, "ingameMusic", SceneKit.Sound("INFIngameMusic", 60f));
+		INFCZ1Game cz1 = SceneKit.Add<INFCZ1Game>("INFCZ1Game");
+		INFCZ2Game cz2 = SceneKit.Add<INFCZ2Game>("INFCZ2Game");
+		Set(manager, "subGames", new GameBase[] { SceneKit.Add<INFGame>("INFGame"), cz1, cz2 });
+
+		// Health bars.
+		INFHealthManager health = SceneKit.Add<INFHealthManager>("INFHealthManager");
+		Set(health, "sliderMain", SceneKit.Add<UISlider>("HealthMain", ui));
+		Set(health, "sliderCZ1", SceneKit.Add<UISlider>("HealthCZ1", ui));
+		Set(health, "sliderCZ2", SceneKit.Add<UISlider>("HealthCZ2", ui));
+
+		// The player, riding along +z, and what enemies aim at.
+		GameObject player = SceneKit.Obj("Player");
+		player.transform.position = new Vector3(0f, 0f, -5f);
+		Body(player, new Vector3(1f, 2f, 1f), true, true).center = new Vector3(0f, 1f, 0f);
+		INFPlayer infPlayer = player.AddComponent<INFPlayer>();
+		GameObject throwFrom = SceneKit.Obj("ThrowFrom", player);
+		throwFrom.transform.localPosition = new Vector3(0f, 2f, 1f);
+		GameObject target = SceneKit.Obj("PlayerTarget", player);
+		target.tag = "INFAMOUS PlayerTarget";
+		target.transform.localPosition = new Vector3(0f, 1.5f, 0f);
+		Set(infPlayer, "worldCamera", world);
+		Set(infPlayer, "throwFrom", throwFrom.transform);
+		Set(infPlayer, "damageCooldown", 1f);
+		INFGameVariables variables = SceneKit.Add<INFGameVariables>("INFGameVariables");
+		variables.playerTransform = player.transform;
+		variables.playerTarget = target.transform;
+		variables.worldCamera = world;
+		variables.player = infPlayer;
+
+		// The camera follows splines carried by the player, leaning toward threats.
+		INFGameMoveManager move = SceneKit.Add<INFGameMoveManager>("INFGameMoveManager");
+		Spline cameraPos = Path("CameraPosSpline", player, new Vector3(0f, 3f, -8f), new Vector3(0f, 3.5f, -7f));
+		Spline cameraLookAt = Path("CameraLookAtSpline", player, new Vector3(0f, 3f, 10f), new Vector3(0f, 3f, 12f));
+		Set(move, "controlCamera", world.transform);
+		Set(move, "player", player.transform);
+		Set(move, "positionSpeed", 30f);
+		Set(move, "lookAtSpeed", 5f);
+		Set(move, "cameraPosSpline", cameraPos);
+		Set(move, "startingCameraPosSpline", cameraPos);
+		Set(move, "cameraLookAtSpline", cameraLookAt);
+		Set(move, "startingCameraLookAtSpline", cameraLookAt);
+		Set(move, "threatPools", new[] { SceneKit.Find("NGUITargets").transform });
+		Set(move, "threats", new INFGrabNGUI[0]);
+		Set(infPlayer, "moveManager", move);
+
+		// The shoot button at the centre of the GUI, and the hold point of grabbed things.
+		INFShootTrigger shoot = SceneKit.Add<INFShootTrigger>("ShootTrigger", ui);
+		Set(shoot, "player", infPlayer);
+		Set(shoot, "nGUICamera", gui);
+		Set(shoot, "depth", 1f);
+		GameObject springRest = SceneKit.Obj("SpringRest", world.gameObject);
+		springRest.transform.localPosition = new Vector3(0f, 0f, 4f);
+		GameObject springTarget = SceneKit.Obj("SpringTarget", world.gameObject);
+		springTarget.transform.localPosition = new Vector3(0f, 0f, 4f);
+
+		// Prefabs live under an inactive root, as assets do: they never wake themselves.
+		GameObject prefabs = SceneKit.Obj("Prefabs");
+		prefabs.SetActive(false);
+		INFPoolManager poolManager = SceneKit.Add<INFPoolManager>("INFPoolManager");
+
+		GameObject grenade = SceneKit.Obj("ShockGrenade", prefabs);
+		grenade.AddComponent<INFPoolObject>();
+		Body(grenade, Vector3.one * 0.5f, false, false);
+		INFShockGrenade shock = grenade.AddComponent<INFShockGrenade>();
+		Set(shock, "throwPower", 2000f);
+		Pool(poolManager, "ShockGrenadePool", grenade, 4);
+
+		GameObject explosion = SceneKit.Obj("Electrosplosion", prefabs);
+		explosion.AddComponent<INFPoolExplosion>();
+		explosion.AddComponent<INFExplosion>();
+		explosion.AddComponent<ParticleSystem>();
+		Pool(poolManager, "ElectrosplosionPool", explosion, 4);
+
+		GameObject rocket = SceneKit.Obj("Rocket", prefabs);
+		rocket.AddComponent<INFPoolObject>();
+		Body(rocket, Vector3.one * 0.3f, false, true);
+		Grabbable(rocket, rocket.AddComponent<INFRocket>(), "RocketTarget", prefabs, springTarget, springRest);
+		Pool(poolManager, "RocketPool", rocket, 3);
+
+		GameObject rusher = SceneKit.Obj("Rusher", prefabs);
+		rusher.AddComponent<INFPoolRusher>();
+		Body(rusher, new Vector3(1f, 2f, 1f), false, true).center = new Vector3(0f, 1f, 0f);
+		INFEnemyRusher infRusher = rusher.AddComponent<INFEnemyRusher>();
+		Set(infRusher, "visual", SceneKit.Add<MeshRenderer>("RusherVisual", rusher));
+		Set(infRusher, "damage", 40f);
+		infRusher.moves = true;
+		infRusher.jumpRange = 20f;
+		infRusher.speed = 3f;
+		Grabbable(rusher, infRusher, "RusherTarget", prefabs, springTarget, springRest);
+		Pool(poolManager, "RusherPool", rusher, 1);
+
+		GameObject pickup = SceneKit.Obj("Pickup", prefabs);
+		pickup.AddComponent<INFPoolObject>();
+		Set(pickup.AddComponent<INFPickup>(), "pickUpRange", 2f);
+		Pool(poolManager, "PickupPool", pickup, 2);
+
+		// The level: two modules loaded at setup, the pool the tier manager streams from, and a
+		// billboard in the first module.
+		GameObject level = SceneKit.Obj("Level");
+		INFTierManager tiers = SceneKit.Add<INFTierManager>("TierManager", level);
+		INFModulePool modulePool = SceneKit.Add<INFModulePool>("ModulePool", level);
+		INFLevelModule m0 = Module("Module_Start", level, tiers, true, new Vector3(0f, 0f, 0f));
+		INFLevelModule m1 = Module("Module_Second", level, tiers, true, new Vector3(0f, 0f, 40f));
+		m0.nextModule = m1;
+		m1.previousModule = m0;
+		INFLevelModule[] pooled =
+		{
+			Module("Module_A", modulePool.gameObject, tiers, false, new Vector3(1000f, 0f, 0f)),
+			Module("Module_B", modulePool.gameObject, tiers, false, new Vector3(1100f, 0f, 0f)),
+			Module("Module_C", modulePool.gameObject, tiers, false, new Vector3(1200f, 0f, 0f)),
+		};
+		modulePool.mPool = Array.ConvertAll(pooled, m => m.GetComponent<INFPoolObject>());
+		foreach (INFPoolObject p in modulePool.mPool) p.pool = modulePool;
+		Set(tiers, "tiers", new INFPool[] { modulePool });
+		Set(tiers, "spawnsInTier", new[] { 100 });
+		Set(m0, "spawns", new INFSpawn[]
+		{
+			Spawn("RusherSpawn", m0, "RusherPool", new Vector3(5f, 0f, 30f)),
+			Spawn("PickupSpawn", m0, "PickupPool", new Vector3(0f, 1f, 15f)),
+		});
+
+		INFAddSign sign = SceneKit.Add<INFAddSign>("Billboard", m0.gameObject);
+		sign.transform.localPosition = new Vector3(0f, 2f, 36f);
+		Body(sign.gameObject, new Vector3(6f, 4f, 2f), false, false);
+		MeshRenderer screen = sign.gameObject.AddComponent<MeshRenderer>();
+		screen.sharedMaterial.SetVector("_echoUV", new Vector4(0f, 0f, 1f, 1f));
+		screen.sharedMaterial.SetFloat("_echoMix", 1f);
+		Set(sign, "signRenderer", screen);
+		Set(sign, "cokeFountainPoint", SceneKit.Obj("FountainPoint", sign.gameObject).transform);
+		Set(sign, "poolName", "ElectrosplosionPool");
+		Set(sign, "uvScrollSpeed", 0.1f);
+		Set(sign, "flashTime", 0.5f);
+		Set(sign, "requiredHits", 2);
+		Set(sign, "score", 100f);
+		Set(sign, "special", 10);
+
+		// Level tools: a factory with one building of box parts.
+		INFBuildingFactory factory = SceneKit.Add<INFBuildingFactory>("INFBuildingFactory");
+		INFBuilding building = SceneKit.Add<INFBuilding>("Building", factory.gameObject);
+		building.gameObject.AddComponent<BoxCollider>();
+		GameObject parts = SceneKit.Obj("BuildingParts", factory.gameObject);
+		Set(building, "groundFloor", Floor("GroundFloors", parts, 4f, "Shop", "Bank"));
+		Set(building, "middleFloors", Floor("MiddleFloors", parts, 3f, "Offices", "Flats"));
+		Set(building, "roof", Floor("Roofs", parts, 1f, "Roof"));
+	}
+
+	/// <summary>A module: a box 40 long along +z, its trigger a slab at ground level across its start,
+	/// so that what flies above (grenades, rockets) streams nothing.</summary>
+	static INFLevelModule Module(string name, GameObject parent, INFTierManager tiers, bool loadOnAwake, Vector3 position)
+	{
+		GameObject go = SceneKit.Obj(name, parent);
+		go.transform.position = position;
+		go.AddComponent<INFPoolLevelModule>().loadOnAwake = loadOnAwake;
+		BoxCollider slab = go.AddComponent<BoxCollider>();
+		slab.isTrigger = true;
+		slab.center = new Vector3(0f, 0f, 0.5f);
+		slab.size = new Vector3(20f, 2f, 1f);
+		GameObject start = SceneKit.Obj("StartAnchor", go);
+		GameObject end = SceneKit.Obj("EndAnchor", go);
+		end.transform.localPosition = new Vector3(0f, 0f, 40f);
+		INFLevelModule module = go.AddComponent<INFLevelModule>();
+		Set(module, "startAnchor", start.transform);
+		Set(module, "endAnchor", end.transform);
+		Set(module, "mTierManager", tiers);
+		Set(module, "spawns", new INFSpawn[0]);
+		module.spline = Path("Spline", go, Vector3.zero, new Vector3(0f, 0f, 40f));
+		return module;
+	}
+
+	/// <summary>A spline under the parent through nodes at the local points.</summary>
+	static Spline Path(string name, GameObject parent, params Vector3[] points)
+	{
+		Spline spline = SceneKit.Add<Spline>(name, parent);
+		foreach (Vector3 p in points)
+		{
+			SplineNode node = SceneKit.Add<SplineNode>(name + "Node", spline.gameObject);
+			node.transform.localPosition = p;
+			spline.splineNodesArray.Add(node);
+		}
+		return spline;
+	}
+
+	static INFSpawn Spawn(string name, INFLevelModule module, string poolName, Vector3 localPosition)
+	{
+		INFSpawn spawn = SceneKit.Add<INFSpawn>(name, module.gameObject);
+		spawn.transform.localPosition = localPosition;
+		Set(spawn, "poolName", poolName);
+		Set(spawn, "spline", module.spline);
+		return spawn;
+	}
+
+	/// <summary>A pool under the manager that fills itself from the prefab at setup.</summary>
+	static INFPool Pool(INFPoolManager manager, string name, GameObject prefab, int size)
+	{
+		INFPool pool = SceneKit.Add<INFPool>(name, manager.gameObject);
+		pool.pooledObject = prefab.GetComponent<INFPoolObject>();
+		pool.prePooledObjects = size;
+		pool.xOffset = manager.transform.childCount * 10f;
+		Set(pool, "populateOnAwake", true);
+		return pool;
+	}
+
+	/// <summary>A box collider, with a rigidbody when body is set (kinematic or not, no gravity).</summary>
+	static BoxCollider Body(GameObject go, Vector3 size, bool trigger, bool kinematic, bool body = true)
+	{
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = trigger;
+		if (body)
+		{
+			Rigidbody rb = go.AddComponent<Rigidbody>();
+			rb.isKinematic = kinematic;
+			rb.useGravity = false;
+		}
+		return box;
+	}
+
+	/// <summary>The recipe FixPool follows to give a pooled grabbable its on-screen target.</summary>
+	static void Grabbable(GameObject go, INFGrabbable grabbable, string targetName, GameObject prefabs, GameObject springTarget, GameObject springRest)
+	{
+		INFGrabbableFixer fixer = go.AddComponent<INFGrabbableFixer>();
+		fixer.grabbable = grabbable;
+		fixer.targetUIPrefab = SceneKit.Obj(targetName, prefabs);
+		fixer.targetUIPrefab.AddComponent<INFGrabNGUI>();
+		fixer.targetUIPrefab.AddComponent<BoxCollider>();
+		fixer.springTarget = springTarget.transform;
+		fixer.springRest = springRest.transform;
+	}
+
+	/// <summary>A floor kind for INFBuilding: box parts of that height, each with its end on top.</summary>
+	static INFBuildingModule Floor(string name, GameObject parent, float height, params string[] partNames)
+	{
+		INFBuildingModule floor = SceneKit.Add<INFBuildingModule>(name, parent);
+		floor.possibleParts = Array.ConvertAll(partNames, partName =>
+		{
+			INFBuildingPart part = SceneKit.Add<INFBuildingPart>(partName, floor.gameObject);
+			part.gameObject.AddComponent<MeshRenderer>();
+			part.end = SceneKit.Obj(partName + "End", part.gameObject).transform;
+			part.end.localPosition = new Vector3(0f, height, 0f);
+			return part;
+		});
+		return floor;
+	}
+
+	static PanelManager.PanelInfo Panel(string name, params PanelTransitionContainer[] containers)
+	{
+		return new PanelManager.PanelInfo { name = name, containers = containers };
+	}
+
+	/// <summary>A panel part: a widget that fades in over length seconds.</summary>
+	static PanelTransitionContainer Container(string name, GameObject parent, float length)
+	{
+		PanelTransitionContainer container = SceneKit.Add<PanelTransitionContainer>(name, parent);
+		TweenAlpha fade = SceneKit.Add<UISprite>(name + "Widget", container.gameObject).gameObject.AddComponent<TweenAlpha>();
+		fade.from = 0f;
+		fade.to = 1f;
+		fade.duration = length;
+		return container;
+	}
+
+	/// <summary>Sets an inspector field, private ones too, as the scene file does.</summary>
+	static void Set(object component, string field, object value)
+	{
+		for (Type t = component.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(component, value); return; }
+		}
+		throw new ArgumentException("no field " + field + " on " + component.GetType().Name);
+	}
+}

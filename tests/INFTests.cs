@@ -1,0 +1,205 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class INFTests
+{
+	const string Scene = "TestSceneLevelModules";
+	const string StartRun = "send:INFGameManager.StartMainGame";
+	const string NoRusher = "set:Rusher.INFEnemyRusher.jumpRange=0";
+
+	static Runner Start(params string[] steps)
+	{
+		Runner r = new Runner(_ => { });
+		r.Run(Scene, steps);
+		return r;
+	}
+
+	static bool Logged(Runner r, string text) { return r.lines.Exists(l => l.Contains(text)); }
+
+	static T Field<T>(object o, string name)
+	{
+		for (Type t = o.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(o);
+		}
+		throw new ArgumentException(name);
+	}
+
+	static T Find<T>(string name) where T : Component { return SceneKit.Find(name).GetComponent<T>(); }
+
+	static float Health() { return Field<UISlider>(INFHealthManager.instance, "sliderMain").sliderValue; }
+
+	[Fact]
+	public void EnteringTheSceneSetsUpPoolsAndStartModulesThenShowsTheMenu()
+	{
+		Runner r = Start("wait:2");
+		Assert.Equal("INFMenu", PanelManager.instance.currentPanel);
+		INFPool rushers = Find<INFPool>("RusherPool");
+		Assert.Single(rushers.mPool);
+		Assert.NotNull(rushers.mPool[0].GetComponent<INFGrabbable>().targetUI);
+		Assert.True(Find<INFPoolObject>("Module_Second").inUse);
+		Assert.True(rushers.mPool[0].inUse);
+		Assert.False(SceneKit.Find("INFGame").activeSelf);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void StartingTheMainGameShowsItsGuiWithFullHealth()
+	{
+		Runner r = Start("wait:1", StartRun, "wait:2");
+		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
+		Assert.True(Health() > 0.99f);
+		Assert.True(SceneKit.Find("INFGame").activeSelf);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void ModulesStreamAheadAndTheOneBehindGoesBack()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:7");
+		INFLevelModule second = Find<INFLevelModule>("Module_Second");
+		INFLevelModule third = second.nextModule;
+		Assert.NotNull(third);
+		Assert.Equal(80f, third.transform.position.z, 2);
+		Assert.Same(second, third.previousModule);
+		Assert.False(Find<INFPoolObject>("Module_Start").inUse);
+		Assert.NotNull(third.nextModule);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void TwoGrenadesLightTheBillboardForScoreAndSpecialPower()
+	{
+		Runner r = Start("wait:1", StartRun, "wait:2", "send:Player.Shoot", "wait:0.2", "send:Player.Shoot", "wait:2");
+		Assert.True(Logged(r, "Score +100 = 100"));
+		Assert.True(SpecialPowerManager.instance.specialPowerFull);
+		Assert.Equal(0.3f, Find<MeshRenderer>("Billboard").materials[0].GetFloat("_echoMix"), 3);
+	}
+
+	[Fact]
+	public void OneHitShortOfRequiredOnlyFlashesTheBillboard()
+	{
+		Runner r = Start("wait:1", StartRun, "wait:2", "send:Player.Shoot", "wait:2");
+		Assert.False(Logged(r, "Score +"));
+		Assert.False(SpecialPowerManager.instance.specialPowerFull);
+		Assert.Equal(1f, Find<MeshRenderer>("Billboard").materials[0].GetFloat("_echoMix"), 3);
+	}
+
+	[Fact]
+	public void APickupOnTheWayScoresACombo()
+	{
+		Runner r = Start("wait:1", StartRun, "wait:4.5");
+		Assert.True(Logged(r, "Combo +1 = 1"));
+	}
+
+	[Fact]
+	public void TheRusherDrainsHealthToGameOverAndTheScoreIsReported()
+	{
+		float reported = -1f;
+		INFScoreManager.AchievementScoreHandler report = s => reported = s;
+		INFScoreManager.onAchievementScore += report;
+		try
+		{
+			Runner r = Start("wait:1", StartRun, "wait:8");
+			Assert.Equal("INFScoreSummary", PanelManager.instance.currentPanel);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal(1f, reported);
+			Assert.Equal(1, PlayerPrefs.GetInt("INFHighScore"));
+		}
+		finally
+		{
+			INFScoreManager.onAchievementScore -= report;
+			Time.timeScale = 1f;
+		}
+	}
+
+	[Fact]
+	public void ARusherGrabbedAndThrownStopsAttackingAndGoesBackToItsPool()
+	{
+		Runner r = Start("wait:1", StartRun, "wait:3.2");
+		INFGrabNGUI target = Find<INFGrabNGUI>("RusherTarget(Clone)");
+		INFPoolObject rusher = target.grabbable.GetComponent<INFPoolObject>();
+		Assert.True(target.IsHighlighted());
+		target.SendMessage("OnPress", true);
+		target.SendMessage("OnDrag", new Vector2(0f, 200f));
+		r.Apply("wait:1");
+		Assert.Equal(INFGrabbable.State.held, target.grabbable.ReturnState());
+		target.SendMessage("OnPress", false);
+		Assert.Equal(INFGrabbable.State.thrown, target.grabbable.ReturnState());
+		r.Apply("wait:3.5");
+		Assert.False(rusher.inUse);
+		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void PauseResumeRestartAndQuitToTheMainMenu()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:3", "send:INFGameManager.PauseGame", "wait:1");
+		Assert.Equal("INFPause", PanelManager.instance.currentPanel);
+		Assert.Equal(0f, Time.timeScale);
+		r.Apply("send:INFGameManager.ResumeGame");
+		r.Apply("wait:1");
+		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
+		Assert.Equal(1f, Time.timeScale);
+		r.Apply("send:INFGameManager.RestartGame");
+		r.Apply("wait:1");
+		Assert.Equal(-5f, SceneKit.Find("Player").transform.position.z, 1);
+		r.Apply("wait:2");
+		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
+		r.Apply("send:INFGameManager.QuitToMainMenu");
+		r.Apply("wait:2");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal("MainMenu", LoadingInfo.levelToLoad);
+	}
+
+	[Fact]
+	public void BuildChildBuildingsStacksRandomFloorsAndCombinesThem()
+	{
+		Runner r = Start("send:INFBuildingFactory.Build");
+		Transform build = SceneKit.Find("Building").transform.Find("currentBuild");
+		Assert.Single(build);
+		Assert.Equal("Combined mesh", build.GetChild(0).name);
+		Assert.Equal(4f + 3 * 3f + 1f, SceneKit.Find("Building").GetComponent<BoxCollider>().size.z, 3);
+		Assert.True(Logged(r, "combined 5 parts"));
+	}
+
+	// The rules the jobs rest on.
+
+	[Fact]
+	public void TheTierManagerMovesOnOnceATierServedItsQuota()
+	{
+		Runner r = Start("wait:1");
+		INFTierManager tiers = Find<INFTierManager>("TierManager");
+		INFModulePool first = Find<INFModulePool>("ModulePool");
+		INFPool second = SceneKit.Obj("SecondTier").AddComponent<INFPool>();
+		second.mPool = new[] { SceneKit.Obj("Late").AddComponent<INFPoolObject>() };
+		typeof(INFTierManager).GetField("tiers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tiers, new INFPool[] { first, second });
+		typeof(INFTierManager).GetField("spawnsInTier", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tiers, new[] { 1, 1 });
+		typeof(INFTierManager).GetField("mSpawnedInTier", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tiers, new int[2]);
+		Assert.Same(first, tiers.Withdraw().pool);
+		Assert.Same(second.mPool[0], tiers.Withdraw());
+		Assert.Null(tiers.Withdraw());
+		Assert.True(Logged(r, "No free Spawnable in SecondTier"));
+	}
+
+	[Fact]
+	public void DrainNeverTakesHealthBelowItsFloorButHitsDoAndKill()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:2.5");
+		INFHealthManager.instance.RemoveHealth(93f);
+		r.Apply("wait:2");
+		Assert.Equal(0.05f, Health(), 3);
+		INFPlayer player = INFGameVariables.instance.player;
+		Assert.True(player.TakeDamage(1f));
+		Assert.Equal(0.04f, Health(), 3);
+		Assert.True(player.TakeDamage(50f));
+		Assert.Equal(0.04f, Health(), 3);
+		r.Apply("wait:1.1");
+		Assert.False(player.TakeDamage(50f));
+		Assert.True(Logged(r, "INF player died"));
+	}
+}
