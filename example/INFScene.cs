@@ -176,7 +176,7 @@ static class INFScene
 
 		INFAddSign sign = SceneKit.Add<INFAddSign>("Billboard", m0.gameObject);
 		sign.transform.localPosition = new Vector3(0f, 2f, 36f);
-		Body(sign.gameObject, new Vector3(6f, 4f, 2f), false, false);
+		Body(sign.gameObject, new Vector3(6f, 4f, 2f), false, false, false);
 		MeshRenderer screen = sign.gameObject.AddComponent<MeshRenderer>();
 		screen.sharedMaterial.SetVector("_echoUV", new Vector4(0f, 0f, 1f, 1f));
 		screen.sharedMaterial.SetFloat("_echoMix", 1f);

@@ -84,6 +84,7 @@ public class INFGrabbable : MonoBehaviour {
 
     public virtual void PickUp() {
         StopAllCoroutines();
+        Debug.Log(name + " grabbed");
         mState = State.pulled;
         if (rigidbody) {
             rigidbody.velocity = Vector3.zero;
@@ -112,6 +113,7 @@ public class INFGrabbable : MonoBehaviour {
     /// </summary>
     public virtual void Drop(Vector3 forward, float power) {
         mState = State.thrown;
+        Debug.Log(name + " thrown");
         if (rigidbody) {
             rigidbody.isKinematic = false;
             rigidbody.velocity = forward.normalized * power;
