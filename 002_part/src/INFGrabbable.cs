@@ -84,6 +84,7 @@ public class INFGrabbable : MonoBehaviour {
 
     public virtual void PickUp() {
         StopAllCoroutines();
+        Debug.Log(name + " grabbed");
         mState = State.pulled;
         if (rigidbody) {
             rigidbody.velocity = Vector3.zero;
@@ -112,6 +113,7 @@ public class INFGrabbable : MonoBehaviour {
     /// </summary>
     public virtual void Drop(Vector3 forward, float power) {
         mState = State.thrown;
+        Debug.Log(name + " thrown");
         if (rigidbody) {
             rigidbody.isKinematic = false;
             rigidbody.velocity = forward.normalized * power;
@@ -134,7 +136,8 @@ public class INFGrabbable : MonoBehaviour {
     }
 
     /// <summary>
-    /// A thrown grabbable kills the enemy it hits. Killing a rusher counts for a thrown obstacle.
+    /// A thrown grabbable kills the enemy it hits. Killing a rusher counts for a thrown obstacle
+    /// (INFObstacle.KilledRusher).
     /// </summary>
     void OnCollisionEnter(Collision collision) {
         if (mState != State.thrown) {
@@ -149,9 +152,8 @@ public class INFGrabbable : MonoBehaviour {
             return;
         }
         enemy.Die();
-        INFObstacle obstacle = this as INFObstacle;
-        if (obstacle && enemy is INFEnemyRusher) {
-            obstacle.KilledRusher();
+        if (enemy is INFEnemyRusher) {
+            SendMessage("KilledRusher", SendMessageOptions.DontRequireReceiver);
         }
     }
 
