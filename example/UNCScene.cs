@@ -145,21 +145,36 @@ static class UNCScene
 		foreach (string n in new[] { "UNCFadeOut", "UNCMenu", "UNCGUI", "UNCCZIntro", "UNCPause", "UNCCZ1GUI", "UNCCZ2GUI", "UNCScoreSummary" })
 			panelList.Add(new PanelManager.PanelInfo { name = n, containers = new[] { Container(n, ui, 0.5f) } });
 		panels.panels = panelList.ToArray();
-		Add<InputManager>(managers);
-		Add<TokenManager>(managers);
-		Add<MusicHandler>(managers);
-		Add<SpecialPowerManager>(managers);
-		Add<TutorialPanelManager>(managers);
-		Add<MissionController>(managers);
-		Add<AchievementManager>(managers);
-		Add<TouchInputHandler>(managers);
+		SceneKit.Add<InputManager>("InputManager");
+		SceneKit.Add<TokenManager>("TokenManager");
+		SceneKit.Add<MusicHandler>("MusicHandler");
+		SceneKit.Add<SpecialPowerManager>("SpecialPowerManager").maxSpecialPower = 3;
+		TutorialPanelManager tutorials = SceneKit.Add<TutorialPanelManager>("TutorialPanelManager", ui);
+		foreach (string id in new[] { "UNCTutorial04", "UNCTutorial05", "UNCTutorial06", "UNCTutorial07" }) SceneKit.Obj(id, tutorials.gameObject);
+		SceneKit.Add<TouchInputHandler>("TouchInput", ui).isGenericEventHandler = true;
+		MissionController missions = SceneKit.Add<MissionController>("MissionController", ui);
+		GameObject missionBranch = SceneKit.Obj("Missions", missions.gameObject);
+		Set(missions, "missionLabels", new[] { SceneKit.Add<UILabel>("Mission1", missionBranch), SceneKit.Add<UILabel>("Mission2", missionBranch) });
+		Set(missions, "missionGUIBranch", missionBranch);
+		Set(missions, "gameCategory", AchievementCategory.UNC);
 		Add<UNCScoreManager>(managers);
 		Add<UNCTimeScaleController>(managers);
 		Add<UNCTemplePistonShared>(managers);
 		Add<UNCGamePlayerStrafeManager>(managers);
 		UNCGamePickUpTrackerManager trackers = Add<UNCGamePickUpTrackerManager>(managers);
-		trackers.coinsInRowTracker = new UNCGamePickUpTracker { achievement = Add<IncrementalAchievement>(SceneKit.Obj("CoinsInRow", managers)) };
-		trackers.czInRowTracker = new UNCGamePickUpTracker { achievement = Add<IncrementalAchievement>(SceneKit.Obj("OrbsInRow", managers)) };
+		List<AchievementInfo> infos = new List<AchievementInfo>();
+		trackers.coinsInRowTracker = new UNCGamePickUpTracker { achievement = Counter(managers, infos, "UNC_COINS_IN_A_ROW", 20) };
+		trackers.czInRowTracker = new UNCGamePickUpTracker { achievement = Counter(managers, infos, "UNC_ORBS_IN_A_ROW", 5) };
+		foreach (string id in new[] { "UNC_PERFECT_BALANCE", "UNC_RECOVER_BALANCE", "UNC_TEMPLE_DEPTH", "UNC_CZ1_NOT_LOW", "UNC_CZ2_ALL_COINS", "UNC_PLAY_BOTH_MINIGAMES", "UNC_VISIT_ALL" }) infos.Add(Info(id));
+		AchievementManager achievementManager = SceneKit.Add<AchievementManager>("AchievementManager");
+		CheckBoolsAchievement visitAll = Add<CheckBoolsAchievement>(managers);
+		visitAll.achievementID = "UNC_VISIT_ALL";
+		visitAll.bools = new[] { "UNC_VISITED_JungleEnter", "UNC_VISITED_TempleEnter", "UNC_VISITED_ClimbEnter", "UNC_VISITED_BalanceBeam" };
+		achievementManager.flurryEvent = Flurry<FlurryEventParams>(achievementManager.gameObject, "Achievement Unlocked");
+		AchievementPopUp popUp = SceneKit.Add<AchievementPopUp>("AchievementPopUp", ui);
+		popUp.titleLabel = SceneKit.Add<UILabel>("AchievementTitle", popUp.gameObject);
+		popUp.messageLabel = SceneKit.Add<UILabel>("AchievementMessage", popUp.gameObject);
+		achievementManager.achievementPopUp = popUp;
 
 		UNCGameAudioManager audio = Add<UNCGameAudioManager>(SceneKit.Obj("Audio", managers));
 		foreach (FieldInfo f in typeof(UNCGameAudioManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -227,7 +242,7 @@ static class UNCScene
 		UNCGameModuleCategory jungle = Add<UNCGameModuleCategory>(SceneKit.Obj("Jungle", game));
 		UNCRunModuleTier jungleTier = Add<UNCRunModuleTier>(SceneKit.Obj("JungleTier0", jungle.gameObject));
 		UNCGameModuleRunEnter jungleEnter = RunPiece<UNCGameModuleRunEnter>("JungleEnter", track, jungle, 20f, runner, runCamera, modules);
-		Set(jungleEnter, "visitAllAchivementTrigger", Add<AchievementBoolTrigger>(jungleEnter.gameObject));
+		Set(jungleEnter, "visitAllAchivementTrigger", Visit(jungleEnter.gameObject, visitAll));
 		UNCGameModuleRun run1 = RunPiece<UNCGameModuleRun>("JungleRun1", track, jungle, 30f, runner, runCamera, modules);
 		UNCGameModuleRunExit jungleExit = RunPiece<UNCGameModuleRunExit>("JungleExit", track, jungle, 20f, runner, runCamera, modules);
 		Set(jungleTier, "modules", new UNCGameModuleBase[] { run1 });
@@ -271,7 +286,7 @@ static class UNCScene
 		Set(templeEnter, "cameraTempleSpline", PathFrom(templeEnter.gameObject, 10f, 20f));
 		Set(templeEnter, "playerControl", templeRunner);
 		Set(templeEnter, "cameraControl", templeCamera);
-		Set(templeEnter, "visitAllAchivementTrigger", Add<AchievementBoolTrigger>(templeEnter.gameObject));
+		Set(templeEnter, "visitAllAchivementTrigger", Visit(templeEnter.gameObject, visitAll));
 		Set(templeEnter, "pickUpControllers", new UNCPickUpController[0]);
 		modules.Add(templeEnter);
 		UNCGameModuleTemple templeRun = Add<UNCGameModuleTemple>(SceneKit.Obj("TempleRun", track));
@@ -287,7 +302,9 @@ static class UNCScene
 		Set(templeExit, "jungleSpline", PathFrom(templeExit.gameObject, 10f, 20f));
 		Set(templeExit, "playerControl", templeRunner);
 		Set(templeExit, "cameraControl", templeCamera);
-		Set(templeExit, "achievement", Add<ProgressAchievement>(templeExit.gameObject));
+		ProgressAchievement templeDepth = Add<ProgressAchievement>(templeExit.gameObject);
+		templeDepth.achievementID = "UNC_TEMPLE_DEPTH";
+		Set(templeExit, "achievement", templeDepth);
 		Set(templeExit, "achivementOnTier", 3);
 		modules.Add(templeExit);
 		Set(templeTier, "modules", new UNCGameModuleBase[] { templeRun });
@@ -313,7 +330,7 @@ static class UNCScene
 		Set(climbEnter, "spline", Path(climbEnter.gameObject, 10f));
 		Set(climbEnter, "jumpSpline", PathFrom(climbEnter.gameObject, 10f, 12f));
 		Set(climbEnter, "nextPosition", At("NextPosition", climbEnter.gameObject, 0f, 0f, 12f).transform);
-		Set(climbEnter, "visitAllAchivementTrigger", Add<AchievementBoolTrigger>(climbEnter.gameObject));
+		Set(climbEnter, "visitAllAchivementTrigger", Visit(climbEnter.gameObject, visitAll));
 		modules.Add(climbEnter);
 		UNCGameModuleClimb climbWall = Add<UNCGameModuleClimb>(SceneKit.Obj("ClimbWall", track));
 		climbWall.category = climbCategory;
@@ -353,8 +370,8 @@ static class UNCScene
 		Set(balancer, "cameraTarget", SceneKit.Obj("BalanceCameraTarget", anchors).transform);
 		Set(balancer, "cameraTiltMax", new Vector3(0f, 0f, 10f));
 		Set(balancer, "instaKillTilt", 1.5f);
-		Set(balancer, "perfectBalanceAchievement", "UNC PERFECT BALANCE");
-		Set(balancer, "recoverBalanceAchievement", "UNC RECOVER BALANCE");
+		Set(balancer, "perfectBalanceAchievement", "UNC_PERFECT_BALANCE");
+		Set(balancer, "recoverBalanceAchievement", "UNC_RECOVER_BALANCE");
 		balancer.runSpeedInOut = 10f;
 		UNCCameraControllerBalance balanceCamera = CameraControl<UNCCameraControllerBalance>("BalanceCamera", game, camera, cameraShared);
 		UNCBalanceCategory balanceCategory = Add<UNCBalanceCategory>(SceneKit.Obj("Balance", game));
@@ -370,7 +387,7 @@ static class UNCScene
 		beam.category = balanceCategory;
 		Set(beam, "playerControl", balancer);
 		Set(beam, "cameraControl", balanceCamera);
-		Set(beam, "visitAllAchivementTrigger", Add<AchievementBoolTrigger>(beam.gameObject));
+		Set(beam, "visitAllAchivementTrigger", Visit(beam.gameObject, visitAll));
 		Set(beam, "RiverSoundPosition", SceneKit.Obj("RiverSoundPosition", beam.gameObject).transform);
 		Set(beam, "enterSpline", Path(beam.gameObject, 10f));
 		Set(beam, "balanceSpline", PathFrom(beam.gameObject, 10f, 30f));
@@ -380,6 +397,14 @@ static class UNCScene
 		Set(balanceTier, "modules", new UNCGameModuleBase[] { beam });
 		Set(balanceCategory, "tiers", new UNCGameModuleTier[] { balanceTier });
 		Set(balanceCategory, "exitModule", beam);
+
+		DeathInformationContainer deathInfo = Add<DeathInformationContainer>(SceneKit.Obj("DeathInformation", game));
+		Set(deathInfo, "moduleController", controller);
+		Set(deathInfo, "jungle", jungle);
+		Set(deathInfo, "temple", temple);
+		Set(deathInfo, "climb", climbCategory);
+		Set(deathInfo, "balance", balanceCategory);
+		Set(deathInfo, "deathInfoFlurryEvent", Flurry<FlurryEventParams>(deathInfo.gameObject, "UNC Death"));
 
 		Set(jungleExit, "possibleSuccessors", new UNCGameModuleBase[] { templeEnter, climbEnter, beam });
 		Set(czExit, "possibleSuccessors", new UNCGameModuleBase[] { templeEnter, climbEnter, beam });
@@ -391,17 +416,16 @@ static class UNCScene
 		Set(controller, "player", drake.transform);
 		UNCResetTransform resetDrake = Add<UNCResetTransform>(drake);
 		Set(controller, "cameraTargetsShared", cameraShared);
-		Set(controller, "deathFlurryEvent", Add<FlurryEventParams>(SceneKit.Obj("DeathFlurryEvent", track)));
+		Set(controller, "deathFlurryEvent", Flurry<FlurryEventParams>(track, "UNC Death Module"));
 
-		DeathInformationContainer deathInfo = Add<DeathInformationContainer>(SceneKit.Obj("DeathInformation", game));
 
 
 		// The main run.
 		Set(uncGame, "renderSettings", new RenderValues());
 		Set(uncGame, "gameCamera", gameCamera);
 		Set(uncGame, "countdownTransitionAnimations", new Animation[0]);
-		Set(uncGame, "onGameStartFlurryEvents", new FlurryEventBase[] { Add<FlurryEventBase>(SceneKit.Obj("GameStartFlurryEvent", game)) });
-		Set(uncGame, "onGameEndFlurryEvents", new FlurryEventBase[] { Add<FlurryEventBase>(SceneKit.Obj("GameEndFlurryEvent", game)) });
+		Set(uncGame, "onGameStartFlurryEvents", new FlurryEventBase[] { Flurry<FlurryEventBase>(game, "UNC Game Start") });
+		Set(uncGame, "onGameEndFlurryEvents", new FlurryEventBase[] { Flurry<FlurryEventBase>(game, "UNC Game End") });
 
 		// The minigames.
 		GameBase cz1 = Add<UNCCZ1>(SceneKit.Obj("UNCCZ1"));
@@ -429,7 +453,7 @@ static class UNCScene
 		Set(gm, "microphoneSetCZ2", SceneKit.Obj("MicrophoneCZ2", level).transform);
 		Set(gm, "escapeSound", audio.mercSighting);
 		Set(gm, "loadingTweener", SceneKit.Add<UISprite>("Loading", ui).gameObject.AddComponent<TweenAlpha>());
-		Set(gm, "respawnFlurryEvent", Add<FlurryEventBase>(SceneKit.Obj("RespawnFlurryEvent", level)));
+		Set(gm, "respawnFlurryEvent", Flurry<FlurryEventBase>(level, "UNC Respawn"));
 		Set(gm, "extraLifePowerPanel", Container("ExtraLifePowerPanel", ui, 0.5f));
 		Set(gm, "extraLifePowerPanelDuration", 1f);
 		Set(gm, "characterSprite", SceneKit.Add<UISprite>("CharacterSprite", ui));
@@ -440,6 +464,38 @@ static class UNCScene
 		Set(gm, "bubbleContractName", "BubbleContract");
 		Set(gm, "bubbleIdleTime", 1f);
 		Set(gm, "hideMissionOnStartDelay", 2f);
+
+		achievementManager.achievements = infos.ToArray();
+	}
+
+	/// <summary>The piece's visit, one of the bools of the visit-every-area achievement.</summary>
+	static AchievementBoolTrigger Visit(GameObject piece, CheckBoolsAchievement visitAll)
+	{
+		AchievementBoolTrigger t = Add<AchievementBoolTrigger>(piece);
+		Set(t, "achievement", visitAll);
+		Set(t, "boolToSet", "UNC_VISITED_" + piece.name);
+		return t;
+	}
+
+	static T Flurry<T>(GameObject parent, string eventName) where T : FlurryEventBase
+	{
+		T f = SceneKit.Add<T>(eventName, parent);
+		f.eventName = eventName;
+		return f;
+	}
+
+	static AchievementInfo Info(string id)
+	{
+		return new AchievementInfo { achievementID = id, titleID = id + " TITLE", messageID = id + " MESSAGE", category = AchievementCategory.UNC };
+	}
+
+	static IncrementalAchievement Counter(GameObject go, List<AchievementInfo> infos, string id, int countToUnlock)
+	{
+		IncrementalAchievement a = go.AddComponent<IncrementalAchievement>();
+		a.achievementID = id;
+		a.countToUnlock = countToUnlock;
+		infos.Add(Info(id));
+		return a;
 	}
 
 	/// <summary>A panel part: a widget that fades in over length seconds.</summary>
