@@ -146,7 +146,9 @@ static class UNCScene
 			panelList.Add(new PanelManager.PanelInfo { name = n, containers = new[] { Container(n, ui, 0.5f) } });
 		panels.panels = panelList.ToArray();
 		SceneKit.Add<InputManager>("InputManager");
-		SceneKit.Add<TokenManager>("TokenManager");
+		TokenManager tokens = SceneKit.Add<TokenManager>("TokenManager");
+		tokens.extraLifeButton = Boost("ExtraLifeButton", ui);
+		tokens.superOrbsButton = Boost("SuperOrbsButton", ui);
 		SceneKit.Add<MusicHandler>("MusicHandler");
 		SceneKit.Add<SpecialPowerManager>("SpecialPowerManager").maxSpecialPower = 3;
 		TutorialPanelManager tutorials = SceneKit.Add<TutorialPanelManager>("TutorialPanelManager", ui);
@@ -157,7 +159,7 @@ static class UNCScene
 		Set(missions, "missionLabels", new[] { SceneKit.Add<UILabel>("Mission1", missionBranch), SceneKit.Add<UILabel>("Mission2", missionBranch) });
 		Set(missions, "missionGUIBranch", missionBranch);
 		Set(missions, "gameCategory", AchievementCategory.UNC);
-		Add<UNCScoreManager>(managers);
+		SceneKit.Add<UNCScoreManager>("UNCScoreManager");
 		Add<UNCTimeScaleController>(managers);
 		Add<UNCTemplePistonShared>(managers);
 		Add<UNCGamePlayerStrafeManager>(managers);
@@ -213,13 +215,17 @@ static class UNCScene
 		prefabs.SetActive(false);
 		GameObject pools = SceneKit.Obj("Pools");
 		Add<UNCPoolManager>(pools);
-		Set(Add<UNCCoinPool>(pools), "coinPoolPartPrefab", Part<UNCCoinPoolPart>("Coin", prefabs));
+		UNCCoinPool coinPool = Add<UNCCoinPool>(pools);
+		Set(coinPool, "coinPoolPartPrefab", Part<UNCCoinPoolPart>("Coin", prefabs));
+		Set(coinPool, "prepopulatedPoolNumber", 60);
 		Set(Add<UNCStatuePool>(pools), "statuePoolPartPrefab", Part<UNCStatuePoolPart>("Statue", prefabs));
 		UNCCZOrbPoolPart orb = Part<UNCCZOrbPoolPart>("Orb", prefabs);
 		orb.mySuperParticleSystem = Add<ParticleSystem>(SceneKit.Obj("SuperParticles", orb.gameObject));
 		orb.superVisual = Add<MeshRenderer>(SceneKit.Obj("SuperVisual", orb.gameObject));
 		orb.superHalo = SceneKit.Obj("SuperHalo", orb.gameObject);
-		Set(Add<UNCCZOrbPool>(pools), "orbPoolPartPrefab", orb);
+		UNCCZOrbPool orbPool = Add<UNCCZOrbPool>(pools);
+		Set(orbPool, "orbPoolPartPrefab", orb);
+		Set(orbPool, "prepopulatedPoolNumber", 20);
 		UNCRunObstacleChooserPool chooserPool = Add<UNCRunObstacleChooserPool>(pools);
 		Set(chooserPool, "player", runner);
 		Set(chooserPool, "runObstacleChooserPrefab", Chooser(prefabs));
@@ -427,9 +433,12 @@ static class UNCScene
 		Set(uncGame, "onGameStartFlurryEvents", new FlurryEventBase[] { Flurry<FlurryEventBase>(game, "UNC Game Start") });
 		Set(uncGame, "onGameEndFlurryEvents", new FlurryEventBase[] { Flurry<FlurryEventBase>(game, "UNC Game End") });
 
-		// The minigames.
-		GameBase cz1 = Add<UNCCZ1>(SceneKit.Obj("UNCCZ1"));
-		GameBase cz2 = Add<UNCCZ2>(SceneKit.Obj("UNCCZ2"));
+		// The minigames, each far from the track and from the other.
+		CheckBoolsAchievement playedBoth = Add<CheckBoolsAchievement>(managers);
+		playedBoth.achievementID = "UNC_PLAY_BOTH_MINIGAMES";
+		playedBoth.bools = new[] { "UNCCZ1_Played", "UNCCZ2_Played" };
+		UNCCZ1 cz1 = BuildCZ1(ui, playedBoth);
+		UNCCZ2 cz2 = BuildCZ2(playedBoth, Counter(managers, infos, "UNC_CZ2_BOUNCES", 5));
 
 		// The level flow.
 		GameObject level = SceneKit.Obj("UNCGameManager");
@@ -509,6 +518,193 @@ static class UNCScene
 		return container;
 	}
 
+	/// <summary>Every Transform or GameObject field still empty gets a child object of its own name.</summary>
+	static T Fill<T>(T c) where T : Component
+	{
+		for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (f.GetValue(c) == null)
+				{
+					if (f.FieldType == typeof(Transform)) f.SetValue(c, SceneKit.Obj(f.Name, c.gameObject).transform);
+					else if (f.FieldType == typeof(GameObject)) f.SetValue(c, SceneKit.Obj(f.Name, c.gameObject));
+				}
+		return c;
+	}
+
+	/// <summary>An Animation holding a blank clip for each name, set into the clip-name fields too.</summary>
+	static Animation Clips(GameObject go, Component owner, float length, params string[] nameFields)
+	{
+		List<AnimationClip> clips = new List<AnimationClip>();
+		foreach (string field in nameFields)
+		{
+			string clipName = char.ToUpper(field[0]) + field.Substring(1).Replace("Name", "");
+			Set(owner, field, clipName);
+			clips.Add(SceneKit.Clip(clipName, length, clipName.Contains("Idle") || clipName.Contains("Hover") ? WrapMode.Loop : WrapMode.Once));
+		}
+		return SceneKit.Anim(go, clips.ToArray());
+	}
+
+	static UNCPickUpCoin MinigameCoin(string name, GameObject parent)
+	{
+		GameObject go = SceneKit.Obj(name, parent);
+		UNCPickUpCoin coin = Add<UNCPickUpCoin>(go);
+		Set(coin, "minigame", true);
+		Set(coin, "skipAchievementTracking", true);
+		Box(go, Vector3.one * 1.5f, true);
+		return coin;
+	}
+
+	static UNCGamePickUpTrackerPart TrackerPart(GameObject parent, string achievement, int pickups)
+	{
+		UNCGamePickUpTrackerPart part = Add<UNCGamePickUpTrackerPart>(SceneKit.Obj("Tracker", parent));
+		Set(part, "achievement", achievement);
+		part.pickupsInPart = pickups;
+		return part;
+	}
+
+	/// <summary>CZ1: the flight between two planes, 100 units in 10 s; a swipe flips gravity.</summary>
+	static UNCCZ1 BuildCZ1(GameObject ui, CheckBoolsAchievement playedBoth)
+	{
+		GameObject root = SceneKit.Obj("UNCCZ1");
+		root.transform.position = new Vector3(1000f, 0f, 0f);
+		UNCCZ1 cz1 = Add<UNCCZ1>(root);
+		Set(cz1, "renderSettings", new RenderValues());
+		Set(cz1, "introDelay", 0.5f);
+		cz1.hasPlayedAchievements = new[] { playedBoth };
+		cz1.onGameStartFlurryEvents = new FlurryEventBase[] { Flurry<FlurryEventBase>(root, "UNC CZ1 Start") };
+		cz1.onGameEndFlurryEvents = new FlurryEventBase[] { Flurry<FlurryEventBase>(root, "UNC CZ1 End") };
+
+		UNCCZ1LogicManager lm = Add<UNCCZ1LogicManager>(SceneKit.Obj("CZ1Logic", root));
+		Set(cz1, "miniGameLogic", lm);
+		Set(lm, "katAnimation", Clips(SceneKit.Obj("Kat", lm.gameObject), lm, 1f, "katAirIdleName", "katStandIdleName", "katLandName", "katIntroName"));
+		Set(lm, "drakeAnimation", Clips(SceneKit.Obj("CZ1Drake", lm.gameObject), lm, 1f, "drakeAirIdleName", "drakeStandIdleName", "drakeLandName", "drakeOutroFromTopName", "drakeOutroFromBottomName"));
+		Set(lm, "planeDownAnimation", Clips(SceneKit.Obj("planeDown", lm.gameObject), lm, 0.5f, "planeLandDownName", "planeLandUpName", "planeIdleName"));
+		Set(lm, "planeUpAnimation", SceneKit.Anim(SceneKit.Obj("planeUp", lm.gameObject), SceneKit.Clip("PlaneLandDown", 0.5f), SceneKit.Clip("PlaneLandUp", 0.5f), SceneKit.Clip("PlaneIdle", 0.5f, WrapMode.Loop)));
+		Set(lm, "planeDown", lm.transform.Find("planeDown"));
+		Set(lm, "planeUp", lm.transform.Find("planeUp"));
+		Set(lm, "spline", Path(lm.gameObject, 100f));
+		Set(lm, "miniGameTime", 10f);
+		Set(lm, "maxOffset", new Vector3(0f, 10f, 0f));
+		Set(lm, "gravityStrength", 20f);
+		Set(lm, "numberOfPickUpSections", 2);
+		Set(lm, "pickupsSkipTimeBeginning", 1f);
+		Set(lm, "pickupsSkipTimeEnd", 1f);
+		Set(lm, "sectionChanceToFlipGravity", 0.5f);
+		Set(lm, "flipAfterProgressionOfSection", 0.5f);
+		Set(lm, "introTime", 2f);
+		Set(lm, "drakeIntroTime", 1f);
+		Set(lm, "drakeIntroOffset", 0.5f);
+		Set(lm, "introCameraTime", 1f);
+		Set(lm, "outroTime", 1f);
+		Set(lm, "drakeOutroJumpDelay", 0.5f);
+		Set(lm, "tutorialID", "UNCTutorial06");
+		Set(lm, "fadeFastPanel", Container("CZ1FadeFast", ui, 0.25f));
+
+		UNCCZ1PlayerControl player = Add<UNCCZ1PlayerControl>(SceneKit.Obj("CZ1Player", lm.gameObject));
+		GameObject body = SceneKit.Obj("playerCollider", player.gameObject);
+		Box(body, new Vector3(2f, 2f, 2f), false);
+		Rigidbody rb = Add<Rigidbody>(body);
+		rb.isKinematic = true;
+		rb.useGravity = false;
+		Set(player, "playerCollider", body.transform);
+		Set(player, "turnSpeed", 4f);
+		Set(lm, "playerControl", Fill(player));
+		Set(lm, "cameraControl", Fill(Add<UNCCZ1CameraControl>(SceneKit.Obj("CZ1Camera", lm.gameObject))));
+		Set(lm, "trackerNotLow", TrackerPart(lm.gameObject, "UNC_CZ1_NOT_LOW", 0));
+
+		List<UNCCZ1CoinChunk> chunks = new List<UNCCZ1CoinChunk>();
+		List<UNCPickUpCoin> coins = new List<UNCPickUpCoin>();
+		for (int i = 0; i < 8; i++)
+		{
+			UNCCZ1CoinChunk chunk = Add<UNCCZ1CoinChunk>(SceneKit.Obj("CoinChunk" + i.ToString("_00"), lm.gameObject));
+			chunk.upCoin = MinigameCoin("UpCoin", chunk.gameObject);
+			chunk.downCoin = MinigameCoin("DownCoin", chunk.gameObject);
+			chunks.Add(chunk);
+			coins.Add(chunk.upCoin);
+			coins.Add(chunk.downCoin);
+		}
+		Set(lm, "pickupChunks", chunks.ToArray());
+		Set(lm, "pickUps", coins.ToArray());
+		Fill(lm);
+		return cz1;
+	}
+
+	/// <summary>CZ2: Clank bounces from pad to pad, steered by tilt; a fall beside the pads ends it.</summary>
+	static UNCCZ2 BuildCZ2(CheckBoolsAchievement playedBoth, IncrementalAchievement bounces)
+	{
+		GameObject root = SceneKit.Obj("UNCCZ2");
+		root.transform.position = new Vector3(2000f, 0f, 0f);
+		UNCCZ2 cz2 = Add<UNCCZ2>(root);
+		Set(cz2, "renderSettings", new RenderValues());
+		Set(cz2, "introDelay", 0.5f);
+		cz2.hasPlayedAchievements = new[] { playedBoth };
+		cz2.onGameStartFlurryEvents = new FlurryEventBase[] { Flurry<FlurryEventBase>(root, "UNC CZ2 Start") };
+		cz2.onGameEndFlurryEvents = new FlurryEventBase[] { Flurry<FlurryEventBase>(root, "UNC CZ2 End") };
+
+		UNCCZ2LogicManager lm = Add<UNCCZ2LogicManager>(SceneKit.Obj("CZ2Logic", root));
+		Set(cz2, "miniGameLogic", lm);
+		Set(lm, "fadeOutTime", 1f);
+		Set(lm, "intro1CutEarly", 0.2f);
+		Set(lm, "clankIntroAnimation", Clips(SceneKit.Obj("ClankIntro", lm.gameObject), lm, 1.5f, "clankIntroName"));
+		Set(lm, "tutorialID", "UNCTutorial07");
+		Set(lm, "bounceAchievement", bounces);
+
+		UNCCZ2PlayerController player = Add<UNCCZ2PlayerController>(SceneKit.Obj("Clank", lm.gameObject));
+		Set(player, "maxHeight", 20f);
+		Set(player, "gravityStrength", 20f);
+		Set(player, "maxJumpVelocity", 30f);
+		Set(player, "maxFallVelocity", -30f);
+		Set(player, "floatTime", 0.5f);
+		Box(player.gameObject, new Vector3(1f, 2f, 1f), false);
+		Rigidbody rb = Add<Rigidbody>(player.gameObject);
+		rb.isKinematic = true;
+		rb.useGravity = false;
+		Animation clank = Clips(SceneKit.Obj("ClankArt", player.gameObject), player, 0.5f, "bounceName", "hoverName", "fallName", "riseName");
+		Set(player, "drakeClankAnimation", clank);
+		Set(player, "artRoot", clank.transform);
+		Set(lm, "drakeClankAnimation", clank);
+		Set(lm, "introName", "Intro");
+		Set(lm, "fallName", "Fall");
+		Set(lm, "playerController", player);
+
+		UNCCZ2CameraController camera = Add<UNCCZ2CameraController>(SceneKit.Obj("CZ2Camera", lm.gameObject));
+		Set(camera, "targetTransform", player.transform);
+		Set(camera, "startHeight", 25f);
+		Set(camera, "minHeight", 5f);
+		Set(camera, "maxHeight", 20f);
+		Set(lm, "cameraController", Fill(camera));
+
+		List<UNCCZ2Platform> platforms = new List<UNCCZ2Platform>();
+		foreach (float x in new[] { 0f, 4f, 8f })
+		{
+			UNCCZ2Platform pad = Add<UNCCZ2Platform>(At("Platform" + x, lm.gameObject, x, 0f, 0f));
+			pad.radius0 = 1f; pad.radius1 = 1.25f; pad.radius2 = 1.5f; pad.radius3 = 1.75f; pad.radius4 = 2f;
+			Set(pad, "moveTime", 1f);
+			Set(pad, "pad0Animation", Clips(SceneKit.Obj("Pad0", pad.gameObject), pad, 0.5f, "bounce0Name", "idle0Name", "death0Name"));
+			for (int i = 1; i < 5; i++)
+				Set(pad, "pad" + i + "Animation", Clips(SceneKit.Obj("Pad" + i, pad.gameObject), pad, 0.5f, "idle" + i + "Name", "death" + i + "Name"));
+			platforms.Add(pad);
+		}
+		Set(lm, "platforms", platforms.ToArray());
+		UNCPickUpCoin[] coins = { MinigameCoin("Coin_00", At("CoinSpot_00", lm.gameObject, 0f, 5f, 0f)), MinigameCoin("Coin_01", At("CoinSpot_01", lm.gameObject, 4f, 5f, 0f)) };
+		Set(lm, "coins", coins);
+		Set(lm, "tracker", TrackerPart(lm.gameObject, "UNC_CZ2_ALL_COINS", coins.Length));
+		Fill(lm);
+		return cz2;
+	}
+
+	/// <summary>A boost button of the menu: a checkbox that books a token.</summary>
+	static BoostButtonController Boost(string name, GameObject ui)
+	{
+		BoostButtonController boost = SceneKit.Add<BoostButtonController>(name, ui);
+		boost.checkbox = boost.gameObject.AddComponent<UICheckbox>();
+		boost.checkbox.startsChecked = false;
+		boost.colorControlledWidgets = new GameObject[0];
+		boost.alphaToggleTrueWidgets = new GameObject[0];
+		boost.alphaToggleFalseWidgets = new GameObject[0];
+		return boost;
+	}
+
 	/// <summary>A sound effect with one blank sound.</summary>
 	static BaseSFX Sfx(string name, GameObject parent)
 	{
@@ -560,7 +756,7 @@ static class UNCScene
 		return set;
 	}
 
-	/// <summary>A row of coins (or orbs) along a path, and the orb that may take one coin's place.</summary>
+	/// <summary>A row of coins (or orbs) along a path, and the orb that may take one coin's place; each box spans the three lanes.</summary>
 	static UNCPickUpController PickUps(string name, GameObject parent, float length, int count, bool orbs)
 	{
 		GameObject go = At(name, parent, 0f, 0f, 2f);
@@ -571,12 +767,12 @@ static class UNCScene
 		{
 			GameObject p = SceneKit.Obj(name + "_Pickup" + i.ToString("_00"), go);
 			pickUps[i] = orbs ? (UNCPickUp)Add<UNCPickUpCZ>(p) : Add<UNCPickUpCoin>(p);
-			Box(p, Vector3.one, true);
+			Box(p, new Vector3(6f, 1f, 1f), true);
 		}
 		Set(c, "scorePickUps", pickUps);
 		GameObject czOrb = SceneKit.Obj(name + "_Orb", go);
 		Set(c, "czOrb", Add<UNCPickUpCZ>(czOrb));
-		Box(czOrb, Vector3.one, true);
+		Box(czOrb, new Vector3(6f, 1f, 1f), true);
 		Set(c, "czOrbChance", orbs ? 0f : 0.3f);
 		Set(c, "onlyCZ", orbs);
 		Set(c, "CZOnlyAfterTutorial", true);

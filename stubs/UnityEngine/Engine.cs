@@ -342,6 +342,7 @@ namespace UnityEngine
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				c.done = true;
+				c.finished = true;
 				return c;
 			}
 			coroutines.Add(c);
@@ -395,6 +396,9 @@ namespace UnityEngine
 		internal readonly string methodName;
 		readonly IEnumerator routine;
 		internal bool done;
+		/// <summary>Ran to its end; one stopped before it (StopCoroutine, its object deactivated)
+		/// never resumes a coroutine that yielded it, as in the engine.</summary>
+		internal bool finished;
 		object waitingFor;
 		int resumeFrame;
 		float resumeTime;
@@ -413,7 +417,7 @@ namespace UnityEngine
 			if (waitingFor is WaitForEndOfFrame) return phase == Wait.EndOfFrame;
 			if (phase != Wait.Frame || Time.frameCount < resumeFrame) return false;
 			if (waitingFor is WaitForSeconds) return Time.time >= resumeTime - 1e-5f;
-			if (waitingFor is Coroutine) return ((Coroutine)waitingFor).done;
+			if (waitingFor is Coroutine) return ((Coroutine)waitingFor).finished;
 			if (waitingFor is WWW) return ((WWW)waitingFor).isDone;
 			if (waitingFor is AsyncOperation) return ((AsyncOperation)waitingFor).isDone;
 			return true;
@@ -429,7 +433,7 @@ namespace UnityEngine
 				Engine.log(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 				more = false;
 			}
-			if (!more) { if (!done) Stop(); return; }
+			if (!more) { finished = true; if (!done) Stop(); return; }
 			waitingFor = routine.Current;
 			resumeFrame = Time.frameCount + 1;
 			if (waitingFor is WaitForSeconds) resumeTime = Time.time + ((WaitForSeconds)waitingFor).seconds;
