@@ -310,6 +310,9 @@ public class GRGameManager : MonoBehaviour {
             yield return subGames[0].AbortGame(this, -1);
         }
         currentGame = -1;
+        // A minigame cut short by a restart or quit never reaches ReturnFromMinigameRoutine.
+        playingMinigame = false;
+        SpecialPowerManager.instance.UnBlockSpecialPower();
     }
 
     /// <summary>
