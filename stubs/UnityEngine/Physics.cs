@@ -202,16 +202,20 @@ namespace UnityEngine
 		{
 			foreach (Object o in Engine.FindAll(typeof(Rigidbody), false)) ((Rigidbody)o).Integrate(Time.fixedDeltaTime);
 			List<Collider> all = All();
+			// Each collider's box and whether a body moves it, worked out once for the step.
+			Bounds[] bounds = all.ConvertAll(c => c.bounds).ToArray();
+			bool[] moving = all.ConvertAll(c => c.Moving).ToArray();
 			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
-			foreach (Collider trigger in all)
+			for (int i = 0; i < all.Count; i++)
 			{
+				Collider trigger = all[i];
 				if (!trigger.isTrigger) continue;
-				Bounds b = trigger.bounds;
-				foreach (Collider other in all)
+				for (int j = 0; j < all.Count; j++)
 				{
-					if (other == trigger || other.gameObject == trigger.gameObject || !(other.Moving || trigger.Moving)) continue;
+					Collider other = all[j];
+					if (!(moving[i] || moving[j]) || other == trigger || other.gameObject == trigger.gameObject) continue;
 					if (other.isTrigger && now.Contains(new KeyValuePair<Collider, Collider>(other, trigger))) continue;
-					if (b.Intersects(other.bounds)) now.Add(new KeyValuePair<Collider, Collider>(trigger, other));
+					if (bounds[i].Intersects(bounds[j])) now.Add(new KeyValuePair<Collider, Collider>(trigger, other));
 				}
 			}
 			foreach (KeyValuePair<Collider, Collider> p in now) Report(p, touching.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
