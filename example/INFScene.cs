@@ -13,7 +13,11 @@ static class INFScene
 	{
 		// Services.
 		SceneKit.Add<MusicHandler>("MusicHandler");
-		SceneKit.Add<AudioManager>("AudioManager").audioParent3d = SceneKit.Obj("Audio3D").transform;
+		AudioManager audio = SceneKit.Add<AudioManager>("AudioManager");
+		audio.audioParent3d = SceneKit.Obj("Audio3D").transform;
+		RandomSFX stickerSound = SceneKit.Add<RandomSFX>("Sticker", audio.gameObject);
+		stickerSound.sfxAudioSources = new[] { stickerSound.gameObject.AddComponent<AudioSource>() };
+		stickerSound.sfxAudioSources[0].clip = SceneKit.Sound("Sticker", 0.5f);
 		SceneKit.Add<SpecialPowerManager>("SpecialPowerManager");
 		SceneKit.Add<InputManager>("InputManager");
 		INFScoreManager score = SceneKit.Add<INFScoreManager>("INFScoreManager");
@@ -137,11 +141,14 @@ static class INFScene
 		Body(rusher, new Vector3(1f, 2f, 1f), false, true).center = new Vector3(0f, 1f, 0f);
 		INFEnemyRusher infRusher = rusher.AddComponent<INFEnemyRusher>();
 		Set(infRusher, "visual", SceneKit.Add<MeshRenderer>("RusherVisual", rusher));
-		Set(infRusher, "damage", 40f);
+		Set(infRusher, "damage", 30f);
 		infRusher.moves = true;
 		infRusher.jumpRange = 20f;
 		infRusher.speed = 3f;
 		Grabbable(rusher, infRusher, "RusherTarget", prefabs, springTarget, springRest);
+		rusher.layer = Stickable;
+		Set(rusher.AddComponent<INFCZ2StickerHit>(), "poolName", "StickerPool");
+		Set(rusher.GetComponent<INFCZ2StickerHit>(), "thisMoves", true);
 		Pool(poolManager, "RusherPool", rusher, 1);
 
 		GameObject pickup = SceneKit.Obj("Pickup", prefabs);
@@ -189,6 +196,68 @@ static class INFScene
 		Set(sign, "score", 100f);
 		Set(sign, "special", 10);
 
+		SceneKit.Add<AchievementManager>("AchievementManager").achievements = new[] { new AchievementInfo { achievementID = "INFPlayedBoth" } };
+
+		// Bonus game 1: a board on the plane 10 in front of its camera, catching pickups that fall from
+		// the lower half of an ellipse; missed ones fall into the remover below.
+		GameObject cz1Rig = cz1.gameObject;
+		Camera cz1Camera = SceneKit.Add<Camera>("CZ1Camera", cz1Rig);
+		cz1Camera.transform.position = new Vector3(0f, -100f, -10f);
+		GameObject board = SceneKit.Obj("HoverBoard", cz1Rig);
+		board.transform.position = new Vector3(0f, -103f, 0f);
+		Body(board, new Vector3(3f, 1f, 1f), true, true);
+		board.AddComponent<INFCZ1PlayerPickUpTrigger>();
+		INFCZ1HoverBoardControl control = board.AddComponent<INFCZ1HoverBoardControl>();
+		Set(control, "miniGameCamera", cz1Camera);
+		Set(control, "screenDepth", 10f);
+		Set(control, "speed", 5f);
+		Set(board.AddComponent<INFCZ1LocalFreeze>(), "FreezeLocalPositionZ", true);
+		INFCZ1PlayerReset reset = board.AddComponent<INFCZ1PlayerReset>();
+		Set(reset, "cole", SceneKit.Obj("Cole", board).transform);
+		Set(reset, "JackAndDaxter", SceneKit.Obj("JackAndDaxter", board).transform);
+		GameObject remover = SceneKit.Obj("PickupRemover", cz1Rig);
+		remover.transform.position = new Vector3(0f, -108f, 0f);
+		Body(remover, new Vector3(40f, 1f, 10f), true, false, false);
+		remover.AddComponent<INFCZ1RemovePickUpTrigger>();
+
+		GameObject czPickup = SceneKit.Obj("CZPickup", prefabs);
+		czPickup.AddComponent<INFCZPoolPickUp>();
+		Set(czPickup.AddComponent<INFCZPickup>(), "cameraName", "CZ1Camera");
+		Rigidbody falling = Body(czPickup, Vector3.one * 0.5f, false, false).attachedRigidbody;
+		falling.useGravity = true;
+		falling.drag = 2f;
+		INFPool czPickups = Pool(poolManager, "CZPickupPool", czPickup, 8);
+		INFCZPickUpSpawner spawner = SceneKit.Add<INFCZPickUpSpawner>("PickupSpawner", cz1Rig);
+		spawner.transform.position = new Vector3(0f, -100f, 0f);
+		Set(spawner, "pickupPool", czPickups);
+		Set(spawner, "spawnPoint", SceneKit.Obj("SpawnPoint", spawner.gameObject).transform);
+		Set(spawner, "spawnTarget", SceneKit.Obj("SpawnTarget", spawner.gameObject).transform);
+		Set(spawner, "spacing", 0.5f);
+		Set(spawner, "circleSizeX", 3f);
+		Set(spawner, "circleSizeY", 2f);
+		Set(spawner, "changeOffsetTime", 2f);
+		INFLineRendererTargets line = SceneKit.Add<INFLineRendererTargets>("BoardLine", cz1Rig);
+		Set(line, "lineRenderer", line.gameObject.AddComponent<LineRenderer>());
+		Set(line, "start", board.transform);
+		Set(line, "end", SceneKit.Find("SpawnPoint").transform);
+		Set(cz1, "hasPlayedAchievements", new[] { PlayedBoth(cz1Rig) });
+
+		// Bonus game 2: clicks throw stickers from the world camera at what is on the stickable layer.
+		GameObject sticker = SceneKit.Obj("Sticker", prefabs);
+		sticker.AddComponent<INFPoolObject>();
+		INFCZ2Sticker infSticker = sticker.AddComponent<INFCZ2Sticker>();
+		Set(infSticker, "removeDistance", 30f);
+		Set(infSticker, "randomRotation", 20f);
+		INFPool stickers = Pool(poolManager, "StickerPool", sticker, 4);
+		INFCZ2SackBoyMiniGame sackBoy = SceneKit.Add<INFCZ2SackBoyMiniGame>("SackBoyMiniGame", cz2.gameObject);
+		Set(sackBoy, "useCamera", world);
+		Set(sackBoy, "stickerHitLayers", (LayerMask)(1 << Stickable));
+		Set(sackBoy, "defaultStickerPool", stickers);
+		Set(sackBoy, "stickerRange", 100f);
+		Set(sackBoy, "stickerSound", "Sticker");
+		sign.gameObject.layer = Stickable;
+		Set(cz2, "hasPlayedAchievements", new[] { PlayedBoth(cz2.gameObject) });
+
 		// Level tools: a factory with one building of box parts.
 		INFBuildingFactory factory = SceneKit.Add<INFBuildingFactory>("INFBuildingFactory");
 		INFBuilding building = SceneKit.Add<INFBuilding>("Building", factory.gameObject);
@@ -197,6 +266,17 @@ static class INFScene
 		Set(building, "groundFloor", Floor("GroundFloors", parts, 4f, "Shop", "Bank"));
 		Set(building, "middleFloors", Floor("MiddleFloors", parts, 3f, "Offices", "Flats"));
 		Set(building, "roof", Floor("Roofs", parts, 1f, "Roof"));
+	}
+
+	const int Stickable = 8;
+
+	/// <summary>An achievement for having played both bonus games, checked by each of them.</summary>
+	static CheckBoolsAchievement PlayedBoth(GameObject parent)
+	{
+		CheckBoolsAchievement played = SceneKit.Add<CheckBoolsAchievement>("PlayedBothAchievement", parent);
+		played.bools = new[] { "INFCZ1_Played", "INFCZ2_Played" };
+		played.achievementID = "INFPlayedBoth";
+		return played;
 	}
 
 	/// <summary>A module: a box 40 long along +z, its trigger a slab at ground level across its start,
