@@ -141,7 +141,7 @@ static class INFScene
 		Body(rusher, new Vector3(1f, 2f, 1f), false, true).center = new Vector3(0f, 1f, 0f);
 		INFEnemyRusher infRusher = rusher.AddComponent<INFEnemyRusher>();
 		Set(infRusher, "visual", SceneKit.Add<MeshRenderer>("RusherVisual", rusher));
-		Set(infRusher, "damage", 30f);
+		Set(infRusher, "damage", 40f);
 		infRusher.moves = true;
 		infRusher.jumpRange = 20f;
 		infRusher.speed = 3f;

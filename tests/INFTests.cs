@@ -167,6 +167,87 @@ public class INFTests
 		Assert.True(Logged(r, "combined 5 parts"));
 	}
 
+	// Bonus games: two grenades fill the meter, button 2 spends it. The gap between the shots decides
+	// which game the seeded dice pick.
+	static Runner Bonus(string gap, params string[] more)
+	{
+		string[] steps = { NoRusher, "wait:1", StartRun, "wait:2", "press:ShootTrigger", "release:ShootTrigger", "wait:" + gap,
+			"press:ShootTrigger", "release:ShootTrigger", "wait:1.6", "send:InputManager.Button2Click", "wait:0.5" };
+		Runner r = new Runner(_ => { });
+		r.Run(Scene, steps);
+		foreach (string step in more) r.Apply(step);
+		return r;
+	}
+
+	static float Score() { return Field<float>(INFScoreManager.instance, "currentScore"); }
+
+	[Fact]
+	public void ButtonTwoWithAFullMeterStartsBonusGameOneAndSuspendsTheMainGame()
+	{
+		Runner r = Bonus("0.1");
+		Assert.Equal("INFCZ1GUI", PanelManager.instance.currentPanel);
+		Assert.False(SceneKit.Find("INFGame").activeSelf);
+		Assert.True(SceneKit.Find("INFCZ1Game").activeSelf);
+		Assert.False(SpecialPowerManager.instance.specialPowerFull);
+		Assert.Equal(1, PlayerPrefs.GetInt("INFCZ1_Played"));
+		Assert.Equal(0.5f, AchievementManager.instance.GetProgress("INFPlayedBoth"), 3);
+		r.Apply("wait:10");
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void BonusGameOneCatchesPickupsWithTheBoardAndReturnsToTheMainGameWithTheScore()
+	{
+		Runner r = Bonus("0.1", "touch:640,200:4");
+		Vector3 board = SceneKit.Find("HoverBoard").transform.position;
+		Assert.Equal(0f, board.x, 1);
+		Assert.Equal(-102.6f, board.y, 1);
+		float during = Score();
+		Assert.True(during > 101f);
+		r.Apply("wait:7");
+		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
+		Assert.True(SceneKit.Find("INFGame").activeSelf);
+		Assert.False(SceneKit.Find("INFCZ1Game").activeSelf);
+		Assert.True(Score() >= during);
+		Assert.True(SceneKit.Find("Cole").transform.localPosition.magnitude < 0.01f, string.Join("\n", r.lines));
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void MissedPickupsFallIntoTheRemoverWithoutScoring()
+	{
+		Runner r = Bonus("0.1", "touch:100,650:3");
+		Assert.Equal(101f, Score(), 1);
+		INFPool pickups = Find<INFPool>("CZPickupPool");
+		Assert.True(Array.TrueForAll(pickups.mPool, p => !p.inUse || p.transform.position.y > -107.6f));
+		Assert.True(Array.FindAll(pickups.mPool, p => p.inUse).Length < 5);
+		r.Apply("wait:8");
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void BonusGameTwoStickersKillTheEnemyHitAndTheMainGameRunsOn()
+	{
+		Runner r = Bonus("0.2", "touch:947,230:0.1", "wait:2");
+		Assert.Equal(1, PlayerPrefs.GetInt("INFCZ2_Played"));
+		Assert.True(SceneKit.Find("INFGame").activeSelf);
+		Assert.True(Logged(r, "Hit StickerHit Rusher(Clone)_000"));
+		Assert.True(Logged(r, "Enemy Die removing Rusher(Clone)_000"));
+		r.Apply("wait:9");
+		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
+		Assert.False(SceneKit.Find("INFCZ2Game").activeSelf);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void ButtonTwoDoesNothingUntilTheMeterIsFull()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:2", "send:InputManager.Button2Click", "wait:1");
+		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
+		Assert.False(SceneKit.Find("INFCZ1Game").activeSelf);
+		Assert.False(SceneKit.Find("INFCZ2Game").activeSelf);
+	}
+
 	// The rules the jobs rest on.
 
 	[Fact]
