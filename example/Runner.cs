@@ -58,8 +58,7 @@ public class Runner
 	{
 		if (Application.loadedLevelName != lastScene) Write(string.Format("[{0,8:F3}] scene: {1}", Time.realtimeSinceStartup, Application.loadedLevelName));
 		lastScene = Application.loadedLevelName;
-		if (PanelManager.instance == null) return;
-		string panel = PanelManager.instance.currentPanel;
+		string panel = PanelManager.instance != null ? PanelManager.instance.currentPanel : lastPanel;
 		if (panel != lastPanel) Write(string.Format("[{0,8:F3}] panel: {1}", Time.realtimeSinceStartup, panel == "" ? "(none)" : panel));
 		lastPanel = panel;
 		GUIPopUp p = GUIPopUp.instance;

@@ -283,4 +283,22 @@ public class MenuTests
 		Assert.False(File.Exists(Path.Combine(r.dataPath, "Missing.unity3d")));
 		Assert.False(Active("LBPKButtonOpenMenu"));
 	}
+
+	[Fact]
+	public void InAGameSceneCountersCountUpAndACompletionChangesTheMissions()
+	{
+		Runner r = Start();
+		string boost = "send:LBPKAchievements.IncrementHoardBoostAchievement";
+		r.Run("LBPK", "wait:1", boost, boost, boost, boost);
+		Assert.Equal(0.8f, PlayerPrefs.GetFloat("LBPK_TACKLES"), 3);
+		Predicate<string> refresh = l => l.Contains("Refreshing Achievements:");
+		Assert.Single(r.lines.FindAll(refresh));
+
+		r.Apply(boost);
+		Assert.Equal(1f, PlayerPrefs.GetFloat("LBPK_TACKLES"));
+		Assert.Equal(0.1f, PlayerPrefs.GetFloat("LBPK_TACKLES_TOTAL"), 3);
+		Assert.Contains(r.lines, l => l.EndsWith("Flurry event Achievement Complete (Achievement ID=LBPK_TACKLES)"));
+		Assert.Equal(2, r.lines.FindAll(refresh).Count);
+		Assert.NotEqual("- LBPK_TACKLES MESSAGE", SceneKit.Find("Mission").GetComponent<UILabel>().text);
+	}
 }
