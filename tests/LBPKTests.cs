@@ -154,7 +154,7 @@ public class LBPKTests
 		r.Apply("send:LBPK.QuitToMainMenu");
 		r.Apply("wait:1");
 		Assert.Equal("MainMenu", LoadingInfo.levelToLoad);
-		Assert.False(SceneKit.Find("Race").activeSelf);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 
 	[Fact]
