@@ -92,6 +92,8 @@ public class MenuTests
 		r.Apply("click:OptionsButton");
 		r.Apply("wait:1");
 		Assert.Equal(0f, options.localPosition.y, 3);
+		r.Apply("click:SoundButton");
+		Assert.False(SceneKit.Find("3DCamera").GetComponent<AudioListener>().enabled);
 	}
 
 	[Fact]
