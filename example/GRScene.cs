@@ -106,6 +106,18 @@ static class GRScene
 		touchArea.transform.localScale = new Vector3(1280f, 720f, 1f);
 		touchArea.AddComponent<GRMovementController>().playerController = player;
 
+		// A GUI-space trigger kept over the player as the game camera sees it, for touches on Kat.
+		GameObject guiCam = Obj("GUICamera", gameGO);
+		Camera guiCamera = guiCam.AddComponent<Camera>();
+		guiCamera.orthographic = true;
+		guiCamera.orthographicSize = 1f;
+		GRTouchInputPlayerTrigger touchTrigger = Add<GRTouchInputPlayerTrigger>("PlayerTouchTrigger", guiCam);
+		touchTrigger.playerTransform = player.transform;
+		touchTrigger.referenceTransform = touchArea.transform;
+		touchTrigger.playerRenderer = Find("Kat").GetComponent<Renderer>();
+		touchTrigger.guiCamera = guiCamera;
+		touchTrigger.worldCamera = pc.playerCamera;
+
 		GRDynamicObjectManager objects = BuildPools(gameGO, prefabs, "DynamicObjects",
 			new PoolSpec(GRPoolIdentity.ScoreCrystal, Crystal(prefabs, "Crystal", 100f), 20),
 			new PoolSpec(GRPoolIdentity.SuperOrb, Crystal(prefabs, "SuperOrb", 500f), 2, true),
@@ -529,6 +541,8 @@ static class GRScene
 		PanelTransitionContainer hud = Container("HUD", ui, 0.3f);
 		UILabel score = Add<UILabel>("ScoreLabel", hud.gameObject);
 		score.gameObject.AddComponent<GRScoreLabelSubscriber>();
+		// The combo punches scale the score label; each activation of the game restores it.
+		score.gameObject.AddComponent<GRResetScaleOnActivate>();
 		PanelTransitionContainer summary = Container("ScoreSummary", ui, 0.5f);
 		Add<UILabel>("SummaryScoreLabel", summary.gameObject).gameObject.AddComponent<GRScoreLabelSubscriber>();
 		Add<UILabel>("HighScoreLabel", summary.gameObject).gameObject.AddComponent<GRScoreLabelSubscriber>().highScore = true;

@@ -278,4 +278,26 @@ public class GRTests
 		Assert.True(Player.isRushing);
 		Assert.Equal(GRPlayerController.GravityDirection.Left, Player.currentDirection);
 	}
+
+	[Fact]
+	public void ThePickupChallengeCountsPickupsNotComboUpdates()
+	{
+		Runner r = Run(Steps(Start, "swipe:left", "wait:1"));
+		GRPickupChallengeAchievement challenge = Get<GRPickupChallengeAchievement>("PickupChallenge");
+		challenge.ActivateAchievementCounter();
+		challenge.pickupCount = 3;
+		GRScoreManager.instance.AddScoreCombo(100f);
+		GRScoreManager.instance.AddScoreCombo(100f);
+		r.Apply("wait:1");
+		challenge.DeactivateAchievementCounter();
+		Assert.Equal(2f / 3f, PlayerPrefs.GetFloat("GR_PICKUP_CHALLENGE"), 3);
+	}
+
+	[Fact]
+	public void TouchSteersARushWhileTheGravityIsDown()
+	{
+		Run(Steps(Start, "wait:1", "swipe:left", "wait:10", "swipe:down", "wait:0.4", "press:RushTouchArea:1100,600", "wait:1", "release:RushTouchArea"));
+		Assert.False(Player.isRushing);
+		Assert.Equal(GRPlayerController.GravityDirection.Up, Player.currentDirection);
+	}
 }

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Counts score-combo updates between an enabler trigger and a disabler trigger, then reports the
-/// ratio to pickupCount as progress.
+/// Counts the crystals picked up (score-combo updates with a combo above 0) between an enabler
+/// trigger and a disabler trigger, then reports the ratio to pickupCount as progress.
 /// </summary>
 public class GRPickupChallengeAchievement : MonoBehaviour {
 	/// <summary>
@@ -42,7 +42,9 @@ public class GRPickupChallengeAchievement : MonoBehaviour {
 	}
 
 	void IncrementPickupCounter(float score, float multiplier) {
-		if(counting) {
+		// Only a pickup raises the update with a combo above 0; a combo's end and the game's start
+		// raise it with 0, and are not pickups.
+		if(counting && score > 0) {
 			counter += 1;
 		}
 	}
@@ -53,7 +55,7 @@ public class GRPickupChallengeAchievement : MonoBehaviour {
 	}
 
 	public void DeactivateAchievementCounter() {
-		// Example: 15 combos with pickupCount 20 gives 0.75; 25 combos gives 1.25, which is
+		// Example: 15 pickups with pickupCount 20 gives 0.75; 25 pickups gives 1.25, which is
 		// clamped to 1.
 		float achievementProgress = (float)counter / (float)pickupCount;
 
