@@ -33,7 +33,7 @@ static class GRScene
 
 		// The menu's intro: Kat idling, and the intro clip played on the first start.
 		GameObject intro = Obj("Intro", root);
-		Animation katIntro = Anim(Obj("KatIntro", intro), Clip("Idle", 2f, WrapMode.Loop), Clip("Idle_01", 4f));
+		Animation katIntro = Anim(Obj("KatIntro", intro), Clip("Idle", 2f, WrapMode.Loop), Clip("Idle_01", 2f));
 		GameObject menuCamera = Obj("MenuCamera", intro);
 
 		GameObject ui = Obj("UI");

@@ -5,11 +5,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The Gravity Rush scene: one test a job, driven like the example, then the rules the jobs rest on.
-/// The run is deterministic: on the floor the player meets the first danger at 13.5 s; a swipe up at 12.5 s
-/// kicks the first Nevi; on the left wall the player lives on and rushes through a transition at 18.8 s.</summary>
+/// The run is deterministic: the run starts at 1 s; on the floor the player meets the first danger at 9.5 s;
+/// a swipe up at 8.5 s kicks the first Nevi; on the left wall the player lives on and rushes through a
+/// transition at 14.8 s.</summary>
 public class GRTests
 {
-	static readonly string[] Start = { "wait:3", "send:GRGameManager.StartMainGame", "wait:4" };
+	static readonly string[] Start = { "wait:1", "send:GRGameManager.StartMainGame", "wait:2" };
 
 	/// <summary>Each run starts as a fresh app would: the scripts' static events forget the objects of the
 	/// run before, which may have been left in mid-run, still subscribed, and the device lies flat.</summary>
@@ -53,7 +54,7 @@ public class GRTests
 	[Fact]
 	public void EnterFadesInToTheMenu()
 	{
-		Runner r = Run("wait:3");
+		Runner r = Run("wait:1");
 		Assert.Equal("GRMenu", Panel);
 		Assert.False(SceneKit.Find("GRGame").activeSelf);
 		Assert.False(SceneKit.Find("GRCZ1Game").activeSelf);

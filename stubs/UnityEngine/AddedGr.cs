@@ -20,7 +20,8 @@ namespace UnityEngine
 		{
 			List<Collider> own = new List<Collider>();
 			foreach (Collider c in GetComponentsInChildren<Collider>()) if (!c.isTrigger && c.Live && c.attachedRigidbody == this) own.Add(c);
-			List<Collider> solids = own.Count == 0 ? new List<Collider>() : Physics.Solids().FindAll(c => c.attachedRigidbody != this);
+			// The solid boxes stay where they are while this body moves, so each is worked out once.
+			List<Bounds> solids = own.Count == 0 ? new List<Bounds>() : Physics.Solids().FindAll(c => c.attachedRigidbody != this).ConvertAll(c => c.bounds);
 			for (int axis = 0; axis < 3; axis++)
 			{
 				if (motion[axis] == 0f) continue;
@@ -28,9 +29,8 @@ namespace UnityEngine
 				Vector3 step = Vector3.zero;
 				step[axis] = motion[axis];
 				transform.position += step;
-				foreach (Collider solid in solids)
+				foreach (Bounds other in solids)
 				{
-					Bounds other = solid.bounds;
 					for (int i = 0; i < own.Count; i++)
 					{
 						Bounds mine = own[i].bounds;
