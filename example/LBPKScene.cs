@@ -49,6 +49,7 @@ static class LBPKScene
 		Box(killzone, new Vector3(40f, 4f, 2000f), true);
 
 		LBPKCarController car = BuildKart(raceGO);
+		Transform listenerRace = Obj("ListenerAnchor", car.gameObject).transform;
 
 		// Scenery shown or hidden by a trigger across the track, and a trigger that has the rider cheer.
 		LBPKOcclusionHandler occlusion = Add<LBPKOcclusionHandler>("Occlusion", raceGO);
@@ -64,7 +65,6 @@ static class LBPKScene
 		Box(cheer.gameObject, new Vector3(400f, 4f, 1f), true);
 		cheer.animationName = "Cheer";
 		cheer.layer = 30;
-		Transform listenerRace = Obj("ListenerAnchor", car.gameObject).transform;
 
 		LBPKCameraController rig = Add<LBPKCameraController>("CameraRig", raceGO);
 		GameObject camGO = Obj("Camera", rig.gameObject);
