@@ -92,6 +92,8 @@ public class MenuTests
 		r.Apply("click:OptionsButton");
 		r.Apply("wait:1");
 		Assert.Equal(0f, options.localPosition.y, 3);
+		r.Apply("click:SoundButton");
+		Assert.False(SceneKit.Find("3DCamera").GetComponent<AudioListener>().enabled);
 	}
 
 	[Fact]
@@ -282,5 +284,23 @@ public class MenuTests
 		Assert.Contains(r.lines, l => l.EndsWith("pop-up: ERROR: MAIN MENU ERROR DOWNLOAD"));
 		Assert.False(File.Exists(Path.Combine(r.dataPath, "Missing.unity3d")));
 		Assert.False(Active("LBPKButtonOpenMenu"));
+	}
+
+	[Fact]
+	public void InAGameSceneCountersCountUpAndACompletionChangesTheMissions()
+	{
+		Runner r = Start();
+		string boost = "send:LBPKAchievements.IncrementHoardBoostAchievement";
+		r.Run("LBPK", "wait:1", boost, boost, boost, boost);
+		Assert.Equal(0.8f, PlayerPrefs.GetFloat("LBPK_TACKLES"), 3);
+		Predicate<string> refresh = l => l.Contains("Refreshing Achievements:");
+		Assert.Single(r.lines.FindAll(refresh));
+
+		r.Apply(boost);
+		Assert.Equal(1f, PlayerPrefs.GetFloat("LBPK_TACKLES"));
+		Assert.Equal(0.1f, PlayerPrefs.GetFloat("LBPK_TACKLES_TOTAL"), 3);
+		Assert.Contains(r.lines, l => l.EndsWith("Flurry event Achievement Complete (Achievement ID=LBPK_TACKLES)"));
+		Assert.Equal(2, r.lines.FindAll(refresh).Count);
+		Assert.NotEqual("- LBPK_TACKLES MESSAGE", SceneKit.Find("Mission").GetComponent<UILabel>().text);
 	}
 }
