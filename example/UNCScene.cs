@@ -176,6 +176,8 @@ static class UNCScene
 		AchievementPopUp popUp = SceneKit.Add<AchievementPopUp>("AchievementPopUp", ui);
 		popUp.titleLabel = SceneKit.Add<UILabel>("AchievementTitle", popUp.gameObject);
 		popUp.messageLabel = SceneKit.Add<UILabel>("AchievementMessage", popUp.gameObject);
+		Set(popUp, "popupAudio", popUp.gameObject.AddComponent<AudioSource>());
+		Set(popUp, "popupParticle", SceneKit.Add<ParticleSystem>("AchievementSparkle", popUp.gameObject));
 		achievementManager.achievementPopUp = popUp;
 
 		UNCGameAudioManager audio = Add<UNCGameAudioManager>(SceneKit.Obj("Audio", managers));

@@ -13,7 +13,7 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static Vector3 acceleration = new Vector3(0f, 0f, -1f);
 
-		internal static void Reset() { held.Clear(); heldBefore.Clear(); mouseHeld = mouseHeldBefore = false; }
+		internal static void Reset() { held.Clear(); heldBefore.Clear(); mouseHeld = mouseHeldBefore = false; acceleration = new Vector3(0f, 0f, -1f); }
 		internal static void EndFrame() { heldBefore.Clear(); heldBefore.UnionWith(held); mouseHeldBefore = mouseHeld; }
 
 		/// <summary>Holds or releases a key, as the example's key step does.</summary>

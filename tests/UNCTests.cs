@@ -1,0 +1,277 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class UNCTests
+{
+	const string Scene = "Uncharted";
+	const string StartRun = "send:UNCGameManager.StartMainGame";
+	// The jump obstacle of the jungle run is reached about 9.7 s into the scene.
+	const string NoJumpObstacle = "set:JumpObstacle.UNCRunObstacle.requireJumping=false";
+	const string OpenTraps = "set:TempleTier0.UncTempleModuleTier.minOpenSpacesInTraps=6";
+	const string OpenTraps2 = "set:TempleTier0.UncTempleModuleTier.maxOpenSpacesInTraps=7";
+
+	static Runner Start(params string[] steps)
+	{
+		Runner r = new Runner(_ => { });
+		r.Run(Scene, steps);
+		return r;
+	}
+
+	static bool Logged(Runner r, string text) { return r.lines.Exists(l => l.Contains(text)); }
+
+	static T Field<T>(object o, string name)
+	{
+		for (Type t = o.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(o);
+		}
+		throw new ArgumentException(name);
+	}
+
+	static T Find<T>(string name) where T : Component { return SceneKit.Find(name).GetComponent<T>(); }
+
+	static string Module() { return Find<UNCGameModuleController>("ModuleController").CurrentModule.name; }
+
+	// Issue 14: the endless run.
+
+	[Fact]
+	public void EnteringTheSceneFillsThePoolsAndShowsTheMenu()
+	{
+		Runner r = Start("wait:2");
+		Assert.Equal("UNCMenu", PanelManager.instance.currentPanel);
+		Assert.True(UNCPoolManager.instance.initialized);
+		Assert.False(SceneKit.Find("UNCGame").activeSelf);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void StartingTheRunPlaysTheEscapeThenTheJungleWithItsGui()
+	{
+		Runner r = Start("wait:2", StartRun, "wait:4");
+		Assert.Equal("UNCGUI", PanelManager.instance.currentPanel);
+		Assert.Equal("JungleEnter", Module());
+		Assert.True(Logged(r, "Flurry event UNC Game Start"));
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void TheTrackRunsFromTheJungleThroughTheOrbTutorialToAnotherArea()
+	{
+		Runner r = Start(NoJumpObstacle, "wait:2", StartRun, "wait:17");
+		Assert.Equal("BalanceBeam", Module());
+		Assert.False(Find<UNCGameModuleBase>("JungleEnter").isActive);
+		Assert.True(Find<UNCGameModuleBase>("TempleEnter").isActive);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void ASwipeUpJumpsTheObstacleAndNoSwipeRunsIntoIt()
+	{
+		Runner jumped = Start("wait:3", StartRun, "wait:6.4", "swipe:up", "wait:4");
+		Assert.False(Logged(jumped, "killedBy"));
+		Assert.Equal("OrbTutorialRun", Module());
+		Runner hit = Start("wait:3", StartRun, "wait:9");
+		Assert.True(Logged(hit, "killedBy: Jump Obstacle"));
+		Assert.Equal(0, jumped.exceptions + hit.exceptions);
+	}
+
+	[Fact]
+	public void CoinsBuildTheComboAndOrbsFillTheSpecialPower()
+	{
+		Runner r = Start(NoJumpObstacle, "wait:3", StartRun, "wait:14");
+		Assert.Equal(5f, UNCScoreManager.instance.currentCombo);
+		Assert.True(SpecialPowerManager.instance.specialPowerFull);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void GameOverTalliesTheComboIntoTheScoreAndShowsTheSummary()
+	{
+		Runner r = Start("wait:3", StartRun, "wait:9");
+		Assert.Equal(5f, UNCScoreManager.instance.currentScore);
+		Assert.Equal(0f, UNCScoreManager.instance.currentCombo);
+		Assert.Equal(5, PlayerPrefs.GetInt("UNCHighScore"));
+		Assert.Equal("UNCScoreSummary", PanelManager.instance.currentPanel);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void ABookedExtraLifeRespawnsOnceThenTheGameIsOver()
+	{
+		Runner r = Start("set:UNCScoreManager.UNCScoreManager.scoreForToken=5", "wait:3", StartRun, "wait:9",
+			"click:ExtraLifeButton", "send:UNCGameManager.RestartGame", "wait:16");
+		Assert.True(Logged(r, "Flurry event UNC Respawn"));
+		Assert.Equal(2, r.lines.FindAll(l => l.Contains("UNC score:")).Count);
+		Assert.True(TokenManager.instance.usedExtraLife);
+		Assert.Equal("UNCScoreSummary", PanelManager.instance.currentPanel);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void PauseFreezesTheRunResumeGoesOnAndQuitLoadsTheMainMenu()
+	{
+		Runner r = Start(NoJumpObstacle, "wait:2", StartRun, "wait:5", "send:UNCGameManager.PauseGame", "wait:1");
+		Assert.Equal("UNCPause", PanelManager.instance.currentPanel);
+		Assert.Equal(0f, Time.timeScale);
+		Vector3 paused = SceneKit.Find("Drake").transform.position;
+		r.Apply("wait:2");
+		Assert.Equal(paused, SceneKit.Find("Drake").transform.position);
+		r.Apply("send:UNCGameManager.ResumeGame");
+		r.Apply("wait:1");
+		Assert.Equal("UNCGUI", PanelManager.instance.currentPanel);
+		Assert.True(SceneKit.Find("Drake").transform.position.z > paused.z);
+		r.Apply("send:UNCGameManager.QuitToMainMenu");
+		r.Apply("wait:3");
+		Assert.Equal("MainMenu", LoadingInfo.levelToLoad);
+		Assert.True(Logged(r, "scene: Loading") || Application.loadedLevelName != Scene);
+	}
+
+	[Fact]
+	public void RestartAfterGameOverStartsAFreshRun()
+	{
+		Runner r = Start("wait:3", StartRun, "wait:9", "send:UNCGameManager.RestartGame", "wait:2");
+		Assert.Equal("UNCGUI", PanelManager.instance.currentPanel);
+		Assert.Equal("JungleEnter", Module());
+		Assert.Equal(0f, UNCScoreManager.instance.currentScore);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void ATempleTrapClosesOnTheRunnerInItsSlot()
+	{
+		Runner r = Start(NoJumpObstacle, "wait:2", StartRun, "wait:28");
+		Assert.True(Logged(r, "killedBy: Wall Trap"));
+		Assert.True(Logged(r, "currentModuleType: Temple"));
+	}
+
+	[Fact]
+	public void TheClimbGoesUpHoldByHoldOnSwipesAndAHoldCrumblesUnderAWaitingClimber()
+	{
+		string[] toClimb = { NoJumpObstacle, OpenTraps, OpenTraps2, "wait:2", StartRun, "wait:64.5" };
+		Runner waited = Start(toClimb);
+		Assert.Equal("ClimbWall", Module());
+		waited.Apply("wait:5");
+		Assert.True(Logged(waited, "killedBy: Falling Node"));
+		Runner climbed = Start(toClimb);
+		climbed.Apply("swipe:up");
+		climbed.Apply("wait:0.8");
+		climbed.Apply("swipe:up");
+		climbed.Apply("wait:1");
+		Assert.Equal("ClimbExit", Module());
+		climbed.Apply("wait:3");
+		Assert.False(Logged(climbed, "killedBy"));
+	}
+
+	[Fact]
+	public void TheBalanceBeamIsCrossedLevelAndATiltThrowsTheRunnerOff()
+	{
+		Runner level = Start(NoJumpObstacle, "wait:2", StartRun, "wait:22");
+		Assert.Equal("TempleEnter", Module());
+		Assert.Equal(1, PlayerPrefs.GetInt("UNC_VISITED_BalanceBeam"));
+		Assert.False(Logged(level, "killedBy"));
+		Runner tilted = Start(NoJumpObstacle, "wait:2", StartRun, "wait:17", "tilt:0.5,0,-1", "wait:4");
+		Assert.True(Logged(tilted, "killedBy: Bad Balance"));
+	}
+
+	// Issue 15: the minigames.
+
+	[Fact]
+	public void ButtonTwoWithAFullSpecialSpendsItOnCZ1ThenTheRunGoesOnWithTheScoreKept()
+	{
+		Runner r = Start(NoJumpObstacle, "wait:3", StartRun, "wait:14", "send:InputManager.Button2Click", "wait:5");
+		Assert.Equal("UNCCZ1GUI", PanelManager.instance.currentPanel);
+		Assert.False(SpecialPowerManager.instance.specialPowerFull);
+		Assert.False(SceneKit.Find("UNCGame").activeSelf);
+		float before = UNCScoreManager.instance.currentScore;
+		r.Apply("swipe:down");
+		r.Apply("wait:12");
+		Assert.Equal("UNCGUI", PanelManager.instance.currentPanel);
+		Assert.Equal("JungleEnter", Module());
+		Assert.True(UNCScoreManager.instance.currentScore > before);
+		Assert.Equal(1, PlayerPrefs.GetInt("UNCCZ1_Played"));
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void CZ2BouncesFromPadToPadSteeredByTiltAndEndsOnAMiss()
+	{
+		Runner r = Start(NoJumpObstacle, "wait:3", StartRun, "wait:4", "send:UNCGameManager.PlayMinigame2", "wait:4");
+		Assert.Equal("UNCCZ2GUI", PanelManager.instance.currentPanel);
+		r.Apply("tilt:0.25,0,-1");
+		r.Apply("wait:12");
+		Assert.Equal(0.6f, PlayerPrefs.GetFloat("UNC_CZ2_BOUNCES"), 3);
+		Assert.Equal(1f, PlayerPrefs.GetFloat("UNC_CZ2_ALL_COINS"));
+		Assert.Equal("UNCGUI", PanelManager.instance.currentPanel);
+		Assert.Equal(2f, UNCScoreManager.instance.currentScore);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	// The rules the jobs rest on.
+
+	[Fact]
+	public void APickupTakenOutOfOrderDropsTheOnesSkipped()
+	{
+		UNCGamePickUpTracker tracker = new UNCGamePickUpTracker();
+		Runner r = Start("wait:0.1");
+		UNCPickUp[] p = Field<UNCPickUp[]>(Find<UNCPickUpController>("PickUps"), "scorePickUps");
+		foreach (UNCPickUp pickUp in p) tracker.Enqueue(pickUp);
+		Assert.True(tracker.IsNextInQueue(p[0]));
+		tracker.DequeueToPickup(p[2]);
+		Assert.False(tracker.Contains(p[1]));
+		Assert.True(tracker.IsNextInQueue(p[3]));
+	}
+
+	[Fact]
+	public void ATrackerPartCountsAgainItsOwnPickupsAfterAReset()
+	{
+		Runner r = Start("wait:0.1");
+		UNCGamePickUpTrackerPart part = Find<UNCGamePickUpTrackerPart>("Tracker");
+		part.pickupsInPart += 2;
+		part.failed = true;
+		part.ResetCounter();
+		Assert.Equal(0, part.pickupsInPart);
+		Assert.False(part.failed);
+	}
+
+	[Fact]
+	public void AKillBanksTheComboOnceAndStopsScoringUntilTheNextGame()
+	{
+		Runner r = Start("wait:2", StartRun, "wait:4");
+		UNCScoreManager score = UNCScoreManager.instance;
+		score.AddScoreCombo(3);
+		score.AddMultiplier(1f);
+		score.HandleKill();
+		score.HandleKill();
+		score.AddScoreCombo(10);
+		Assert.Equal(6f, score.currentScore);
+		Assert.Equal(0f, score.currentCombo);
+	}
+
+	[Fact]
+	public void AClimbTimeScaleOverrideComesBackAfterAPauseAndGoesOnReset()
+	{
+		Runner r = Start("wait:2", StartRun, "wait:4");
+		UNCTimeScaleController.instance.SetOverride(1.25f);
+		r.Apply("send:UNCGameManager.PauseGame");
+		Assert.Equal(0f, Time.timeScale);
+		r.Apply("send:UNCGameManager.ResumeGame");
+		r.Apply("wait:1");
+		Assert.Equal(1.25f, Time.timeScale);
+		UNCTimeScaleController.instance.CancelOverride();
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void ASwipeDuringAJumpIsQueuedUntilItLands()
+	{
+		Runner r = Start(NoJumpObstacle, "wait:3", StartRun, "wait:5.5", "swipe:up", "swipe:down");
+		UNCGamePlayerRun runner = Find<UNCGamePlayerRun>("Drake");
+		Assert.True(runner.GetJumping());
+		Assert.False(runner.GetRolling());
+		r.Apply("wait:0.8");
+		Assert.True(runner.GetRolling());
+	}
+}
