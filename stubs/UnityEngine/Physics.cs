@@ -136,7 +136,7 @@ namespace UnityEngine
 				Bounds me = bounds;
 				foreach (Collider c in Physics.Solids())
 				{
-					if (c.transform.IsChildOf(transform) || !c.bounds.Intersects(me)) continue;
+					if (c.transform.IsChildOf(transform) || !Penetrates(c.bounds, me)) continue;
 					Bounds other = c.bounds;
 					Vector3 p = transform.position;
 					p[axis] += motion[axis] > 0f ? other.min[axis] - me.max[axis] : other.max[axis] - me.min[axis];
@@ -151,6 +151,12 @@ namespace UnityEngine
 			foreach (Collider c in hits)
 				gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { controller = this, collider = c, moveDirection = motion.normalized, point = c.bounds.center }, SendMessageOptions.DontRequireReceiver);
 			return flags;
+		}
+		/// <summary>Boxes that only touch do not stop a move: a controller resting on the ground can drive along it.</summary>
+		static bool Penetrates(Bounds a, Bounds b)
+		{
+			for (int i = 0; i < 3; i++) if (a.min[i] >= b.max[i] - 1e-4f || a.max[i] <= b.min[i] + 1e-4f) return false;
+			return true;
 		}
 	}
 
@@ -196,16 +202,20 @@ namespace UnityEngine
 		{
 			foreach (Object o in Engine.FindAll(typeof(Rigidbody), false)) ((Rigidbody)o).Integrate(Time.fixedDeltaTime);
 			List<Collider> all = All();
+			// Each collider's box and whether a body moves it, worked out once for the step.
+			Bounds[] bounds = all.ConvertAll(c => c.bounds).ToArray();
+			bool[] moving = all.ConvertAll(c => c.Moving).ToArray();
 			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
-			foreach (Collider trigger in all)
+			for (int i = 0; i < all.Count; i++)
 			{
+				Collider trigger = all[i];
 				if (!trigger.isTrigger) continue;
-				Bounds b = trigger.bounds;
-				foreach (Collider other in all)
+				for (int j = 0; j < all.Count; j++)
 				{
-					if (other == trigger || other.gameObject == trigger.gameObject || !(other.Moving || trigger.Moving)) continue;
+					Collider other = all[j];
+					if (!(moving[i] || moving[j]) || other == trigger || other.gameObject == trigger.gameObject) continue;
 					if (other.isTrigger && now.Contains(new KeyValuePair<Collider, Collider>(other, trigger))) continue;
-					if (b.Intersects(other.bounds)) now.Add(new KeyValuePair<Collider, Collider>(trigger, other));
+					if (bounds[i].Intersects(bounds[j])) now.Add(new KeyValuePair<Collider, Collider>(trigger, other));
 				}
 			}
 			foreach (KeyValuePair<Collider, Collider> p in now) Report(p, touching.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
