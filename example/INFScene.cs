@@ -156,8 +156,8 @@ static class INFScene
 		Set(pickup.AddComponent<INFPickup>(), "pickUpRange", 2f);
 		Pool(poolManager, "PickupPool", pickup, 2);
 
-		// The level: two modules loaded at setup, the pool the tier manager streams from, and a
-		// billboard in the first module.
+		// The level: two modules loaded at setup, the pool the tier manager streams from (four: the one
+		// behind, the one the player is in and two ahead), and a billboard in the first module.
 		GameObject level = SceneKit.Obj("Level");
 		INFTierManager tiers = SceneKit.Add<INFTierManager>("TierManager", level);
 		INFModulePool modulePool = SceneKit.Add<INFModulePool>("ModulePool", level);
@@ -170,6 +170,7 @@ static class INFScene
 			Module("Module_A", modulePool.gameObject, tiers, false, new Vector3(1000f, 0f, 0f)),
 			Module("Module_B", modulePool.gameObject, tiers, false, new Vector3(1100f, 0f, 0f)),
 			Module("Module_C", modulePool.gameObject, tiers, false, new Vector3(1200f, 0f, 0f)),
+			Module("Module_D", modulePool.gameObject, tiers, false, new Vector3(1300f, 0f, 0f)),
 		};
 		modulePool.mPool = Array.ConvertAll(pooled, m => m.GetComponent<INFPoolObject>());
 		foreach (INFPoolObject p in modulePool.mPool) p.pool = modulePool;

@@ -228,7 +228,7 @@ public class INFTests
 	[Fact]
 	public void BonusGameTwoStickersKillTheEnemyHitAndTheMainGameRunsOn()
 	{
-		Runner r = Bonus("0.2", "touch:947,230:0.1", "wait:2");
+		Runner r = Bonus("0.2", "touch:846,276:0.1", "wait:2");
 		Assert.Equal(1, PlayerPrefs.GetInt("INFCZ2_Played"));
 		Assert.True(SceneKit.Find("INFGame").activeSelf);
 		Assert.True(Logged(r, "Hit StickerHit Rusher(Clone)_000"));
