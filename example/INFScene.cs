@@ -15,9 +15,7 @@ static class INFScene
 		SceneKit.Add<MusicHandler>("MusicHandler");
 		AudioManager audio = SceneKit.Add<AudioManager>("AudioManager");
 		audio.audioParent3d = SceneKit.Obj("Audio3D").transform;
-		RandomSFX stickerSound = SceneKit.Add<RandomSFX>("Sticker", audio.gameObject);
-		stickerSound.sfxAudioSources = new[] { stickerSound.gameObject.AddComponent<AudioSource>() };
-		stickerSound.sfxAudioSources[0].clip = SceneKit.Sound("Sticker", 0.5f);
+		Sfx("Sticker", audio.gameObject);
 		SceneKit.Add<SpecialPowerManager>("SpecialPowerManager");
 		SceneKit.Add<InputManager>("InputManager");
 		INFScoreManager score = SceneKit.Add<INFScoreManager>("INFScoreManager");
@@ -156,6 +154,45 @@ static class INFScene
 		Set(pickup.AddComponent<INFPickup>(), "pickUpRange", 2f);
 		Pool(poolManager, "PickupPool", pickup, 2);
 
+		GameObject appache = SceneKit.Obj("Appache", prefabs);
+		appache.AddComponent<INFPoolAppache>();
+		Body(appache, new Vector3(3f, 2f, 3f), false, true);
+		INFEnemyAppache infAppache = appache.AddComponent<INFEnemyAppache>();
+		INFWaypointControlled flight = appache.AddComponent<INFWaypointControlled>();
+		Set(flight, "rocketGuy", infAppache);
+		infAppache.movementController = flight;
+		infAppache.maxRange = 40f;
+		infAppache.minRange = 5f;
+		infAppache.cooldown = 1f;
+		Set(infAppache, "missilePointR", Point("MissilePointR", appache, new Vector3(1.5f, -0.5f, 1f)));
+		Set(infAppache, "missilePointL", Point("MissilePointL", appache, new Vector3(-1.5f, -0.5f, 1f)));
+		Set(infAppache, "rocketLaunch", Sfx("RocketLaunch", appache));
+		Grabbable(appache, infAppache, "AppacheTarget", prefabs, springTarget, springRest);
+		appache.layer = Stickable;
+		Set(appache.AddComponent<INFCZ2StickerHit>(), "poolName", "StickerPool");
+		Pool(poolManager, "AppachePool", appache, 1);
+
+		GameObject zombie = SceneKit.Obj("ZombieArmed", prefabs);
+		INFPoolZombieArmed zombieLink = zombie.AddComponent<INFPoolZombieArmed>();
+		Body(zombie, new Vector3(1f, 2f, 1f), false, true).center = new Vector3(0f, 1f, 0f);
+		INFZombieArmed armed = zombie.AddComponent<INFZombieArmed>();
+		Set(zombieLink, "zombie", armed);
+		Set(armed, "zombieAnimation", SceneKit.Anim(zombie, SceneKit.Clip("Idle", 1f, WrapMode.Loop), SceneKit.Clip("Shoot", 0.5f)));
+		Set(armed, "zombieIdleName", "Idle");
+		Set(armed, "zombieShootName", "Shoot");
+		Set(armed, "poolLink", zombieLink);
+		Set(armed, "lookFrom", zombie.transform);
+		Set(armed, "fireFrom", Point("FireFrom", zombie, new Vector3(0f, 1.5f, 0.5f)));
+		Set(armed, "rocketPoolName", "RocketPool");
+		Set(armed, "muzzleFlare", SceneKit.Add<ParticleSystem>("MuzzleFlare", zombie));
+		Pool(poolManager, "ZombiePool", zombie, 1);
+
+		GameObject lampPole = SceneKit.Obj("LampPole", prefabs);
+		lampPole.AddComponent<INFPoolLampPole>();
+		lampPole.AddComponent<INFLampPole>();
+		Body(lampPole, new Vector3(0.5f, 6f, 0.5f), true, false, false).center = new Vector3(0f, 3f, 0f);
+		Pool(poolManager, "LampPolePool", lampPole, 2);
+
 		// The level: two modules loaded at setup, the pool the tier manager streams from (four: the one
 		// behind, the one the player is in and two ahead), and a billboard in the first module.
 		GameObject level = SceneKit.Obj("Level");
@@ -180,6 +217,22 @@ static class INFScene
 		{
 			Spawn("RusherSpawn", m0, "RusherPool", new Vector3(5f, 0f, 30f)),
 			Spawn("PickupSpawn", m0, "PickupPool", new Vector3(0f, 1f, 15f)),
+		});
+		INFSpawn appacheSpawn = Spawn("AppacheSpawn", m1, "AppachePool", new Vector3(0f, 8f, 30f));
+		Set(appacheSpawn, "waypoints", new[]
+		{
+			Point("Waypoint1", appacheSpawn.gameObject, new Vector3(6f, 2f, 10f)),
+			Point("Waypoint2", appacheSpawn.gameObject, new Vector3(-30f, 10f, 20f)),
+		});
+		INFSpawnZombieArmed zombieSpawn = Spawn<INFSpawnZombieArmed>("ZombieSpawn", m1, "ZombiePool", new Vector3(-4f, 0f, 30f));
+		Set(zombieSpawn, "shots", 3);
+		Set(zombieSpawn, "cooldown", 1f);
+		Set(zombieSpawn, "spotDistance", 30f);
+		Set(m1, "spawns", new INFSpawn[]
+		{
+			appacheSpawn,
+			zombieSpawn,
+			Spawn("LampPoleSpawn", m1, "LampPolePool", new Vector3(0f, 0f, 10f)),
 		});
 
 		INFAddSign sign = SceneKit.Add<INFAddSign>("Billboard", m0.gameObject);
@@ -316,9 +369,30 @@ static class INFScene
 		return spline;
 	}
 
+	static Transform Point(string name, GameObject parent, Vector3 localPosition)
+	{
+		Transform point = SceneKit.Obj(name, parent).transform;
+		point.localPosition = localPosition;
+		return point;
+	}
+
+	/// <summary>A sound effect with one blank source.</summary>
+	static RandomSFX Sfx(string name, GameObject parent)
+	{
+		RandomSFX sfx = SceneKit.Add<RandomSFX>(name, parent);
+		sfx.sfxAudioSources = new[] { sfx.gameObject.AddComponent<AudioSource>() };
+		sfx.sfxAudioSources[0].clip = SceneKit.Sound(name, 0.5f);
+		return sfx;
+	}
+
 	static INFSpawn Spawn(string name, INFLevelModule module, string poolName, Vector3 localPosition)
 	{
-		INFSpawn spawn = SceneKit.Add<INFSpawn>(name, module.gameObject);
+		return Spawn<INFSpawn>(name, module, poolName, localPosition);
+	}
+
+	static T Spawn<T>(string name, INFLevelModule module, string poolName, Vector3 localPosition) where T : INFSpawn
+	{
+		T spawn = SceneKit.Add<T>(name, module.gameObject);
 		spawn.transform.localPosition = localPosition;
 		Set(spawn, "poolName", poolName);
 		Set(spawn, "spline", module.spline);

@@ -117,6 +117,22 @@ public class INFTests
 	}
 
 	[Fact]
+	public void TheHelicopterAndTheArmedZombieFireRocketsThatCostHealth()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:6");
+		INFPoolObject appache = Find<INFPool>("AppachePool").mPool[0];
+		Assert.True(appache.inUse);
+		Vector3 start = appache.transform.position;
+		r.Apply("wait:5");
+		Assert.Equal(3, r.lines.FindAll(l => l.EndsWith("Player hit for 10")).Count);
+		Assert.True(Health() < 0.75f);
+		Assert.NotEqual(start, appache.transform.position);
+		r.Apply("wait:10");
+		Assert.False(appache.inUse);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
 	public void ARusherGrabbedAndThrownStopsAttackingAndGoesBackToItsPool()
 	{
 		Runner r = Start("wait:1", StartRun, "wait:3.2");
@@ -184,7 +200,7 @@ public class INFTests
 	[Fact]
 	public void ButtonTwoWithAFullMeterStartsBonusGameOneAndSuspendsTheMainGame()
 	{
-		Runner r = Bonus("0.1");
+		Runner r = Bonus("0.2");
 		Assert.Equal("INFCZ1GUI", PanelManager.instance.currentPanel);
 		Assert.False(SceneKit.Find("INFGame").activeSelf);
 		Assert.True(SceneKit.Find("INFCZ1Game").activeSelf);
@@ -198,7 +214,7 @@ public class INFTests
 	[Fact]
 	public void BonusGameOneCatchesPickupsWithTheBoardAndReturnsToTheMainGameWithTheScore()
 	{
-		Runner r = Bonus("0.1", "touch:640,200:4");
+		Runner r = Bonus("0.2", "touch:640,200:4");
 		Vector3 board = SceneKit.Find("HoverBoard").transform.position;
 		Assert.Equal(0f, board.x, 1);
 		Assert.Equal(-102.6f, board.y, 1);
@@ -216,7 +232,7 @@ public class INFTests
 	[Fact]
 	public void MissedPickupsFallIntoTheRemoverWithoutScoring()
 	{
-		Runner r = Bonus("0.1", "touch:100,650:3");
+		Runner r = Bonus("0.2", "touch:100,650:3");
 		Assert.Equal(101f, Score(), 1);
 		INFPool pickups = Find<INFPool>("CZPickupPool");
 		Assert.True(Array.TrueForAll(pickups.mPool, p => !p.inUse || p.transform.position.y > -107.6f));
@@ -228,7 +244,7 @@ public class INFTests
 	[Fact]
 	public void BonusGameTwoStickersKillTheEnemyHitAndTheMainGameRunsOn()
 	{
-		Runner r = Bonus("0.2", "touch:846,276:0.1", "wait:2");
+		Runner r = Bonus("0.1", "touch:833,282:0.1", "wait:2");
 		Assert.Equal(1, PlayerPrefs.GetInt("INFCZ2_Played"));
 		Assert.True(SceneKit.Find("INFGame").activeSelf);
 		Assert.True(Logged(r, "Hit StickerHit Rusher(Clone)_000"));

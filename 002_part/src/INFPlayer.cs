@@ -158,6 +158,7 @@ public class INFPlayer : MonoBehaviour {
             return true;
         }
         mDamageTimer = damageCooldown;
+        Debug.Log("Player hit for " + damage);
         INFHealthManager.instance.RemoveHealth(damage);
         return !mDead;
     }
