@@ -181,6 +181,7 @@ static class UNCScene
 		achievementManager.achievementPopUp = popUp;
 
 		UNCGameAudioManager audio = Add<UNCGameAudioManager>(SceneKit.Obj("Audio", managers));
+		Add<UNCAudioHelper>(audio.gameObject);
 		foreach (FieldInfo f in typeof(UNCGameAudioManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
 			if (f.FieldType == typeof(BaseSFX)) f.SetValue(audio, Sfx(f.Name, audio.gameObject));
 
@@ -243,6 +244,10 @@ static class UNCScene
 		GameObject gameCamera = SceneKit.Obj("GameCamera");
 		Camera camera = Add<Camera>(gameCamera);
 		UNCCameraControllerRun runCamera = CameraControl<UNCCameraControllerRun>("RunCamera", game, camera, cameraShared);
+		UNCCameraSetup cameraSetup = Add<UNCCameraSetup>(gameCamera);
+		Set(cameraSetup, "pos", At("CameraStart", game, 0f, 3f, -6f).transform);
+		Set(cameraSetup, "lookAt", cameraShared.transform);
+		Set(cameraSetup, "shared", cameraShared);
 
 		List<UNCGameModuleBase> modules = new List<UNCGameModuleBase>();
 		List<UNCRunObstacleSet> sets = new List<UNCRunObstacleSet>();
@@ -267,6 +272,14 @@ static class UNCScene
 		UNCGameModuleCZ czModule = RunPiece<UNCGameModuleCZ>("OrbTutorialRun", track, czCategory, 30f, runner, runCamera, modules);
 		Set(czModule, "pickUpControllers", new[] { PickUps("OrbTutorialPickUps", czModule.gameObject, 30f, 5, true) });
 		UNCGameModuleCZExit czExit = RunPiece<UNCGameModuleCZExit>("OrbTutorialExit", track, czCategory, 20f, runner, runCamera, modules);
+		GameObject flashTrigger = At("FlashTrigger", czModule.gameObject, 0f, 0f, 5f);
+		Box(flashTrigger, new Vector3(6f, 2f, 1f), true);
+		Add<UNCFlashTrigger>(flashTrigger);
+		UNCFlashManager flash = SceneKit.Add<UNCFlashManager>("SpecialButtonFlash", ui);
+		Set(flash, "flashUI", SceneKit.Add<UISprite>("SpecialButtonFlashWidget", flash.gameObject));
+		Set(flash, "flashSpeed", 0.1f);
+		Set(flash, "useTime", true);
+		Set(flash, "flashTime", 3f);
 		Set(czTier, "modules", new UNCGameModuleBase[] { czModule });
 		Set(czCategory, "tiers", new UNCGameModuleTier[] { czTier });
 		Set(czCategory, "exitModule", czExit);
@@ -357,6 +370,16 @@ static class UNCScene
 			climbWall.climbNodes[i].climbableNodeTargetVectors = new[] { Vector2.up };
 		}
 		Set(climbWall, "startNode", climbWall.climbNodes[0]);
+		GameObject graph = SceneKit.Obj("ClimbGraph", climbWall.gameObject);
+		Add<UNCConnectNodes>(graph).pairDistance = 3.5f;
+		for (int i = 0; i < 3; i++)
+		{
+			UNCClimbNodeSpawn spawn = Add<UNCClimbNodeSpawn>(At("NodeSpawn", graph, 0f, 3f * i, 0f));
+			spawn.player = climber;
+			spawn.spawned = climbWall.climbNodes[i];
+		}
+		Set(Add<UNCDangerName>(climbWall.gameObject), "player", climber);
+		Add<UNCClimbNodeDangerPairer>(climbWall.gameObject);
 		modules.Add(climbWall);
 		UNCGameModuleClimbExit climbExit = Add<UNCGameModuleClimbExit>(SceneKit.Obj("ClimbExit", track));
 		climbExit.category = climbCategory;
