@@ -176,6 +176,26 @@ public class UNCTests
 		Assert.True(Logged(tilted, "killedBy: Bad Balance"));
 	}
 
+	[Fact]
+	public void TheOrbTutorialFlashesTheSpecialButtonHint()
+	{
+		Runner r = Start(NoJumpObstacle, "wait:3", StartRun, "wait:11.2");
+		Assert.True(Find<UISprite>("SpecialButtonFlashWidget").alpha > 0f);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void TheClimbGraphToolsNameAndPairTheHoldsAndAimEachAtTheOneAbove()
+	{
+		Runner r = Start("send:ClimbGraph.FindNamePair", "send:ClimbGraph.CalcNodes", "send:ClimbGraph.FindDangersToActivate", "send:ClimbGraph.AssignConnector");
+		UNCClimbNodeSpawn first = Find<UNCClimbNodeSpawn>("ClimbWallnode_00");
+		Assert.Same(Find<UNCClimbNodeSpawn>("ClimbWallnode_01"), Assert.Single(first.climbableNodes));
+		Assert.Equal(Vector2.up, first.climbableNodeTargetVectors[0]);
+		Assert.Null(first.activatesDangers);
+		Assert.NotNull(first.connector);
+		Assert.Equal(0, r.exceptions);
+	}
+
 	// Issue 15: the minigames.
 
 	[Fact]
