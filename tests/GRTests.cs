@@ -14,14 +14,16 @@ public class GRTests
 
 	/// <summary>Each run starts as a fresh app would: the scripts' static events forget the objects of the
 	/// run before, which may have been left in mid-run, still subscribed, and the device lies flat.</summary>
-	static Runner Run(params string[] steps)
+	static Runner Run(params string[] steps) { return RunScene("Gravity Rush", steps); }
+
+	static Runner RunScene(string scene, params string[] steps)
 	{
 		foreach (Type t in typeof(GRGame).Assembly.GetTypes())
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !t.ContainsGenericParameters) f.SetValue(null, null);
 		Input.acceleration = new Vector3(0f, 0f, -1f);
 		Runner runner = new Runner(_ => { });
-		runner.Run("Gravity Rush", steps);
+		runner.Run(scene, steps);
 		return runner;
 	}
 
@@ -146,6 +148,17 @@ public class GRTests
 		Assert.Equal(900, PlayerPrefs.GetInt("GRHighScore"));
 		Assert.Equal(0.9f, PlayerPrefs.GetFloat("GR_SCORE_1000"), 3);
 		Assert.True(Get<Animation>("DeathAnimation").IsPlaying("Death"));
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void EnteredFromTheMainMenuAScoreOverTheThresholdUnlocksLBPK()
+	{
+		Runner r = RunScene("MainMenu", "set:AssetBundleManager.AssetBundleManager.pointsToUnlockGame=500", "wait:2",
+			"send:MainMenuManager.PlayGravityRush", "wait:1", "send:GRGameManager.StartMainGame", "wait:10");
+		Assert.Equal("Gravity Rush", Application.loadedLevelName);
+		Assert.Equal("GRScoreSummary", Panel);
+		Assert.Equal(1, PlayerPrefs.GetInt("LBPK_Unlocked"));
 		Assert.Equal(0, r.exceptions);
 	}
 
