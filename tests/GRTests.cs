@@ -314,4 +314,12 @@ public class GRTests
 		Assert.False(Player.isRushing);
 		Assert.Equal(GRPlayerController.GravityDirection.Up, Player.currentDirection);
 	}
+
+	[Fact]
+	public void ANeviMadeWhenItsPoolGrowsIsArmed()
+	{
+		Runner r = Run(Steps(new[] { "set:NeviPool.GRDynamicLevelObjectPool.pooledNumber=1" }, Steps(Start, "wait:5.5", "swipe:up", "wait:3")));
+		Assert.True(Logged(r, "POOL LIMIT EXCEEDED"));
+		Assert.Equal("GRScoreSummary", Panel);
+	}
 }

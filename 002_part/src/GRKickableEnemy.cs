@@ -31,8 +31,9 @@ public class GRKickableEnemy : GRDynamicObjectTargeted {
 	public bool killed { get; private set; }
 
 	void Start() {
-		// Starts as killed so that contact is ignored until ActivatePickup arms it.
-		killed = true;
+		// Starts as killed so that contact is ignored until ActivatePickup arms it. An enemy made
+		// when the pool grows is armed before its Start, and stays armed.
+		killed = !isEnabled;
 		
 		if(enemyAnimation != null) {
 			deathAnimationLength = enemyAnimation.GetClip(deathAnimation).length;
