@@ -10,13 +10,12 @@ public class LBPKTests
 	static readonly string[] Start = { "wait:1", "send:LBPK.StartMainGame", "wait:4" };
 
 	/// <summary>Each run starts as a fresh app would: the scripts' static events forget the objects of the
-	/// run before, which may have been left in mid-race, still subscribed, and the device lies flat.</summary>
+	/// run before, which may have been left in mid-race, still subscribed.</summary>
 	static Runner NewRunner()
 	{
 		foreach (Type t in typeof(LBPKGame).Assembly.GetTypes())
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !t.ContainsGenericParameters) f.SetValue(null, null);
-		Input.acceleration = new Vector3(0f, 0f, -1f);
 		return new Runner(_ => { });
 	}
 
