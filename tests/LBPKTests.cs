@@ -281,6 +281,18 @@ public class LBPKTests
 	}
 
 	[Fact]
+	public void BookedSuperOrbsReplaceTheMarkedSpecialPickups()
+	{
+		Run("set:Pickups.LBPKDynamicObjectManager.superOrbReplaceChance=1", "wait:1", "send:TokenManager.MadeScan", "click:SuperOrbsButton",
+			"send:LBPK.StartMainGame", "wait:4");
+		int supers = 0, specials = 0;
+		foreach (LBPKPickupSpecial p in UnityEngine.Object.FindObjectsOfType<LBPKPickupSpecial>())
+			if (p.isEnabled) { if (p.specialToAdd == 3) supers++; else specials++; }
+		Assert.Equal(3, supers);
+		Assert.Equal(0, specials);
+	}
+
+	[Fact]
 	public void ALowerScoreKeepsTheHighScore()
 	{
 		Runner r = NewRunner();
