@@ -217,6 +217,7 @@ static class UNCScene
 		GameObject prefabs = SceneKit.Obj("Prefabs");
 		prefabs.SetActive(false);
 		GameObject pools = SceneKit.Obj("Pools");
+		pools.transform.position = new Vector3(0f, -100f, 0f);
 		Add<UNCPoolManager>(pools);
 		UNCCoinPool coinPool = Add<UNCCoinPool>(pools);
 		Set(coinPool, "coinPoolPartPrefab", Part<UNCCoinPoolPart>("Coin", prefabs));
