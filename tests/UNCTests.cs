@@ -166,11 +166,11 @@ public class UNCTests
 	}
 
 	[Fact]
-	public void TheBalanceBeamIsCrossedLevelAndATiltThrowsTheRunnerOff()
+	public void TheBalanceBeamIsCrossedBackFromATiltAndAHardTiltThrowsTheRunnerOff()
 	{
-		Runner level = Start(NoJumpObstacle, "wait:2", StartRun, "wait:22");
+		Runner level = Start(NoJumpObstacle, "wait:2", StartRun, "wait:17", "tilt:0.3,0,-1", "wait:1.5", "tilt:0,0,-1", "wait:3.5");
 		Assert.Equal("TempleEnter", Module());
-		Assert.Equal(1, PlayerPrefs.GetInt("UNC_VISITED_BalanceBeam"));
+		Assert.Equal(1f, PlayerPrefs.GetFloat("UNC_RECOVER_BALANCE"));
 		Assert.False(Logged(level, "killedBy"));
 		Runner tilted = Start(NoJumpObstacle, "wait:2", StartRun, "wait:17", "tilt:0.5,0,-1", "wait:4");
 		Assert.True(Logged(tilted, "killedBy: Bad Balance"));
