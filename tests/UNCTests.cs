@@ -196,6 +196,17 @@ public class UNCTests
 		Assert.Equal(0, r.exceptions);
 	}
 
+	[Fact]
+	public void AClimberRespawnedByTheExtraLifeCanUseTheSpecialAgain()
+	{
+		Runner r = new Runner(_ => { });
+		PlayerPrefs.SetInt("Tokens", 1);
+		r.Run(Scene, NoJumpObstacle, OpenTraps, OpenTraps2, "wait:1", "click:ExtraLifeButton", "wait:1", StartRun, "wait:70");
+		Assert.True(Logged(r, "killedBy: Falling Node"));
+		Assert.True(Logged(r, "Flurry event UNC Respawn"));
+		Assert.False(Field<bool>(SpecialPowerManager.instance, "isBlocked"));
+	}
+
 	// Issue 15: the minigames.
 
 	[Fact]

@@ -108,6 +108,9 @@ public class UNCGamePlayerClimb : UNCGamePlayer {
         if (dying) {
 			if (UNCGamePlayerAnimation.instance.climbFall.time >= UNCGamePlayerAnimation.instance.climbFall.length) {
                 base.Die(killedBy);
+                // base.Die resets control, which clears dying; the climber stays fallen, or the
+                // node would kill him again and block the special after a respawn.
+                dying = true;
             }
             return 1;
         }
