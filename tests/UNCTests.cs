@@ -130,12 +130,17 @@ public class UNCTests
 	}
 
 	[Fact]
-	public void RestartAfterGameOverStartsAFreshRun()
+	public void RestartAfterGameOverOrFromThePauseStartsAFreshRun()
 	{
 		Runner r = Start("wait:3", StartRun, "wait:9", "send:UNCGameManager.RestartGame", "wait:2");
 		Assert.Equal("UNCGUI", PanelManager.instance.currentPanel);
 		Assert.Equal("JungleEnter", Module());
 		Assert.Equal(0f, UNCScoreManager.instance.currentScore);
+		r.Apply("send:UNCGameManager.PauseGame");
+		r.Apply("send:UNCGameManager.RestartGame");
+		r.Apply("wait:2");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal("JungleEnter", Module());
 		Assert.Equal(0, r.exceptions);
 	}
 

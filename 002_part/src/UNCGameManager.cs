@@ -376,6 +376,8 @@ public class UNCGameManager : MonoBehaviour
 		TutorialPanelManager.instance.SetActiveState(false);
 
 		gameOver = false;
+		// A restart from the pause screen would otherwise run the new game frozen at 0.
+		Time.timeScale = 1f;
 		// Stops every pending routine, including a delayed mission hide or a bubble, before the
 		// restart begins.
 		StopAllCoroutines();
