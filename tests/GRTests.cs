@@ -5,22 +5,25 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The Gravity Rush scene: one test a job, driven like the example, then the rules the jobs rest on.
-/// The run is deterministic: on the floor the player meets the first danger at 13.5 s; a swipe up at 12.5 s
-/// kicks the first Nevi; on the left wall the player lives on and rushes through a transition at 18.8 s.</summary>
+/// The run is deterministic: the run starts at 1 s; on the floor the player meets the first danger at 9.5 s;
+/// a swipe up at 8.5 s kicks the first Nevi; on the left wall the player lives on and rushes through a
+/// transition at 14.8 s.</summary>
 public class GRTests
 {
-	static readonly string[] Start = { "wait:3", "send:GRGameManager.StartMainGame", "wait:4" };
+	static readonly string[] Start = { "wait:1", "send:GRGameManager.StartMainGame", "wait:2" };
 
 	/// <summary>Each run starts as a fresh app would: the scripts' static events forget the objects of the
 	/// run before, which may have been left in mid-run, still subscribed, and the device lies flat.</summary>
-	static Runner Run(params string[] steps)
+	static Runner Run(params string[] steps) { return RunScene("Gravity Rush", steps); }
+
+	static Runner RunScene(string scene, params string[] steps)
 	{
 		foreach (Type t in typeof(GRGame).Assembly.GetTypes())
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !t.ContainsGenericParameters) f.SetValue(null, null);
 		Input.acceleration = new Vector3(0f, 0f, -1f);
 		Runner runner = new Runner(_ => { });
-		runner.Run("Gravity Rush", steps);
+		runner.Run(scene, steps);
 		return runner;
 	}
 
@@ -53,7 +56,7 @@ public class GRTests
 	[Fact]
 	public void EnterFadesInToTheMenu()
 	{
-		Runner r = Run("wait:3");
+		Runner r = Run("wait:1");
 		Assert.Equal("GRMenu", Panel);
 		Assert.False(SceneKit.Find("GRGame").activeSelf);
 		Assert.False(SceneKit.Find("GRCZ1Game").activeSelf);
@@ -145,6 +148,17 @@ public class GRTests
 		Assert.Equal(900, PlayerPrefs.GetInt("GRHighScore"));
 		Assert.Equal(0.9f, PlayerPrefs.GetFloat("GR_SCORE_1000"), 3);
 		Assert.True(Get<Animation>("DeathAnimation").IsPlaying("Death"));
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void EnteredFromTheMainMenuAScoreOverTheThresholdUnlocksLBPK()
+	{
+		Runner r = RunScene("MainMenu", "set:AssetBundleManager.AssetBundleManager.pointsToUnlockGame=500", "wait:2",
+			"send:MainMenuManager.PlayGravityRush", "wait:1", "send:GRGameManager.StartMainGame", "wait:10");
+		Assert.Equal("Gravity Rush", Application.loadedLevelName);
+		Assert.Equal("GRScoreSummary", Panel);
+		Assert.Equal(1, PlayerPrefs.GetInt("LBPK_Unlocked"));
 		Assert.Equal(0, r.exceptions);
 	}
 
