@@ -312,7 +312,13 @@ static class INFScene
 		sign.gameObject.layer = Stickable;
 		Set(cz2, "hasPlayedAchievements", new[] { PlayedBoth(cz2.gameObject) });
 
-		// Level tools: a factory with one building of box parts.
+		// Level tools: a billboard spawner, and a factory with one building of box parts.
+		GameObject signPrefab = SceneKit.Obj("BillboardPrefab", prefabs);
+		signPrefab.AddComponent<BoxCollider>().size = new Vector3(6f, 4f, 2f);
+		INFAddSignSpawn signSpawn = SceneKit.Add<INFAddSignSpawn>("AddSignSpawn", level);
+		signSpawn.transform.position = new Vector3(10f, 2f, 60f);
+		Set(signSpawn, "prefab", signPrefab);
+		Set(signSpawn, "size", new Vector3(6f, 4f, 2f));
 		INFBuildingFactory factory = SceneKit.Add<INFBuildingFactory>("INFBuildingFactory");
 		INFBuilding building = SceneKit.Add<INFBuilding>("Building", factory.gameObject);
 		building.gameObject.AddComponent<BoxCollider>();

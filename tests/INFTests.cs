@@ -264,6 +264,19 @@ public class INFTests
 		Assert.False(SceneKit.Find("INFCZ2Game").activeSelf);
 	}
 
+	[Fact]
+	public void TheOtherLevelToolsFindTheirPartsAndSpawnABillboard()
+	{
+		Runner r = Start("wait:1", "send:ModulePool.FindModules", "send:Module_Second.FindSpawns",
+			"send:INFGameMoveManager.FindThreats", "send:AddSignSpawn.Spawn");
+		Assert.Equal(4, Find<INFModulePool>("ModulePool").mPool.Length);
+		Assert.Equal(3, Field<INFSpawn[]>(Find<INFLevelModule>("Module_Second"), "spawns").Length);
+		Assert.Equal(5, Field<INFGrabNGUI[]>(Find<INFGameMoveManager>("INFGameMoveManager"), "threats").Length);
+		Transform spawned = SceneKit.Find("AddSignSpawn").transform.GetChild(0);
+		Assert.Equal(new Vector3(10f, 2f, 60f), spawned.position);
+		Assert.Equal(0, r.exceptions);
+	}
+
 	// The rules the jobs rest on.
 
 	[Fact]
