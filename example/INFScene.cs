@@ -19,6 +19,7 @@ static class INFScene
 		SceneKit.Add<SpecialPowerManager>("SpecialPowerManager");
 		SceneKit.Add<InputManager>("InputManager");
 		INFScoreManager score = SceneKit.Add<INFScoreManager>("INFScoreManager");
+		INFQuickReferenceManager quick = SceneKit.Add<INFQuickReferenceManager>("INFQuickReferenceManager");
 
 		// Cameras and tagged objects that the pools look up.
 		Camera world = SceneKit.Add<Camera>("MainCamera");
@@ -154,6 +155,12 @@ static class INFScene
 		Set(pickup.AddComponent<INFPickup>(), "pickUpRange", 2f);
 		Pool(poolManager, "PickupPool", pickup, 2);
 
+		GameObject obstacle = SceneKit.Obj("Obstacle", prefabs);
+		obstacle.AddComponent<INFPoolObject>();
+		Body(obstacle, Vector3.one, false, true);
+		Grabbable(obstacle, obstacle.AddComponent<INFObstacle>(), "ObstacleTarget", prefabs, springTarget, springRest);
+		Pool(poolManager, "ObstaclePool", obstacle, 1);
+
 		GameObject appache = SceneKit.Obj("Appache", prefabs);
 		appache.AddComponent<INFPoolAppache>();
 		Body(appache, new Vector3(3f, 2f, 3f), false, true);
@@ -217,6 +224,7 @@ static class INFScene
 		{
 			Spawn("RusherSpawn", m0, "RusherPool", new Vector3(5f, 0f, 30f)),
 			Spawn("PickupSpawn", m0, "PickupPool", new Vector3(0f, 1f, 15f)),
+			Spawn("ObstacleSpawn", m0, "ObstaclePool", new Vector3(-3f, 0.5f, 20f)),
 		});
 		INFSpawn appacheSpawn = Spawn("AppacheSpawn", m1, "AppachePool", new Vector3(0f, 8f, 30f));
 		Set(appacheSpawn, "waypoints", new[]
@@ -250,7 +258,15 @@ static class INFScene
 		Set(sign, "score", 100f);
 		Set(sign, "special", 10);
 
-		SceneKit.Add<AchievementManager>("AchievementManager").achievements = new[] { new AchievementInfo { achievementID = "INFPlayedBoth" } };
+		SceneKit.Add<AchievementManager>("AchievementManager").achievements = new[]
+		{
+			new AchievementInfo { achievementID = "INFPlayedBoth" },
+			new AchievementInfo { achievementID = "INFRushersInOneThrow" },
+		};
+		IncrementalAchievement rushersInThrow = SceneKit.Add<IncrementalAchievement>("RushersInOneThrow", quick.gameObject);
+		rushersInThrow.achievementID = "INFRushersInOneThrow";
+		rushersInThrow.countToUnlock = 3;
+		quick.infObstacleAchievementKillRushersInThrow = rushersInThrow;
 
 		// Bonus game 1: a board on the plane 10 in front of its camera, catching pickups that fall from
 		// the lower half of an ellipse; missed ones fall into the remover below.

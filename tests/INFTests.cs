@@ -152,6 +152,17 @@ public class INFTests
 	}
 
 	[Fact]
+	public void AnObstacleThrownIntoTheRusherKillsItAndCountsForTheAchievement()
+	{
+		Runner r = Start("wait:1", StartRun, "wait:2", "press:ObstacleTarget(Clone)", "wait:0.5", "drag:ObstacleTarget(Clone):0,-30",
+			"wait:1.1", "release:ObstacleTarget(Clone)", "wait:0.5");
+		Assert.True(Logged(r, "Enemy Die removing Rusher(Clone)_000"));
+		Assert.True(Logged(r, "Rushers killed: 1"));
+		Assert.Equal(1f / 3f, AchievementManager.instance.GetProgress("INFRushersInOneThrow"), 3);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
 	public void PauseResumeRestartAndQuitToTheMainMenu()
 	{
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:3", "send:INFGameManager.PauseGame", "wait:1");
@@ -271,7 +282,7 @@ public class INFTests
 			"send:INFGameMoveManager.FindThreats", "send:AddSignSpawn.Spawn");
 		Assert.Equal(4, Find<INFModulePool>("ModulePool").mPool.Length);
 		Assert.Equal(3, Field<INFSpawn[]>(Find<INFLevelModule>("Module_Second"), "spawns").Length);
-		Assert.Equal(5, Field<INFGrabNGUI[]>(Find<INFGameMoveManager>("INFGameMoveManager"), "threats").Length);
+		Assert.Equal(6, Field<INFGrabNGUI[]>(Find<INFGameMoveManager>("INFGameMoveManager"), "threats").Length);
 		Transform spawned = SceneKit.Find("AddSignSpawn").transform.GetChild(0);
 		Assert.Equal(new Vector3(10f, 2f, 60f), spawned.position);
 		Assert.Equal(0, r.exceptions);

@@ -57,6 +57,7 @@ namespace UnityEngine
 	static class CollisionReport
 	{
 		static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+		const float contactMargin = 0.3f;
 
 		[ModuleInitializer]
 		internal static void Hook() { Engine.onFrameEnd += Step; }
@@ -73,7 +74,11 @@ namespace UnityEngine
 					Collider a = solids[i], b = solids[j];
 					if (!Dynamic(a) && !Dynamic(b)) continue;
 					if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) continue;
-					if (a.bounds.Intersects(b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+					// A body stopped at a face only touches it, and the other may have moved on since: a margin
+					// counts that as contact.
+					Bounds near = a.bounds;
+					near.size += Vector3.one * contactMargin;
+					if (near.Intersects(b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
 				}
 			foreach (KeyValuePair<Collider, Collider> p in now)
 			{
