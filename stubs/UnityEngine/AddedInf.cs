@@ -67,19 +67,24 @@ namespace UnityEngine
 		static void Step()
 		{
 			List<Collider> solids = Physics.Solids();
+			List<Bounds> boxes = solids.ConvertAll(c => c.bounds);
 			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < solids.Count; i++)
-				for (int j = i + 1; j < solids.Count; j++)
+			{
+				Collider a = solids[i];
+				if (!Dynamic(a)) continue;
+				// A body stopped at a face only touches it, and the other may have moved on since: a margin
+				// counts that as contact.
+				Bounds near = boxes[i];
+				near.size += Vector3.one * contactMargin;
+				for (int j = 0; j < solids.Count; j++)
 				{
-					Collider a = solids[i], b = solids[j];
-					if (!Dynamic(a) && !Dynamic(b)) continue;
-					if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) continue;
-					// A body stopped at a face only touches it, and the other may have moved on since: a margin
-					// counts that as contact.
-					Bounds near = a.bounds;
-					near.size += Vector3.one * contactMargin;
-					if (near.Intersects(b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+					Collider b = solids[j];
+					if (j == i || (Dynamic(b) && j < i)) continue;
+					if (a.attachedRigidbody == b.attachedRigidbody) continue;
+					if (near.Intersects(boxes[j])) now.Add(new KeyValuePair<Collider, Collider>(a, b));
 				}
+			}
 			foreach (KeyValuePair<Collider, Collider> p in now)
 			{
 				if (touching.Contains(p)) continue;
