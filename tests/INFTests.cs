@@ -163,7 +163,7 @@ public class INFTests
 	}
 
 	[Fact]
-	public void PauseResumeRestartAndQuitToTheMainMenu()
+	public void PauseResumeResetRestartAndQuitToTheMainMenu()
 	{
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:3", "send:INFGameManager.PauseGame", "wait:1");
 		Assert.Equal("INFPause", PanelManager.instance.currentPanel);
@@ -172,6 +172,8 @@ public class INFTests
 		r.Apply("wait:1");
 		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
 		Assert.Equal(1f, Time.timeScale);
+		r.Apply("send:INFGameManager.ResetButton");
+		Assert.Equal(40f, SceneKit.Find("Player").transform.position.z, 1);
 		r.Apply("send:INFGameManager.RestartGame");
 		r.Apply("wait:1");
 		Assert.Equal(-5f, SceneKit.Find("Player").transform.position.z, 1);
