@@ -21,6 +21,27 @@ public class INFRocket : INFGrabbable {
     private GameObject mCreator;
 
     /// <summary>
+    /// Rockets still out when a run ends go back to their pool, so a restart starts clear.
+    /// </summary>
+    protected override void myAwake() {
+        base.myAwake();
+        INFGame.onGameEnd += GameEnd;
+    }
+
+    protected override void myOnDestroy() {
+        base.myOnDestroy();
+        INFGame.onGameEnd -= GameEnd;
+    }
+
+    void GameEnd() {
+        INFPoolObject pObject = GetComponent<INFPoolObject>();
+        if (pObject && pObject.inUse) {
+            pObject.Deposit(false);
+        }
+        myReset();
+    }
+
+    /// <summary>
     /// Starts a flight from startPosition toward target; creator is the enemy that fired it.
     /// </summary>
     public void Throw(Vector3 startPosition, Transform target, GameObject creator) {
