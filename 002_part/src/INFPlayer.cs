@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// The player rides forward through the level modules at speed while a run is on and the main game
 /// is active, and the camera follows (INFGameMoveManager) at its place along the current module's
-/// spline. Shoot throws a shock grenade from the pool named grenadePoolName into the screen. Damage goes to
-/// INFHealthManager, at most once per damageCooldown; a health of 0 kills the player, which ends
-/// the run.
+/// spline. Shoot throws a shock grenade from the pool named grenadePoolName into the screen. Damage
+/// goes to INFHealthManager, at most once per damageCooldown; a health of 0 kills the player, which
+/// ends the run.
 /// </summary>
 public class INFPlayer : MonoBehaviour {
 
@@ -35,18 +35,20 @@ public class INFPlayer : MonoBehaviour {
         mStartPos = transform.position;
         INFGame.onInitialize += Initialize;
         INFGame.onDeinitialize += Deinitialize;
+        // Kept for the object's whole life: a run aborted while suspended ends after Deinitialize.
+        INFGame.onGameEnd += GameEnd;
     }
 
     void OnDestroy() {
         INFGame.onInitialize -= Initialize;
         INFGame.onDeinitialize -= Deinitialize;
+        INFGame.onGameEnd -= GameEnd;
     }
 
     void Initialize() {
         INFGame.onActivateGame += Activate;
         INFGame.onDeactivateGame += Deactivate;
         INFGame.onGameStart += GameStart;
-        INFGame.onGameEnd += GameEnd;
         INFGame.onPlayerReset += PlayerReset;
     }
 
@@ -54,7 +56,6 @@ public class INFPlayer : MonoBehaviour {
         INFGame.onActivateGame -= Activate;
         INFGame.onDeactivateGame -= Deactivate;
         INFGame.onGameStart -= GameStart;
-        INFGame.onGameEnd -= GameEnd;
         INFGame.onPlayerReset -= PlayerReset;
     }
 
@@ -93,9 +94,7 @@ public class INFPlayer : MonoBehaviour {
     /// </summary>
     void PlayerReset() {
         if (mModule && mModule.nextModule) {
-            Vector3 pos = transform.position;
-            pos.z = mModule.nextModule.transform.position.z;
-            transform.position = pos;
+            transform.position = mModule.nextModule.transform.position;
         }
     }
 
@@ -118,8 +117,8 @@ public class INFPlayer : MonoBehaviour {
         INFLevelModule module = other.GetComponent<INFLevelModule>();
         if (module && module != mModule) {
             mModule = module;
-            Debug.Log("Player entered " + module.name + (module.nextModule ? ", next " + module.nextModule.name : "")
-                + (module.nextModule && module.nextModule.nextModule ? ", then " + module.nextModule.nextModule.name : ""));
+            Debug.Log("Player entered " + module.name
+                + (module.nextModule ? ", next " + module.nextModule.name : ""));
         }
         INFCollisionDamage collisionDamage = other.GetComponent<INFCollisionDamage>();
         if (collisionDamage) {
