@@ -3,9 +3,10 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>The INF scene "TestSceneLevelModules": the manager with its three games, the panels, the
-/// player on its rail, two start modules and a pool of modules to stream, the pools of grenades,
-/// explosions, rockets, rushers and pickups, a billboard, the bonus games' props and a building
-/// factory. Modules are plain boxes; art is blank.</summary>
+/// player on its rail with the camera's splines, two start modules and a pool of modules to stream,
+/// the pools of grenades, explosions, rockets, enemies (rusher, helicopter, armed zombie), an
+/// obstacle, lamp poles and pickups, a billboard, the bonus games' props and the level tools. Modules
+/// are plain boxes with a ground-level trigger across their start; art is blank.</summary>
 static class INFScene
 {
 	[Scene("TestSceneLevelModules")]
@@ -18,7 +19,7 @@ static class INFScene
 		Sfx("Sticker", audio.gameObject);
 		SceneKit.Add<SpecialPowerManager>("SpecialPowerManager");
 		SceneKit.Add<InputManager>("InputManager");
-		INFScoreManager score = SceneKit.Add<INFScoreManager>("INFScoreManager");
+		SceneKit.Add<INFScoreManager>("INFScoreManager");
 		INFQuickReferenceManager quick = SceneKit.Add<INFQuickReferenceManager>("INFQuickReferenceManager");
 
 		// Cameras and tagged objects that the pools look up.
