@@ -59,7 +59,9 @@ namespace UnityEngine
 		static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 		const float contactMargin = 0.3f;
 
+#pragma warning disable CA2255 // the stand-in hooks itself into the frame loop when it loads
 		[ModuleInitializer]
+#pragma warning restore CA2255
 		internal static void Hook() { Engine.onFrameEnd += Step; }
 
 		static bool Dynamic(Collider c) { Rigidbody r = c.attachedRigidbody; return r != null && !r.isKinematic; }
