@@ -152,7 +152,18 @@ public class INFTests
 	}
 
 	[Fact]
-	public void PauseResumeRestartAndQuitToTheMainMenu()
+	public void AnObstacleThrownIntoTheRusherKillsItAndCountsForTheAchievement()
+	{
+		Runner r = Start("wait:1", StartRun, "wait:2", "press:ObstacleTarget(Clone)", "wait:0.5", "drag:ObstacleTarget(Clone):0,-30",
+			"wait:1.1", "release:ObstacleTarget(Clone)", "wait:0.5");
+		Assert.True(Logged(r, "Enemy Die removing Rusher(Clone)_000"));
+		Assert.True(Logged(r, "Rushers killed: 1"));
+		Assert.Equal(1f / 3f, AchievementManager.instance.GetProgress("INFRushersInOneThrow"), 3);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void PauseResumeResetRestartAndQuitToTheMainMenu()
 	{
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:3", "send:INFGameManager.PauseGame", "wait:1");
 		Assert.Equal("INFPause", PanelManager.instance.currentPanel);
@@ -161,6 +172,8 @@ public class INFTests
 		r.Apply("wait:1");
 		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
 		Assert.Equal(1f, Time.timeScale);
+		r.Apply("send:INFGameManager.ResetButton");
+		Assert.Equal(40f, SceneKit.Find("Player").transform.position.z, 1);
 		r.Apply("send:INFGameManager.RestartGame");
 		r.Apply("wait:1");
 		Assert.Equal(-5f, SceneKit.Find("Player").transform.position.z, 1);
@@ -262,6 +275,19 @@ public class INFTests
 		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
 		Assert.False(SceneKit.Find("INFCZ1Game").activeSelf);
 		Assert.False(SceneKit.Find("INFCZ2Game").activeSelf);
+	}
+
+	[Fact]
+	public void TheOtherLevelToolsFindTheirPartsAndSpawnABillboard()
+	{
+		Runner r = Start("wait:1", "send:ModulePool.FindModules", "send:Module_Second.FindSpawns",
+			"send:INFGameMoveManager.FindThreats", "send:AddSignSpawn.Spawn");
+		Assert.Equal(4, Find<INFModulePool>("ModulePool").mPool.Length);
+		Assert.Equal(3, Field<INFSpawn[]>(Find<INFLevelModule>("Module_Second"), "spawns").Length);
+		Assert.Equal(6, Field<INFGrabNGUI[]>(Find<INFGameMoveManager>("INFGameMoveManager"), "threats").Length);
+		Transform spawned = SceneKit.Find("AddSignSpawn").transform.GetChild(0);
+		Assert.Equal(new Vector3(10f, 2f, 60f), spawned.position);
+		Assert.Equal(0, r.exceptions);
 	}
 
 	// The rules the jobs rest on.
