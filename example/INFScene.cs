@@ -3,9 +3,10 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>The INF scene "TestSceneLevelModules": the manager with its three games, the panels, the
-/// player on its rail, two start modules and a pool of modules to stream, the pools of grenades,
-/// explosions, rockets, rushers and pickups, a billboard, the bonus games' props and a building
-/// factory. Modules are plain boxes; art is blank.</summary>
+/// player on its rail with the camera's splines, two start modules and a pool of modules to stream,
+/// the pools of grenades, explosions, rockets, enemies (rusher, helicopter, armed zombie), an
+/// obstacle, lamp poles and pickups, a billboard, the bonus games' props and the level tools. Modules
+/// are plain boxes with a ground-level trigger across their start; art is blank.</summary>
 static class INFScene
 {
 	[Scene("TestSceneLevelModules")]
@@ -18,7 +19,8 @@ static class INFScene
 		Sfx("Sticker", audio.gameObject);
 		SceneKit.Add<SpecialPowerManager>("SpecialPowerManager");
 		SceneKit.Add<InputManager>("InputManager");
-		INFScoreManager score = SceneKit.Add<INFScoreManager>("INFScoreManager");
+		SceneKit.Add<INFScoreManager>("INFScoreManager");
+		INFQuickReferenceManager quick = SceneKit.Add<INFQuickReferenceManager>("INFQuickReferenceManager");
 
 		// Cameras and tagged objects that the pools look up.
 		Camera world = SceneKit.Add<Camera>("MainCamera");
@@ -154,6 +156,12 @@ static class INFScene
 		Set(pickup.AddComponent<INFPickup>(), "pickUpRange", 2f);
 		Pool(poolManager, "PickupPool", pickup, 2);
 
+		GameObject obstacle = SceneKit.Obj("Obstacle", prefabs);
+		obstacle.AddComponent<INFPoolObject>();
+		Body(obstacle, Vector3.one, false, true);
+		Grabbable(obstacle, obstacle.AddComponent<INFObstacle>(), "ObstacleTarget", prefabs, springTarget, springRest);
+		Pool(poolManager, "ObstaclePool", obstacle, 1);
+
 		GameObject appache = SceneKit.Obj("Appache", prefabs);
 		appache.AddComponent<INFPoolAppache>();
 		Body(appache, new Vector3(3f, 2f, 3f), false, true);
@@ -217,6 +225,7 @@ static class INFScene
 		{
 			Spawn("RusherSpawn", m0, "RusherPool", new Vector3(5f, 0f, 30f)),
 			Spawn("PickupSpawn", m0, "PickupPool", new Vector3(0f, 1f, 15f)),
+			Spawn("ObstacleSpawn", m0, "ObstaclePool", new Vector3(-3f, 0.5f, 20f)),
 		});
 		INFSpawn appacheSpawn = Spawn("AppacheSpawn", m1, "AppachePool", new Vector3(0f, 8f, 30f));
 		Set(appacheSpawn, "waypoints", new[]
@@ -250,7 +259,15 @@ static class INFScene
 		Set(sign, "score", 100f);
 		Set(sign, "special", 10);
 
-		SceneKit.Add<AchievementManager>("AchievementManager").achievements = new[] { new AchievementInfo { achievementID = "INFPlayedBoth" } };
+		SceneKit.Add<AchievementManager>("AchievementManager").achievements = new[]
+		{
+			new AchievementInfo { achievementID = "INFPlayedBoth" },
+			new AchievementInfo { achievementID = "INFRushersInOneThrow" },
+		};
+		IncrementalAchievement rushersInThrow = SceneKit.Add<IncrementalAchievement>("RushersInOneThrow", quick.gameObject);
+		rushersInThrow.achievementID = "INFRushersInOneThrow";
+		rushersInThrow.countToUnlock = 3;
+		quick.infObstacleAchievementKillRushersInThrow = rushersInThrow;
 
 		// Bonus game 1: a board on the plane 10 in front of its camera, catching pickups that fall from
 		// the lower half of an ellipse; missed ones fall into the remover below.
@@ -312,7 +329,13 @@ static class INFScene
 		sign.gameObject.layer = Stickable;
 		Set(cz2, "hasPlayedAchievements", new[] { PlayedBoth(cz2.gameObject) });
 
-		// Level tools: a factory with one building of box parts.
+		// Level tools: a billboard spawner, and a factory with one building of box parts.
+		GameObject signPrefab = SceneKit.Obj("BillboardPrefab", prefabs);
+		signPrefab.AddComponent<BoxCollider>().size = new Vector3(6f, 4f, 2f);
+		INFAddSignSpawn signSpawn = SceneKit.Add<INFAddSignSpawn>("AddSignSpawn", level);
+		signSpawn.transform.position = new Vector3(10f, 2f, 60f);
+		Set(signSpawn, "prefab", signPrefab);
+		Set(signSpawn, "size", new Vector3(6f, 4f, 2f));
 		INFBuildingFactory factory = SceneKit.Add<INFBuildingFactory>("INFBuildingFactory");
 		INFBuilding building = SceneKit.Add<INFBuilding>("Building", factory.gameObject);
 		building.gameObject.AddComponent<BoxCollider>();

@@ -130,12 +130,17 @@ public class UNCTests
 	}
 
 	[Fact]
-	public void RestartAfterGameOverStartsAFreshRun()
+	public void RestartAfterGameOverOrFromThePauseStartsAFreshRun()
 	{
 		Runner r = Start("wait:3", StartRun, "wait:9", "send:UNCGameManager.RestartGame", "wait:2");
 		Assert.Equal("UNCGUI", PanelManager.instance.currentPanel);
 		Assert.Equal("JungleEnter", Module());
 		Assert.Equal(0f, UNCScoreManager.instance.currentScore);
+		r.Apply("send:UNCGameManager.PauseGame");
+		r.Apply("send:UNCGameManager.RestartGame");
+		r.Apply("wait:2");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal("JungleEnter", Module());
 		Assert.Equal(0, r.exceptions);
 	}
 
@@ -166,11 +171,11 @@ public class UNCTests
 	}
 
 	[Fact]
-	public void TheBalanceBeamIsCrossedLevelAndATiltThrowsTheRunnerOff()
+	public void TheBalanceBeamIsCrossedBackFromATiltAndAHardTiltThrowsTheRunnerOff()
 	{
-		Runner level = Start(NoJumpObstacle, "wait:2", StartRun, "wait:22");
+		Runner level = Start(NoJumpObstacle, "wait:2", StartRun, "wait:17", "tilt:0.3,0,-1", "wait:1.5", "tilt:0,0,-1", "wait:3.5");
 		Assert.Equal("TempleEnter", Module());
-		Assert.Equal(1, PlayerPrefs.GetInt("UNC_VISITED_BalanceBeam"));
+		Assert.Equal(1f, PlayerPrefs.GetFloat("UNC_RECOVER_BALANCE"));
 		Assert.False(Logged(level, "killedBy"));
 		Runner tilted = Start(NoJumpObstacle, "wait:2", StartRun, "wait:17", "tilt:0.5,0,-1", "wait:4");
 		Assert.True(Logged(tilted, "killedBy: Bad Balance"));
@@ -194,6 +199,17 @@ public class UNCTests
 		Assert.Null(first.activatesDangers);
 		Assert.NotNull(first.connector);
 		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void AClimberRespawnedByTheExtraLifeCanUseTheSpecialAgain()
+	{
+		Runner r = new Runner(_ => { });
+		PlayerPrefs.SetInt("Tokens", 1);
+		r.Run(Scene, NoJumpObstacle, OpenTraps, OpenTraps2, "wait:1", "click:ExtraLifeButton", "wait:1", StartRun, "wait:70");
+		Assert.True(Logged(r, "killedBy: Falling Node"));
+		Assert.True(Logged(r, "Flurry event UNC Respawn"));
+		Assert.False(Field<bool>(SpecialPowerManager.instance, "isBlocked"));
 	}
 
 	// Issue 15: the minigames.
