@@ -18,6 +18,7 @@ public class INFScoreManager : MonoBehaviour {
     private bool isActive = false;
     private float scoreComboValue = 0;
     private float scoreComboTimer = 0f;
+    private bool scoreComboRunning = false;
 
     /// <summary>
     /// Reading this saves the current score when it beats the stored one, rounded.
@@ -51,6 +52,7 @@ public class INFScoreManager : MonoBehaviour {
         currentScore = 0;
         scoreComboValue = 0;
         scoreComboTimer = 0;
+        scoreComboRunning = false;
     }
 
     /// <summary>
@@ -91,9 +93,11 @@ public class INFScoreManager : MonoBehaviour {
             return;
         }
 
-        // StartCoroutine runs the routine up to its first yield, which zeroes the combo, so the add
-        // comes after the start.
-        if (scoreComboTimer <= 0) {
+        // A combo runs until comboTime passes without points; points within it extend it. The
+        // running flag, not the timer, tells whether one runs, since the timer runs out a frame before
+        // the routine banks its points.
+        if (!scoreComboRunning) {
+            scoreComboRunning = true;
             scoreComboTimer = comboTime;
             StartCoroutine(ScoreComboRoutine());
         }
@@ -105,7 +109,6 @@ public class INFScoreManager : MonoBehaviour {
     }
 
     IEnumerator ScoreComboRoutine() {
-        scoreComboValue = 0;
         while (scoreComboTimer > 0f) {
             scoreComboTimer -= Time.deltaTime;
             yield return null;
@@ -115,5 +118,6 @@ public class INFScoreManager : MonoBehaviour {
         currentScore += scoreComboValue;
         Debug.Log("Combo +" + scoreComboValue + " = " + currentScore);
         scoreComboValue = 0;
+        scoreComboRunning = false;
     }
 }
