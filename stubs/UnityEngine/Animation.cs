@@ -30,7 +30,6 @@ namespace UnityEngine
 		public int layer;
 		public WrapMode wrapMode;
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 	}
 
 	public partial class Animation : Behaviour, IEnumerable

@@ -39,7 +39,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Engine.log(LogType.Error, message == null ? "Null" : message.ToString()); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception e) { Engine.exceptionCount++; Engine.log(LogType.Exception, e.ToString()); }
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 		public static void DrawRay(Vector3 a, Vector3 d) { }
@@ -86,8 +85,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string fallback) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : fallback; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
-		public static void DeleteAll() { values.Clear(); Save(); }
 	}
 
 	public static partial class Application
@@ -97,7 +94,6 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		/// <summary>Loads the scene at the end of this frame, as the engine does.</summary>
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
-		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoadAsync(name); }
 		public static void Quit() { Engine.quitRequested = true; }
 	}
 

@@ -19,7 +19,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 		static List<GameObject> building;
 		static string levelToLoad;
-		static AsyncOperation levelOperation;
 
 		/// <summary>Seconds of unscaled time that one frame lasts.</summary>
 		public static float frameTime = 1f / 30f;
@@ -38,14 +37,13 @@ namespace UnityEngine
 			Physics.Reset();
 			Input.Reset();
 			gameObjects.Clear(); components.Clear(); coroutines.Clear(); invocations.Clear(); destroyQueue.Clear();
-			levelToLoad = null; levelOperation = null; quitRequested = false; exceptionCount = 0; building = null;
+			levelToLoad = null; quitRequested = false; exceptionCount = 0; building = null;
 			Time.ResetClock();
 			Application.persistentDataPath = dataPath;
 			PlayerPrefs.Load();
 		}
 
 		public static void RegisterScene(string name, Action builder) { scenes[name] = builder; }
-		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 
 		/// <summary>Loads a scene now: the old objects go, the builder makes the new ones, then
 		/// beforeAwake may set their fields, and then they wake as a loaded scene does.</summary>
@@ -68,7 +66,6 @@ namespace UnityEngine
 		}
 
 		internal static void RequestLoad(string name) { levelToLoad = name; }
-		internal static AsyncOperation RequestLoadAsync(string name) { levelToLoad = name; return levelOperation = new AsyncOperation(); }
 
 		/// <summary>One frame: fixed steps, Start, Update, coroutines, LateUpdate, end of frame, destroys and level loads.</summary>
 		public static void Step()
@@ -107,7 +104,6 @@ namespace UnityEngine
 				string name = levelToLoad;
 				levelToLoad = null;
 				LoadScene(name, null);
-				if (levelOperation != null) { levelOperation.isDone = true; levelOperation = null; }
 			}
 		}
 
@@ -419,7 +415,6 @@ namespace UnityEngine
 			if (waitingFor is WaitForSeconds) return Time.time >= resumeTime - 1e-5f;
 			if (waitingFor is Coroutine) return ((Coroutine)waitingFor).finished;
 			if (waitingFor is WWW) return ((WWW)waitingFor).isDone;
-			if (waitingFor is AsyncOperation) return ((AsyncOperation)waitingFor).isDone;
 			return true;
 		}
 
@@ -448,9 +443,4 @@ namespace UnityEngine
 	public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 	public sealed partial class WaitForEndOfFrame : YieldInstruction { }
 
-	public partial class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		string objectName = "";
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public int GetInstanceID() { return instanceID; }
 		internal bool alive { get { return !destroyed; } }
 
 		public static bool operator ==(Object a, Object b)
@@ -66,7 +65,6 @@ namespace UnityEngine
 		public Camera camera { get { return owner.camera; } }
 		public AudioSource audio { get { return owner.audio; } }
 		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
-		public Light light { get { return owner.light; } }
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type t) { return owner.GetComponent(t); }
 		public Component GetComponent(string t) { return owner.GetComponent(t); }
@@ -220,7 +218,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 
 		/// <summary>Calls the named method on every script of this object that has it, private or not.</summary>
 		public void SendMessage(string method, object value, SendMessageOptions options)
@@ -260,15 +257,10 @@ namespace UnityEngine
 				foreach (GameObject go in Engine.AllGameObjects()) if (go.name == path && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject go in Engine.AllGameObjects()) if (go.tagName == tag && go.activeInHierarchy) return go;
 			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.AllGameObjects().FindAll(go => go.tagName == tag && go.activeInHierarchy).ToArray();
 		}
 		/// <summary>Poses this object's animated children as the clip has them at that time.</summary>
 		public void SampleAnimation(AnimationClip clip, float time)
@@ -296,7 +288,6 @@ namespace UnityEngine
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
 		public void Invoke(string method, float delay) { Engine.Invoke(this, method, delay, -1f); }
-		public void InvokeRepeating(string method, float delay, float rate) { Engine.Invoke(this, method, delay, rate); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string method) { Engine.CancelInvoke(this, method); }
 		public bool IsInvoking(string method) { return Engine.IsInvoking(this, method); }

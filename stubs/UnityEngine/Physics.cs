@@ -17,7 +17,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 		public static int NameToLayer(string name) { return System.Array.IndexOf(layerNames, name); }
-		public static string LayerToName(int layer) { return layerNames[layer] ?? ""; }
 	}
 
 	public partial class Collider : Component
@@ -98,7 +97,6 @@ namespace UnityEngine
 		}
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
 		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
 		internal void Integrate(float dt)
 		{
 			if (isKinematic) { force = Vector3.zero; return; }

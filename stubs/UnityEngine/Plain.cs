@@ -24,11 +24,9 @@ namespace UnityEngine
 		public Material(Material source) { shader = source.shader; properties = new Dictionary<string, object>(source.properties); name = source.name; }
 		internal override Object ShallowCopy() { return new Material(this); }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public void SetColor(string property, Color c) { properties[property] = c; }
 		public Color GetColor(string property) { object v; return properties.TryGetValue(property, out v) ? (Color)v : Color.white; }
 		public void SetTexture(string property, Texture t) { properties[property] = t; }
-		public Texture GetTexture(string property) { object v; return properties.TryGetValue(property, out v) ? (Texture)v : null; }
 		public void SetFloat(string property, float f) { properties[property] = f; }
 		public float GetFloat(string property) { object v; return properties.TryGetValue(property, out v) ? (float)v : 0f; }
 		public bool HasProperty(string property) { return properties.ContainsKey(property); }
@@ -57,9 +55,7 @@ namespace UnityEngine
 	}
 	public partial class LineRenderer : Renderer
 	{
-		public bool useWorldSpace = true;
 		public void SetPosition(int index, Vector3 position) { }
-		public void SetVertexCount(int count) { }
 	}
 
 	public partial class Camera : Behaviour
@@ -69,7 +65,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public Color backgroundColor;
-		public int cullingMask = -1;
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		/// <summary>The enabled camera tagged MainCamera.</summary>
@@ -99,11 +94,6 @@ namespace UnityEngine
 			Vector3 v = new Vector3((p.x - 0.5f) * 2f * half.x, (p.y - 0.5f) * 2f * half.y, p.z);
 			return transform.position + transform.rotation * v;
 		}
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			Vector3 v = WorldToViewportPoint(p);
-			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-		}
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(new Vector3(p.x / Screen.width, p.y / Screen.height, p.z)); }
 		public Ray ViewportPointToRay(Vector3 p)
 		{
@@ -111,12 +101,6 @@ namespace UnityEngine
 			return new Ray(transform.position, ViewportToWorldPoint(new Vector3(p.x, p.y, 1f)) - transform.position);
 		}
 		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(new Vector3(p.x / Screen.width, p.y / Screen.height, 0f)); }
-	}
-
-	public partial class Light : Behaviour
-	{
-		public float intensity = 1f;
-		public Color color = Color.white;
 	}
 
 	public static partial class RenderSettings
@@ -139,7 +123,6 @@ namespace UnityEngine
 		public void Clear(bool withChildren) { foreach (ParticleSystem p in Family(withChildren)) p.particleCount = 0; }
 		public void Emit(int count) { particleCount += count; }
 		ParticleSystem[] Family(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
-		internal override void EngineAwake() { }
 	}
 
 	public partial class AudioClip : Object

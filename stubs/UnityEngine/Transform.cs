@@ -45,7 +45,6 @@ namespace UnityEngine
 		public Transform GetChild(int i) { return children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 		/// <summary>This transform and all below it, depth first.</summary>
 		internal List<Transform> Descendants()
 		{
