@@ -310,6 +310,18 @@ public class INFTests
 	}
 
 	[Fact]
+	public void ComboPointsComingAsTheLastComboRunsOutAreAllCounted()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:1.8");
+		INFScoreManager score = INFScoreManager.instance;
+		score.AddScoreCombo(1f, Vector3.zero);
+		while (Field<float>(score, "scoreComboTimer") > 0f) Engine.Step();
+		score.AddScoreCombo(1f, Vector3.zero);
+		r.Apply("wait:0.7");
+		Assert.Equal(2f, Score(), 3);
+	}
+
+	[Fact]
 	public void DrainNeverTakesHealthBelowItsFloorButHitsDoAndKill()
 	{
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:2.5");
