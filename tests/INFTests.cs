@@ -269,6 +269,26 @@ public class INFTests
 	}
 
 	[Fact]
+	public void ARestartDuringBonusGameOneLaysTheLevelOutAfresh()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:7", "send:INFGameManager.PlayINFCZ1", "wait:2",
+			"send:INFGameManager.RestartGame", "wait:3");
+		Assert.True(Find<INFPoolObject>("Module_Start").inUse);
+		Assert.True(SceneKit.Find("Module_Start").activeSelf);
+		Assert.Equal(2, r.lines.FindAll(l => l.EndsWith("Player entered Module_Start, next Module_Second")).Count);
+		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
+	}
+
+	[Fact]
+	public void AfterARestartTheStreamedModulesAreBackInTheirPool()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:12", "send:INFGameManager.RestartGame", "wait:10");
+		Assert.False(Logged(r, "No free Spawnable in ModulePool"));
+		Assert.Equal(2, r.lines.FindAll(l => l.Contains("Player entered Module_Second, next Module_")).Count);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
 	public void ButtonTwoDoesNothingUntilTheMeterIsFull()
 	{
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:2", "send:InputManager.Button2Click", "wait:1");

@@ -171,6 +171,10 @@ public class INFGame : GameBase {
         if(PanelManager.instance.currentPanel != "INFFadeOut") {
             yield return PanelManager.instance.ActivatePanel("INFFadeOut");
         }
+
+        // A game suspended for a bonus game was deinitialized; initializing it again lets its
+        // listeners hear the end.
+        this.Initialize();
         
         if(onDeactivateGame != null) {
             onDeactivateGame();

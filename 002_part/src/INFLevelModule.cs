@@ -106,7 +106,8 @@ public class INFLevelModule : MonoBehaviour {
     }
 
     /// <summary>
-    /// Restores the start pose and links. Modules that don't load on awake are hidden.
+    /// Restores the start pose and links. Modules that don't load on awake go back to their pool,
+    /// with their spawns, and are hidden.
     /// </summary>
     void GameEnd()
     {
@@ -121,6 +122,8 @@ public class INFLevelModule : MonoBehaviour {
         }
         else
         {
+            // Hidden while still in use, the module would never be withdrawn again.
+            Remove();
             gameObject.SetActive(false);
         }
     }
