@@ -269,6 +269,26 @@ public class INFTests
 	}
 
 	[Fact]
+	public void ARestartDuringBonusGameOneLaysTheLevelOutAfresh()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:7", "send:INFGameManager.PlayINFCZ1", "wait:2",
+			"send:INFGameManager.RestartGame", "wait:3");
+		Assert.True(Find<INFPoolObject>("Module_Start").inUse);
+		Assert.True(SceneKit.Find("Module_Start").activeSelf);
+		Assert.Equal(2, r.lines.FindAll(l => l.EndsWith("Player entered Module_Start, next Module_Second")).Count);
+		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
+	}
+
+	[Fact]
+	public void AfterARestartTheStreamedModulesAreBackInTheirPool()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:12", "send:INFGameManager.RestartGame", "wait:10");
+		Assert.False(Logged(r, "No free Spawnable in ModulePool"));
+		Assert.Equal(2, r.lines.FindAll(l => l.Contains("Player entered Module_Second, next Module_")).Count);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
 	public void ButtonTwoDoesNothingUntilTheMeterIsFull()
 	{
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:2", "send:InputManager.Button2Click", "wait:1");
@@ -307,6 +327,18 @@ public class INFTests
 		Assert.Same(second.mPool[0], tiers.Withdraw());
 		Assert.Null(tiers.Withdraw());
 		Assert.True(Logged(r, "No free Spawnable in SecondTier"));
+	}
+
+	[Fact]
+	public void ComboPointsComingAsTheLastComboRunsOutAreAllCounted()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:1.8");
+		INFScoreManager score = INFScoreManager.instance;
+		score.AddScoreCombo(1f, Vector3.zero);
+		while (Field<float>(score, "scoreComboTimer") > 0f) Engine.Step();
+		score.AddScoreCombo(1f, Vector3.zero);
+		r.Apply("wait:0.7");
+		Assert.Equal(2f, Score(), 3);
 	}
 
 	[Fact]
