@@ -50,7 +50,6 @@ namespace UnityEngine
 
 	public partial class Collision
 	{
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 		public Vector3 relativeVelocity { get; internal set; }
 	}
 

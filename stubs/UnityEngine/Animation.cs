@@ -13,7 +13,6 @@ namespace UnityEngine
 	{
 		public float length { get; private set; }
 		public WrapMode wrapMode;
-		public AnimationClip() { }
 		/// <summary>A blank clip with a name and a length, as the example's scenes make them.</summary>
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
 		/// <summary>A blank clip has no curves, so there is no pose to set.</summary>
@@ -65,7 +64,6 @@ namespace UnityEngine
 		internal override void EngineEnable() { if (playAutomatically && clip != null) Play(); }
 
 		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string stateName) { return Play(stateName, PlayMode.StopSameLayer); }
 		public bool Play(string stateName, PlayMode mode)
 		{
@@ -81,9 +79,6 @@ namespace UnityEngine
 		}
 		public void CrossFade(string stateName) { Play(stateName); }
 		public void CrossFade(string stateName, float fadeLength) { Play(stateName); }
-		public void CrossFade(string stateName, float fadeLength, PlayMode mode) { Play(stateName, mode); }
-		public void Blend(string stateName) { Blend(stateName, 1f, 0.3f); }
-		public void Blend(string stateName, float targetWeight) { Blend(stateName, targetWeight, 0.3f); }
 		public void Blend(string stateName, float targetWeight, float fadeLength)
 		{
 			AnimationState s = this[stateName];
@@ -101,12 +96,9 @@ namespace UnityEngine
 			return s;
 		}
 		public AnimationState CrossFadeQueued(string stateName, float fadeLength) { return PlayQueued(stateName); }
-		public AnimationState CrossFadeQueued(string stateName, float fadeLength, QueueMode mode) { return PlayQueued(stateName, mode); }
 		public void Stop() { foreach (AnimationState s in States()) { s.enabled = false; s.time = 0f; } queue.Clear(); }
 		public void Stop(string stateName) { AnimationState s = this[stateName]; if (s != null) { s.enabled = false; s.time = 0f; } }
-		public void Rewind() { foreach (AnimationState s in States()) s.time = 0f; }
 		public void Rewind(string stateName) { AnimationState s = this[stateName]; if (s != null) s.time = 0f; }
-		public void Sample() { }
 
 		/// <summary>Moves every playing state on by the frame's time, after Update as the engine does.</summary>
 		internal static void AdvanceAll()
@@ -147,13 +139,11 @@ namespace UnityEngine
 
 	public partial class Animator : Behaviour
 	{
-		public float speed = 1f;
 	}
 
 	public partial struct Keyframe
 	{
 		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
@@ -168,12 +158,6 @@ namespace UnityEngine
 			float s = t1 == t0 ? 0f : (v1 - v0) / (t1 - t0);
 			return new AnimationCurve(new Keyframe(t0, v0, 0f, s), new Keyframe(t1, v1, s, 0f));
 		}
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1)
-		{
-			return new AnimationCurve(new Keyframe(t0, v0, 0f, 0f), new Keyframe(t1, v1, 0f, 0f));
-		}
-		public int length { get { return keys.Length; } }
-		public Keyframe this[int i] { get { return keys[i]; } }
 		public float Evaluate(float t)
 		{
 			if (keys.Length == 0) return 0f;

@@ -34,15 +34,9 @@ namespace UnityEngine
 	public static partial class Debug
 	{
 		public static void Log(object message) { Engine.log(LogType.Log, message == null ? "Null" : message.ToString()); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Engine.log(LogType.Warning, message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Engine.log(LogType.Error, message == null ? "Null" : message.ToString()); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 	}
 
 	/// <summary>Saved preferences, kept in a file under persistentDataPath and written on each set.</summary>
@@ -82,7 +76,6 @@ namespace UnityEngine
 		public static int GetInt(string key, int fallback) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : fallback; }
 		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float fallback) { object v; return values.TryGetValue(key, out v) && v is float ? (float)v : fallback; }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string fallback) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : fallback; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 	}
@@ -106,15 +99,14 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1;
+		public Type m_Type0;
 		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
 	}
 }

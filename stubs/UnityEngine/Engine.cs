@@ -13,7 +13,6 @@ namespace UnityEngine
 		static readonly List<GameObject> gameObjects = new List<GameObject>();
 		static readonly List<Component> components = new List<Component>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly List<Invocation> invocations = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
@@ -36,7 +35,7 @@ namespace UnityEngine
 			foreach (GameObject go in Roots()) DestroyNow(go);
 			Physics.Reset();
 			Input.Reset();
-			gameObjects.Clear(); components.Clear(); coroutines.Clear(); invocations.Clear(); destroyQueue.Clear();
+			gameObjects.Clear(); components.Clear(); coroutines.Clear(); destroyQueue.Clear();
 			levelToLoad = null; quitRequested = false; exceptionCount = 0; building = null;
 			Time.ResetClock();
 			Application.persistentDataPath = dataPath;
@@ -86,7 +85,6 @@ namespace UnityEngine
 			}
 			CallAll("Update");
 			ResumeCoroutines(Coroutine.Wait.Frame);
-			RunInvocations();
 			Animation.AdvanceAll();
 			CallAll("LateUpdate");
 			ResumeCoroutines(Coroutine.Wait.EndOfFrame);
@@ -305,7 +303,6 @@ namespace UnityEngine
 		{
 			if (c.destroyed) return;
 			foreach (Coroutine co in coroutines.ToArray()) if (co.owner == c) co.Stop();
-			CancelInvoke(c as MonoBehaviour, null);
 			if (c.awakeDone && c is MonoBehaviour)
 			{
 				MethodInfo m = FindMethod(c.GetType(), "OnDestroy");
@@ -329,7 +326,7 @@ namespace UnityEngine
 			return l;
 		}
 
-		// Coroutines and invokes.
+		// Coroutines.
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
@@ -353,34 +350,9 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.ToArray())
 				if (!c.done && c.ReadyIn(phase)) c.MoveNext();
 		}
-
-		class Invocation { public MonoBehaviour target; public string method; public float due, rate; }
-
-		internal static void Invoke(MonoBehaviour target, string method, float delay, float rate)
-		{
-			invocations.Add(new Invocation { target = target, method = method, due = Time.time + delay, rate = rate });
-		}
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			invocations.RemoveAll(i => i.target == target && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invocations.Exists(i => i.target == target && i.method == method);
-		}
-		static void RunInvocations()
-		{
-			foreach (Invocation i in invocations.ToArray())
-			{
-				if (i.due > Time.time || !i.target.gameObject.activeInHierarchy) continue;
-				if (i.rate > 0f) i.due += i.rate; else invocations.Remove(i);
-				MethodInfo m = FindMethod(i.target.GetType(), i.method);
-				if (m != null) Call(i.target, m, null);
-			}
-		}
 	}
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 
 	public partial class YieldInstruction { }
 

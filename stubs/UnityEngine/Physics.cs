@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 	[System.Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
 	public partial struct LayerMask
@@ -82,8 +82,6 @@ namespace UnityEngine
 		public Vector3 velocity, angularVelocity;
 		public bool isKinematic, useGravity = true;
 		public float mass = 1f, drag;
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
 		public void AddForce(Vector3 f, ForceMode mode)
 		{
@@ -95,7 +93,6 @@ namespace UnityEngine
 				default: velocity += f; break;
 			}
 		}
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
 		public void MovePosition(Vector3 p) { transform.position = p; }
 		internal void Integrate(float dt)
 		{
@@ -111,7 +108,7 @@ namespace UnityEngine
 	public partial class CharacterController : Collider
 	{
 		public Vector3 center;
-		public float radius = 0.5f, height = 2f, slopeLimit = 45f, stepOffset = 0.3f;
+		public float radius = 0.5f, height = 2f;
 		public CollisionFlags collisionFlags { get; private set; }
 		public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
 		public Vector3 velocity { get; private set; }
@@ -164,8 +161,6 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public Vector3 point { get; internal set; }
 		public Vector3 moveDirection { get; internal set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public partial class Collision
@@ -180,14 +175,11 @@ namespace UnityEngine
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public static partial class Physics
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-		public const int DefaultRaycastLayers = ~(1 << 2);
 		static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 
 		static List<Collider> All() { List<Collider> l = new List<Collider>(); foreach (Object o in Engine.FindAll(typeof(Collider), false)) if (((Collider)o).Live) l.Add((Collider)o); return l; }
@@ -257,19 +249,9 @@ namespace UnityEngine
 			}
 			return found;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Cast(new Ray(origin, direction), Vector3.zero, out h, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Cast(new Ray(origin, direction), Vector3.zero, out h, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int mask) { RaycastHit h; return Cast(new Ray(origin, direction), Vector3.zero, out h, distance, mask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Cast(new Ray(origin, direction), Vector3.zero, out hit, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Cast(new Ray(origin, direction), Vector3.zero, out hit, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int mask) { return Cast(new Ray(origin, direction), Vector3.zero, out hit, distance, mask); }
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Cast(ray, Vector3.zero, out hit, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Cast(ray, Vector3.zero, out hit, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int mask) { return Cast(ray, Vector3.zero, out hit, distance, mask); }
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float distance)
-		{
-			return Cast(new Ray(origin, direction), Vector3.one * radius, out hit, distance, DefaultRaycastLayers);
-		}
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hit, float distance, int mask)
 		{
 			return Cast(new Ray(origin, direction), Vector3.one * radius, out hit, distance, mask);
@@ -280,10 +262,6 @@ namespace UnityEngine
 			Vector3 half = p2 - p1;
 			half = new Vector3(Mathf.Abs(half.x), Mathf.Abs(half.y), Mathf.Abs(half.z)) * 0.5f;
 			return Cast(new Ray((p1 + p2) * 0.5f, direction), half + Vector3.one * radius, out hit, distance, mask);
-		}
-		public static bool CapsuleCast(Vector3 p1, Vector3 p2, float radius, Vector3 direction, out RaycastHit hit, float distance)
-		{
-			return CapsuleCast(p1, p2, radius, direction, out hit, distance, DefaultRaycastLayers);
 		}
 	}
 }

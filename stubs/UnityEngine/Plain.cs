@@ -12,7 +12,6 @@ namespace UnityEngine
 
 	public partial class Shader : Object
 	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
 		public static void WarmupAllShaders() { }
 	}
 
@@ -61,7 +60,7 @@ namespace UnityEngine
 	public partial class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public float nearClipPlane = 0.3f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public Color backgroundColor;
@@ -111,7 +110,6 @@ namespace UnityEngine
 	public partial class ParticleSystem : Component
 	{
 		bool playing;
-		public float emissionRate = 10f;
 		public bool enableEmission = true;
 		public int particleCount { get; private set; }
 		public bool isPlaying { get { return playing; } }
@@ -138,7 +136,7 @@ namespace UnityEngine
 		float startedAt = -1f;
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop, playOnAwake = true;
 		public bool isPlaying
 		{
 			get { return startedAt >= 0f && (loop || clip == null || Time.realtimeSinceStartup - startedAt < clip.length); }
@@ -146,8 +144,6 @@ namespace UnityEngine
 		public float time { get { return isPlaying ? Time.realtimeSinceStartup - startedAt : 0f; } set { startedAt = Time.realtimeSinceStartup - value; } }
 		public void Play() { startedAt = Time.realtimeSinceStartup; }
 		public void Stop() { startedAt = -1f; }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
 
 	public partial class AudioListener : Behaviour { }
