@@ -95,6 +95,8 @@ static class MainMenuScene
 		GameObject island = SceneKit.Obj("Island");
 		menu.islandController = SceneKit.Add<IslandController>("IslandInput", island);
 		menu.islandController.targetTransform = island.transform;
+		// The engine turns the island by radians here: one degree a unit keeps the idle spin at 2 degrees a second.
+		menu.islandController.rotationSpeed = Mathf.Deg2Rad;
 		menu.threeDCamera = SceneKit.Add<Camera>("3DCamera");
 		Camera closeUp = SceneKit.Add<Camera>("IntroCloseUpCamera");
 		menu.menuCameraRoot = SceneKit.Obj("MenuCameraRoot").transform;

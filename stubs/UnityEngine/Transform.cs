@@ -113,8 +113,9 @@ namespace UnityEngine
 			if (space == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
-		/// <summary>The old two-argument form: turns about the axis through the object's own position.</summary>
-		public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle, axis) * rotation; }
+		/// <summary>The old two-argument form: turns about the axis through the object's own position, by an angle
+		/// in radians (the newer forms take degrees).</summary>
+		public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation; }
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 up) { LookAt(target.position, up); }
 		public void LookAt(Vector3 point) { LookAt(point, Vector3.up); }
