@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using static SceneKit;
 
@@ -694,22 +692,6 @@ static class GRScene
 		sfx.sfxAudioSources = new[] { source };
 	}
 
-	static PanelManager.PanelInfo Panel(string name, params PanelTransitionContainer[] containers)
-	{
-		return new PanelManager.PanelInfo { name = name, containers = containers };
-	}
-
-	/// <summary>A panel part: a widget that fades in over length seconds.</summary>
-	static PanelTransitionContainer Container(string name, GameObject parent, float length)
-	{
-		PanelTransitionContainer container = Add<PanelTransitionContainer>(name, parent);
-		TweenAlpha fade = Add<UISprite>(name + "Widget", container.gameObject).gameObject.AddComponent<TweenAlpha>();
-		fade.from = 0f;
-		fade.to = 1f;
-		fade.duration = length;
-		return container;
-	}
-
 	// Helpers.
 
 	static RotationConstraintSettings Constraint(GameObject target) { return new RotationConstraintSettings { target = target.transform }; }
@@ -718,23 +700,6 @@ static class GRScene
 	static GRCZ2Game.AnimationInfo CZ2Info(Animation node, string clip) { return new GRCZ2Game.AnimationInfo { animationNode = node, animationName = clip }; }
 
 	static Texture2D Texture(string name) { return new Texture2D(1, 1) { name = name }; }
-
-	static ParticleEmissionInfo Emission(ParticleSystem system, int rate) { return new ParticleEmissionInfo { particleSystem = system, emissionRate = rate }; }
-
-	static T Flurry<T>(GameObject parent, string eventName) where T : FlurryEventBase
-	{
-		T e = Add<T>(eventName, parent);
-		e.eventName = eventName;
-		return e;
-	}
-
-	static BoxCollider Box(GameObject go, Vector3 size, bool trigger)
-	{
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = trigger;
-		return box;
-	}
 
 	/// <summary>A spline through the points, in the object's local space.</summary>
 	static Spline MakeSpline(GameObject go, params Vector3[] points)
@@ -749,13 +714,4 @@ static class GRScene
 		return spline;
 	}
 
-	/// <summary>Sets an inspector field, a private [SerializeField] one too.</summary>
-	static void Set(object target, string field, object value)
-	{
-		FieldInfo f = null;
-		for (Type t = target.GetType(); f == null && t != null; t = t.BaseType)
-			f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-		if (f == null) throw new ArgumentException("no field " + field + " on " + target.GetType().Name);
-		f.SetValue(target, value);
-	}
 }

@@ -1,6 +1,6 @@
 using System;
-using System.Reflection;
 using UnityEngine;
+using static SceneKit;
 
 /// <summary>The INF scene "TestSceneLevelModules": the manager with its three games, the panels, the
 /// player on its rail with the camera's splines, two start modules and a pool of modules to stream,
@@ -475,30 +475,4 @@ static class INFScene
 		return floor;
 	}
 
-	static PanelManager.PanelInfo Panel(string name, params PanelTransitionContainer[] containers)
-	{
-		return new PanelManager.PanelInfo { name = name, containers = containers };
-	}
-
-	/// <summary>A panel part: a widget that fades in over length seconds.</summary>
-	static PanelTransitionContainer Container(string name, GameObject parent, float length)
-	{
-		PanelTransitionContainer container = SceneKit.Add<PanelTransitionContainer>(name, parent);
-		TweenAlpha fade = SceneKit.Add<UISprite>(name + "Widget", container.gameObject).gameObject.AddComponent<TweenAlpha>();
-		fade.from = 0f;
-		fade.to = 1f;
-		fade.duration = length;
-		return container;
-	}
-
-	/// <summary>Sets an inspector field, private ones too, as the scene file does.</summary>
-	static void Set(object component, string field, object value)
-	{
-		for (Type t = component.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(component, value); return; }
-		}
-		throw new ArgumentException("no field " + field + " on " + component.GetType().Name);
-	}
 }

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using static SceneKit;
 
@@ -557,19 +555,9 @@ static class LBPKScene
 		return pickup;
 	}
 
-	static BoxCollider Box(GameObject go, Vector3 size, bool trigger)
-	{
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = trigger;
-		return box;
-	}
-
 	static LBPKGame.AnimationInfo Info(Animation node, string clip) { return new LBPKGame.AnimationInfo { animationNode = node, animationName = clip }; }
 	static LBPKCZ1Game.AnimationInfo CZ1Info(Animation node, string clip) { return new LBPKCZ1Game.AnimationInfo { animationNode = node, animationName = clip }; }
 	static LBPKCZ2Game.AnimationInfo CZ2Info(Animation node, string clip) { return new LBPKCZ2Game.AnimationInfo { animationNode = node, animationName = clip }; }
-
-	static ParticleEmissionInfo Emission(ParticleSystem system, int rate) { return new ParticleEmissionInfo { particleSystem = system, emissionRate = rate }; }
 
 	static IncrementalAchievement Counter(GameObject go, string id, int countToUnlock)
 	{
@@ -580,12 +568,6 @@ static class LBPKScene
 	}
 
 	static FlurryEventBase Flurry(GameObject root, string eventName) { return Flurry<FlurryEventBase>(root, eventName); }
-	static T Flurry<T>(GameObject root, string eventName) where T : FlurryEventBase
-	{
-		T e = Add<T>(eventName, root);
-		e.eventName = eventName;
-		return e;
-	}
 
 	/// <summary>A spline through the points.</summary>
 	static Spline MakeSpline(GameObject go, params Vector3[] points)
@@ -600,13 +582,4 @@ static class LBPKScene
 		return spline;
 	}
 
-	/// <summary>Sets an inspector field, a private [SerializeField] one too.</summary>
-	static void Set(Component c, string field, object value)
-	{
-		FieldInfo f = null;
-		for (Type t = c.GetType(); f == null && t != null; t = t.BaseType)
-			f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-		if (f == null) throw new ArgumentException("no field " + field + " on " + c.GetType().Name);
-		f.SetValue(c, value);
-	}
 }

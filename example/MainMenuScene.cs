@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
+using static SceneKit;
 
 /// <summary>The MainMenu scene, where the app starts: the island, its intro, the menu panels and the
 /// services that the menu's scripts reach through their static instances.</summary>
@@ -186,8 +186,8 @@ static class MainMenuScene
 		AudioSource audio = popUp.gameObject.AddComponent<AudioSource>();
 		audio.playOnAwake = false;
 		audio.clip = SceneKit.Sound("AchievementJingle", 1f);
-		SetField(popUp, "popupAudio", audio);
-		SetField(popUp, "popupParticle", SceneKit.Add<ParticleSystem>("AchievementPopUpSparkle", popUp.gameObject));
+		Set(popUp, "popupAudio", audio);
+		Set(popUp, "popupParticle", SceneKit.Add<ParticleSystem>("AchievementPopUpSparkle", popUp.gameObject));
 		manager.achievementPopUp = popUp;
 		return manager;
 	}
@@ -297,8 +297,8 @@ static class MainMenuScene
 	static PanelTransitionContainer DownloadConfirmation(GameObject ui)
 	{
 		PanelTransitionContainer panel = Container("DownloadConfirmation", ui, 0.5f);
-		SetField(SceneKit.Add<DownloadConfirmationButton>("DownloadYesButton", panel.gameObject), "tryDownloadState", AssetBundleManager.TryDownloadState.Yes);
-		SetField(SceneKit.Add<DownloadConfirmationButton>("DownloadNoButton", panel.gameObject), "tryDownloadState", AssetBundleManager.TryDownloadState.No);
+		Set(SceneKit.Add<DownloadConfirmationButton>("DownloadYesButton", panel.gameObject), "tryDownloadState", AssetBundleManager.TryDownloadState.Yes);
+		Set(SceneKit.Add<DownloadConfirmationButton>("DownloadNoButton", panel.gameObject), "tryDownloadState", AssetBundleManager.TryDownloadState.No);
 		return panel;
 	}
 
@@ -352,16 +352,10 @@ static class MainMenuScene
 			page.duration = 0.5f;
 			screens.Add(screen);
 			InfoScreenButton button = SceneKit.Add<InfoScreenButton>(name + "Button", panel);
-			SetField(button, "manager", manager);
-			SetField(button, "infoScreen", name);
+			Set(button, "manager", manager);
+			Set(button, "infoScreen", name);
 		}
-		SetField(manager, "screens", screens.ToArray());
-	}
-
-	/// <summary>Sets a private inspector field, as the scene file does.</summary>
-	static void SetField(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+		Set(manager, "screens", screens.ToArray());
 	}
 
 	/// <summary>A sound effect known to the AudioManager by its object's name.</summary>
@@ -374,19 +368,4 @@ static class MainMenuScene
 		sfx.sfxAudioSources = new[] { source };
 	}
 
-	static PanelManager.PanelInfo Panel(string name, params PanelTransitionContainer[] containers)
-	{
-		return new PanelManager.PanelInfo { name = name, containers = containers };
-	}
-
-	/// <summary>A panel part: a widget that fades in over length seconds.</summary>
-	static PanelTransitionContainer Container(string name, GameObject parent, float length)
-	{
-		PanelTransitionContainer container = SceneKit.Add<PanelTransitionContainer>(name, parent);
-		TweenAlpha fade = SceneKit.Add<UISprite>(name + "Widget", container.gameObject).gameObject.AddComponent<TweenAlpha>();
-		fade.from = 0f;
-		fade.to = 1f;
-		fade.duration = length;
-		return container;
-	}
 }

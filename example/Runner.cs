@@ -38,7 +38,7 @@ public class Runner
 		this.dataPath = dataPath;
 		Engine.Reset(dataPath);
 		UnityEngine.Random.seed = 1;
-		Engine.log = (type, text) => Write(string.Format("[{0,8:F3}] {1}{2}", Time.realtimeSinceStartup, type == LogType.Log ? "" : type + ": ", text));
+		Engine.log = (type, text) => Report((type == LogType.Log ? "" : type + ": ") + text);
 		foreach (Type t in typeof(Runner).Assembly.GetTypes())
 			foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 			{
@@ -53,21 +53,24 @@ public class Runner
 
 	void Write(string line) { lines.Add(line); output(line); }
 
+	/// <summary>A line stamped with the simulated time.</summary>
+	void Report(string text) { Write(string.Format("[{0,8:F3}] {1}", Time.realtimeSinceStartup, text)); }
+
 	/// <summary>Reports each scene loaded, each change of the current panel and each pop-up shown.</summary>
 	void ReportPanel()
 	{
-		if (Application.loadedLevelName != lastScene) Write(string.Format("[{0,8:F3}] scene: {1}", Time.realtimeSinceStartup, Application.loadedLevelName));
+		if (Application.loadedLevelName != lastScene) Report("scene: " + Application.loadedLevelName);
 		lastScene = Application.loadedLevelName;
 		string panel = PanelManager.instance != null ? PanelManager.instance.currentPanel : lastPanel;
-		if (panel != lastPanel) Write(string.Format("[{0,8:F3}] panel: {1}", Time.realtimeSinceStartup, panel == "" ? "(none)" : panel));
+		if (panel != lastPanel) Report("panel: " + (panel == "" ? "(none)" : panel));
 		lastPanel = panel;
 		GUIPopUp p = GUIPopUp.instance;
 		string popUp = p != null && p.popUpContainer.gameObject.activeSelf ? p.titleLabel.text + ": " + p.messageLabel.text : null;
-		if (popUp != null && popUp != lastPopUp) Write(string.Format("[{0,8:F3}] pop-up: {1}", Time.realtimeSinceStartup, popUp));
+		if (popUp != null && popUp != lastPopUp) Report("pop-up: " + popUp);
 		lastPopUp = popUp;
 		AchievementPopUp a = AchievementPopUp.instance;
 		string achievement = a != null && a.titleLabel != null && a.titleLabel.text != "" ? a.titleLabel.text + ": " + a.messageLabel.text : null;
-		if (achievement != null && achievement != lastAchievement) Write(string.Format("[{0,8:F3}] achievement pop-up: {1}", Time.realtimeSinceStartup, achievement));
+		if (achievement != null && achievement != lastAchievement) Report("achievement pop-up: " + achievement);
 		lastAchievement = achievement;
 	}
 
@@ -81,7 +84,7 @@ public class Runner
 			while (first < stepList.Length && stepList[first].StartsWith("set:")) Apply(stepList[first++]);
 		});
 		for (int i = first; i < stepList.Length && !Engine.quitRequested; i++) Apply(stepList[i]);
-		if (Engine.quitRequested) Write(string.Format("[{0,8:F3}] application quit", Time.realtimeSinceStartup));
+		if (Engine.quitRequested) Report("application quit");
 		foreach (KeyValuePair<string, string> p in PlayerPrefs.Snapshot())
 		{
 			string old;
@@ -95,7 +98,7 @@ public class Runner
 		string name = colon < 0 ? step : step.Substring(0, colon), arg = colon < 0 ? "" : step.Substring(colon + 1);
 		MethodInfo m;
 		if (!steps.TryGetValue(name, out m)) throw new ArgumentException("unknown step: " + step);
-		Write(string.Format("[{0,8:F3}] > {1}", Time.realtimeSinceStartup, step));
+		Report("> " + step);
 		m.Invoke(null, new object[] { arg });
 	}
 }

@@ -2,21 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using static SceneKit;
 
 /// <summary>The "Uncharted" scene: the endless run (jungle, orb tutorial, temple, climb, balance) and
 /// its two minigames, with the fewest objects their scripts reach.</summary>
 static class UNCScene
 {
-	/// <summary>Sets a saved field, private or inherited, as the scene file would.</summary>
-	static T Set<T>(T target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return target; }
-		}
-		throw new ArgumentException("no field " + field + " on " + target.GetType().Name);
-	}
 
 	static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
 
@@ -101,14 +92,6 @@ static class UNCScene
 		Set(trap, "middleHitArea", new UNCTemplePistonTrap.HitArea { minHitX = -1f, maxHitX = 1f });
 		Set(trap, "rightHitArea", new UNCTemplePistonTrap.HitArea { minHitX = 1f, maxHitX = 3f });
 		return trap;
-	}
-
-	static BoxCollider Box(GameObject go, Vector3 size, bool trigger)
-	{
-		BoxCollider b = Add<BoxCollider>(go);
-		b.size = size;
-		b.isTrigger = trigger;
-		return b;
 	}
 
 	static readonly string[] playerClips =
@@ -512,13 +495,6 @@ static class UNCScene
 		return t;
 	}
 
-	static T Flurry<T>(GameObject parent, string eventName) where T : FlurryEventBase
-	{
-		T f = SceneKit.Add<T>(eventName, parent);
-		f.eventName = eventName;
-		return f;
-	}
-
 	static AchievementInfo Info(string id)
 	{
 		return new AchievementInfo { achievementID = id, titleID = id + " TITLE", messageID = id + " MESSAGE", category = AchievementCategory.UNC };
@@ -531,17 +507,6 @@ static class UNCScene
 		a.countToUnlock = countToUnlock;
 		infos.Add(Info(id));
 		return a;
-	}
-
-	/// <summary>A panel part: a widget that fades in over length seconds.</summary>
-	static PanelTransitionContainer Container(string name, GameObject parent, float length)
-	{
-		PanelTransitionContainer container = SceneKit.Add<PanelTransitionContainer>(name, parent);
-		TweenAlpha fade = SceneKit.Add<UISprite>(name + "Widget", container.gameObject).gameObject.AddComponent<TweenAlpha>();
-		fade.from = 0f;
-		fade.to = 1f;
-		fade.duration = length;
-		return container;
 	}
 
 	/// <summary>Every Transform or GameObject field still empty gets a child object of its own name.</summary>

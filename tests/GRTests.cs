@@ -1,8 +1,7 @@
-using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static SceneRuns;
 
 /// <summary>The Gravity Rush scene: one test a job, driven like the example, then the rules the jobs rest on.
 /// The run is deterministic: the run starts at 1 s; on the floor the player meets the first danger at 9.5 s;
@@ -12,37 +11,13 @@ public class GRTests
 {
 	static readonly string[] Start = { "wait:1", "send:GRGameManager.StartMainGame", "wait:2" };
 
-	/// <summary>Each run starts as a fresh app would: the scripts' static events forget the objects of the
-	/// run before, which may have been left in mid-run, still subscribed, and the device lies flat.</summary>
-	static Runner Run(params string[] steps) { return RunScene("Gravity Rush", steps); }
-
-	static Runner RunScene(string scene, params string[] steps)
-	{
-		foreach (Type t in typeof(GRGame).Assembly.GetTypes())
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !t.ContainsGenericParameters) f.SetValue(null, null);
-		Input.acceleration = new Vector3(0f, 0f, -1f);
-		Runner runner = new Runner(_ => { });
-		runner.Run(scene, steps);
-		return runner;
-	}
-
-	static string[] Steps(string[] first, params string[] more)
-	{
-		List<string> all = new List<string>(first);
-		all.AddRange(more);
-		return all.ToArray();
-	}
-
-	static T Get<T>(string name) where T : Component { return SceneKit.Find(name).GetComponent<T>(); }
+	static Runner Run(params string[] steps) { return SceneRuns.Run("Gravity Rush", steps); }
 
 	static GRPlayerController Player { get { return Get<GRPlayerController>("Player"); } }
 
 	static string Panel { get { return PanelManager.instance.currentPanel; } }
 
 	static float Score { get { return (float)typeof(GRScoreManager).GetField("currentScore", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GRScoreManager.instance); } }
-
-	static bool Logged(Runner r, string text) { return r.lines.Exists(l => l.Contains(text)); }
 
 	static int Placed()
 	{
@@ -154,7 +129,7 @@ public class GRTests
 	[Fact]
 	public void EnteredFromTheMainMenuAScoreOverTheThresholdUnlocksLBPK()
 	{
-		Runner r = RunScene("MainMenu", "set:AssetBundleManager.AssetBundleManager.pointsToUnlockGame=500", "wait:2",
+		Runner r = SceneRuns.Run("MainMenu", "set:AssetBundleManager.AssetBundleManager.pointsToUnlockGame=500", "wait:2",
 			"send:MainMenuManager.PlayGravityRush", "wait:1", "send:GRGameManager.StartMainGame", "wait:10");
 		Assert.Equal("Gravity Rush", Application.loadedLevelName);
 		Assert.Equal("GRScoreSummary", Panel);

@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static SceneRuns;
 
 public class INFTests
 {
@@ -9,26 +10,7 @@ public class INFTests
 	const string StartRun = "send:INFGameManager.StartMainGame";
 	const string NoRusher = "set:Rusher.INFEnemyRusher.jumpRange=0";
 
-	static Runner Start(params string[] steps)
-	{
-		Runner r = new Runner(_ => { });
-		r.Run(Scene, steps);
-		return r;
-	}
-
-	static bool Logged(Runner r, string text) { return r.lines.Exists(l => l.Contains(text)); }
-
-	static T Field<T>(object o, string name)
-	{
-		for (Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		throw new ArgumentException(name);
-	}
-
-	static T Find<T>(string name) where T : Component { return SceneKit.Find(name).GetComponent<T>(); }
+	static Runner Start(params string[] steps) { return Run(Scene, steps); }
 
 	static float Health() { return Field<UISlider>(INFHealthManager.instance, "sliderMain").sliderValue; }
 
@@ -37,10 +19,10 @@ public class INFTests
 	{
 		Runner r = Start("wait:2");
 		Assert.Equal("INFMenu", PanelManager.instance.currentPanel);
-		INFPool rushers = Find<INFPool>("RusherPool");
+		INFPool rushers = Get<INFPool>("RusherPool");
 		Assert.Single(rushers.mPool);
 		Assert.NotNull(rushers.mPool[0].GetComponent<INFGrabbable>().targetUI);
-		Assert.True(Find<INFPoolObject>("Module_Second").inUse);
+		Assert.True(Get<INFPoolObject>("Module_Second").inUse);
 		Assert.True(rushers.mPool[0].inUse);
 		Assert.False(SceneKit.Find("INFGame").activeSelf);
 		Assert.Equal(0, r.exceptions);
@@ -60,12 +42,12 @@ public class INFTests
 	public void ModulesStreamAheadAndTheOneBehindGoesBack()
 	{
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:7");
-		INFLevelModule second = Find<INFLevelModule>("Module_Second");
+		INFLevelModule second = Get<INFLevelModule>("Module_Second");
 		INFLevelModule third = second.nextModule;
 		Assert.NotNull(third);
 		Assert.Equal(80f, third.transform.position.z, 2);
 		Assert.Same(second, third.previousModule);
-		Assert.False(Find<INFPoolObject>("Module_Start").inUse);
+		Assert.False(Get<INFPoolObject>("Module_Start").inUse);
 		Assert.NotNull(third.nextModule);
 		Assert.Equal(0, r.exceptions);
 	}
@@ -76,7 +58,7 @@ public class INFTests
 		Runner r = Start("wait:1", StartRun, "wait:2", "send:Player.Shoot", "wait:0.2", "send:Player.Shoot", "wait:2");
 		Assert.True(Logged(r, "Score +100 = 100"));
 		Assert.True(SpecialPowerManager.instance.specialPowerFull);
-		Assert.Equal(0.3f, Find<MeshRenderer>("Billboard").materials[0].GetFloat("_echoMix"), 3);
+		Assert.Equal(0.3f, Get<MeshRenderer>("Billboard").materials[0].GetFloat("_echoMix"), 3);
 	}
 
 	[Fact]
@@ -85,7 +67,7 @@ public class INFTests
 		Runner r = Start("wait:1", StartRun, "wait:2", "send:Player.Shoot", "wait:2");
 		Assert.False(Logged(r, "Score +"));
 		Assert.False(SpecialPowerManager.instance.specialPowerFull);
-		Assert.Equal(1f, Find<MeshRenderer>("Billboard").materials[0].GetFloat("_echoMix"), 3);
+		Assert.Equal(1f, Get<MeshRenderer>("Billboard").materials[0].GetFloat("_echoMix"), 3);
 	}
 
 	[Fact]
@@ -100,10 +82,11 @@ public class INFTests
 	{
 		float reported = -1f;
 		INFScoreManager.AchievementScoreHandler report = s => reported = s;
+		Runner r = Fresh();
 		INFScoreManager.onAchievementScore += report;
 		try
 		{
-			Runner r = Start("wait:1", StartRun, "wait:8");
+			r.Run(Scene, "wait:1", StartRun, "wait:8");
 			Assert.Equal("INFScoreSummary", PanelManager.instance.currentPanel);
 			Assert.Equal(0f, Time.timeScale);
 			Assert.Equal(1f, reported);
@@ -120,7 +103,7 @@ public class INFTests
 	public void TheHelicopterAndTheArmedZombieFireRocketsThatCostHealth()
 	{
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:6");
-		INFPoolObject appache = Find<INFPool>("AppachePool").mPool[0];
+		INFPoolObject appache = Get<INFPool>("AppachePool").mPool[0];
 		Assert.True(appache.inUse);
 		Vector3 start = appache.transform.position;
 		r.Apply("wait:5");
@@ -136,7 +119,7 @@ public class INFTests
 	public void ARusherGrabbedAndThrownStopsAttackingAndGoesBackToItsPool()
 	{
 		Runner r = Start("wait:1", StartRun, "wait:3.2");
-		INFGrabNGUI target = Find<INFGrabNGUI>("RusherTarget(Clone)");
+		INFGrabNGUI target = Get<INFGrabNGUI>("RusherTarget(Clone)");
 		INFPoolObject rusher = target.grabbable.GetComponent<INFPoolObject>();
 		Assert.True(target.IsHighlighted());
 		target.SendMessage("OnPress", true);
@@ -247,7 +230,7 @@ public class INFTests
 	{
 		Runner r = Bonus("0.2", "touch:100,650:3");
 		Assert.Equal(101f, Score(), 1);
-		INFPool pickups = Find<INFPool>("CZPickupPool");
+		INFPool pickups = Get<INFPool>("CZPickupPool");
 		Assert.True(Array.TrueForAll(pickups.mPool, p => !p.inUse || p.transform.position.y > -107.6f));
 		Assert.True(Array.FindAll(pickups.mPool, p => p.inUse).Length < 5);
 		r.Apply("wait:8");
@@ -273,7 +256,7 @@ public class INFTests
 	{
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:7", "send:INFGameManager.PlayINFCZ1", "wait:2",
 			"send:INFGameManager.RestartGame", "wait:3");
-		Assert.True(Find<INFPoolObject>("Module_Start").inUse);
+		Assert.True(Get<INFPoolObject>("Module_Start").inUse);
 		Assert.True(SceneKit.Find("Module_Start").activeSelf);
 		Assert.Equal(2, r.lines.FindAll(l => l.EndsWith("Player entered Module_Start, next Module_Second")).Count);
 		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
@@ -302,9 +285,9 @@ public class INFTests
 	{
 		Runner r = Start("wait:1", "send:ModulePool.FindModules", "send:Module_Second.FindSpawns",
 			"send:INFGameMoveManager.FindThreats", "send:AddSignSpawn.Spawn");
-		Assert.Equal(4, Find<INFModulePool>("ModulePool").mPool.Length);
-		Assert.Equal(3, Field<INFSpawn[]>(Find<INFLevelModule>("Module_Second"), "spawns").Length);
-		Assert.Equal(6, Field<INFGrabNGUI[]>(Find<INFGameMoveManager>("INFGameMoveManager"), "threats").Length);
+		Assert.Equal(4, Get<INFModulePool>("ModulePool").mPool.Length);
+		Assert.Equal(3, Field<INFSpawn[]>(Get<INFLevelModule>("Module_Second"), "spawns").Length);
+		Assert.Equal(6, Field<INFGrabNGUI[]>(Get<INFGameMoveManager>("INFGameMoveManager"), "threats").Length);
 		Transform spawned = SceneKit.Find("AddSignSpawn").transform.GetChild(0);
 		Assert.Equal(new Vector3(10f, 2f, 60f), spawned.position);
 		Assert.Equal(0, r.exceptions);
@@ -316,8 +299,8 @@ public class INFTests
 	public void TheTierManagerMovesOnOnceATierServedItsQuota()
 	{
 		Runner r = Start("wait:1");
-		INFTierManager tiers = Find<INFTierManager>("TierManager");
-		INFModulePool first = Find<INFModulePool>("ModulePool");
+		INFTierManager tiers = Get<INFTierManager>("TierManager");
+		INFModulePool first = Get<INFModulePool>("ModulePool");
 		INFPool second = SceneKit.Obj("SecondTier").AddComponent<INFPool>();
 		second.mPool = new[] { SceneKit.Obj("Late").AddComponent<INFPoolObject>() };
 		typeof(INFTierManager).GetField("tiers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tiers, new INFPool[] { first, second });

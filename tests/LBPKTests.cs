@@ -1,43 +1,24 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static SceneRuns;
 
 /// <summary>The LBPK scene: one test a job, driven like the example, then the rules the jobs rest on.</summary>
 public class LBPKTests
 {
 	static readonly string[] Start = { "wait:1", "send:LBPK.StartMainGame", "wait:4" };
 
-	/// <summary>Each run starts as a fresh app would: the scripts' static events forget the objects of the
-	/// run before, which may have been left in mid-race, still subscribed.</summary>
-	static Runner NewRunner()
-	{
-		foreach (Type t in typeof(LBPKGame).Assembly.GetTypes())
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !t.ContainsGenericParameters) f.SetValue(null, null);
-		return new Runner(_ => { });
-	}
-
 	static Runner Run(params string[] steps) { return Run(null, steps); }
 
 	/// <summary>Runs the steps; listen subscribes the test to the scripts' events first.</summary>
 	static Runner Run(Action listen, params string[] steps)
 	{
-		Runner runner = NewRunner();
+		Runner runner = Fresh();
 		if (listen != null) listen();
 		runner.Run("LBPK", steps);
 		return runner;
 	}
-
-	static string[] Steps(string[] first, params string[] more)
-	{
-		List<string> all = new List<string>(first);
-		all.AddRange(more);
-		return all.ToArray();
-	}
-
-	static T Get<T>(string name) where T : Component { return SceneKit.Find(name).GetComponent<T>(); }
 
 	static LBPKCarController Kart { get { return Get<LBPKCarController>("Kart"); } }
 
@@ -295,7 +276,7 @@ public class LBPKTests
 	[Fact]
 	public void ALowerScoreKeepsTheHighScore()
 	{
-		Runner r = NewRunner();
+		Runner r = Fresh();
 		PlayerPrefs.SetInt("LBPKHighScore", 99999);
 		r.Run("LBPK", Steps(new[] { "set:TimeManager.LBPKTimeManager.startTime=3" }, Steps(Start, "wait:3")));
 		Assert.Equal("LBPKScoreSummary", PanelManager.instance.currentPanel);

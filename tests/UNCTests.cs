@@ -1,7 +1,6 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static SceneRuns;
 
 public class UNCTests
 {
@@ -12,28 +11,9 @@ public class UNCTests
 	const string OpenTraps = "set:TempleTier0.UncTempleModuleTier.minOpenSpacesInTraps=6";
 	const string OpenTraps2 = "set:TempleTier0.UncTempleModuleTier.maxOpenSpacesInTraps=7";
 
-	static Runner Start(params string[] steps)
-	{
-		Runner r = new Runner(_ => { });
-		r.Run(Scene, steps);
-		return r;
-	}
+	static Runner Start(params string[] steps) { return Run(Scene, steps); }
 
-	static bool Logged(Runner r, string text) { return r.lines.Exists(l => l.Contains(text)); }
-
-	static T Field<T>(object o, string name)
-	{
-		for (Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		throw new ArgumentException(name);
-	}
-
-	static T Find<T>(string name) where T : Component { return SceneKit.Find(name).GetComponent<T>(); }
-
-	static string Module() { return Find<UNCGameModuleController>("ModuleController").CurrentModule.name; }
+	static string Module() { return Get<UNCGameModuleController>("ModuleController").CurrentModule.name; }
 
 	// Issue 14: the endless run.
 
@@ -62,8 +42,8 @@ public class UNCTests
 	{
 		Runner r = Start(NoJumpObstacle, "wait:2", StartRun, "wait:17");
 		Assert.Equal("BalanceBeam", Module());
-		Assert.False(Find<UNCGameModuleBase>("JungleEnter").isActive);
-		Assert.True(Find<UNCGameModuleBase>("TempleEnter").isActive);
+		Assert.False(Get<UNCGameModuleBase>("JungleEnter").isActive);
+		Assert.True(Get<UNCGameModuleBase>("TempleEnter").isActive);
 		Assert.Equal(0, r.exceptions);
 	}
 
@@ -185,7 +165,7 @@ public class UNCTests
 	public void TheOrbTutorialFlashesTheSpecialButtonHint()
 	{
 		Runner r = Start(NoJumpObstacle, "wait:3", StartRun, "wait:11.2");
-		Assert.True(Find<UISprite>("SpecialButtonFlashWidget").alpha > 0f);
+		Assert.True(Get<UISprite>("SpecialButtonFlashWidget").alpha > 0f);
 		Assert.Equal(0, r.exceptions);
 	}
 
@@ -193,8 +173,8 @@ public class UNCTests
 	public void TheClimbGraphToolsNameAndPairTheHoldsAndAimEachAtTheOneAbove()
 	{
 		Runner r = Start("send:ClimbGraph.FindNamePair", "send:ClimbGraph.CalcNodes", "send:ClimbGraph.FindDangersToActivate", "send:ClimbGraph.AssignConnector");
-		UNCClimbNodeSpawn first = Find<UNCClimbNodeSpawn>("ClimbWallnode_00");
-		Assert.Same(Find<UNCClimbNodeSpawn>("ClimbWallnode_01"), Assert.Single(first.climbableNodes));
+		UNCClimbNodeSpawn first = Get<UNCClimbNodeSpawn>("ClimbWallnode_00");
+		Assert.Same(Get<UNCClimbNodeSpawn>("ClimbWallnode_01"), Assert.Single(first.climbableNodes));
 		Assert.Equal(Vector2.up, first.climbableNodeTargetVectors[0]);
 		Assert.Null(first.activatesDangers);
 		Assert.NotNull(first.connector);
@@ -252,7 +232,7 @@ public class UNCTests
 	{
 		UNCGamePickUpTracker tracker = new UNCGamePickUpTracker();
 		Runner r = Start("wait:0.1");
-		UNCPickUp[] p = Field<UNCPickUp[]>(Find<UNCPickUpController>("PickUps"), "scorePickUps");
+		UNCPickUp[] p = Field<UNCPickUp[]>(Get<UNCPickUpController>("PickUps"), "scorePickUps");
 		foreach (UNCPickUp pickUp in p) tracker.Enqueue(pickUp);
 		Assert.True(tracker.IsNextInQueue(p[0]));
 		tracker.DequeueToPickup(p[2]);
@@ -264,7 +244,7 @@ public class UNCTests
 	public void ATrackerPartCountsAgainItsOwnPickupsAfterAReset()
 	{
 		Runner r = Start("wait:0.1");
-		UNCGamePickUpTrackerPart part = Find<UNCGamePickUpTrackerPart>("Tracker");
+		UNCGamePickUpTrackerPart part = Get<UNCGamePickUpTrackerPart>("Tracker");
 		part.pickupsInPart += 2;
 		part.failed = true;
 		part.ResetCounter();
@@ -304,7 +284,7 @@ public class UNCTests
 	public void ASwipeDuringAJumpIsQueuedUntilItLands()
 	{
 		Runner r = Start(NoJumpObstacle, "wait:3", StartRun, "wait:5.5", "swipe:up", "swipe:down");
-		UNCGamePlayerRun runner = Find<UNCGamePlayerRun>("Drake");
+		UNCGamePlayerRun runner = Get<UNCGamePlayerRun>("Drake");
 		Assert.True(runner.GetJumping());
 		Assert.False(runner.GetRolling());
 		r.Apply("wait:0.8");

@@ -1,5 +1,6 @@
 // Engine stand-in: legacy animation. Clips are blank placeholders with a name and a length; the
 // states' times advance with the frames by their wrap mode, so the scripts' timing works.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -135,6 +136,8 @@ namespace UnityEngine
 				if (!a.isPlaying) playing.Remove(a);
 			}
 		}
+		public AnimationState CrossFadeQueued(string stateName) { return PlayQueued(stateName); }
+	
 	}
 
 	public partial class Animator : Behaviour
@@ -170,5 +173,13 @@ namespace UnityEngine
 			return (2f * u3 - 3f * u2 + 1f) * a.value + (u3 - 2f * u2 + u) * dt * a.outTangent
 				+ (-2f * u3 + 3f * u2) * b.value + (u3 - u2) * dt * b.inTangent;
 		}
+		/// <summary>Replaces the key at index and keeps the keys in time order; returns the key's new index.</summary>
+		public int MoveKey(int index, Keyframe key)
+		{
+			keys[index] = key;
+			Array.Sort(keys, (a, b) => a.time.CompareTo(b.time));
+			return Array.IndexOf(keys, key);
+		}
+	
 	}
 }

@@ -88,6 +88,7 @@ namespace UnityEngine
 			Animation.AdvanceAll();
 			CallAll("LateUpdate");
 			ResumeCoroutines(Coroutine.Wait.EndOfFrame);
+			Physics.ReportCollisions();
 			if (onFrameEnd != null) onFrameEnd();
 			Input.EndFrame();
 			for (int i = 0; i < destroyQueue.Count; i++)

@@ -24,6 +24,8 @@ namespace UnityEngine
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
+		public void Normalize() { this = normalized; }
+	
 	}
 
 	public partial struct Vector3
@@ -268,6 +270,11 @@ namespace UnityEngine
 			if (origTarget - current > 0f == result > origTarget) { result = origTarget; velocity = deltaTime > 0f ? (result - origTarget) / deltaTime : 0f; }
 			return result;
 		}
+		public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed)
+		{
+			return SmoothDamp(current, target, ref velocity, smoothTime, maxSpeed, Time.deltaTime);
+		}
+	
 	}
 
 	public partial struct Color

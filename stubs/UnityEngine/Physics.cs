@@ -1,6 +1,7 @@
 // Engine stand-in: physics in its simplest form. Every collider is its world bounds (boxes, spheres
 // and capsules taken as boxes); triggers report overlaps with bodies; rigidbodies integrate velocity,
-// gravity and forces; the character controller stops against solid colliders; casts test the bounds.
+// gravity and forces and stop at solid faces; solid boxes that start to touch report a collision; the
+// character controller stops against solid colliders; casts test the bounds.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -103,6 +104,55 @@ namespace UnityEngine
 			velocity *= Mathf.Clamp01(1f - drag * dt);
 			MoveAndCollide(velocity * dt);
 		}
+		/// <summary>Moves axis by axis, as the integration step does. A step that runs the body's colliders
+		/// into a solid box stops them at its face; a step that takes them deeper into a box they were
+		/// already in (after a turn or a jump of the transform) is undone. Either ends the body's speed
+		/// along that axis.</summary>
+		internal void MoveAndCollide(Vector3 motion)
+		{
+			List<Collider> own = new List<Collider>();
+			foreach (Collider c in GetComponentsInChildren<Collider>()) if (!c.isTrigger && c.Live && c.attachedRigidbody == this) own.Add(c);
+			// The solid boxes stay where they are while this body moves, so each is worked out once.
+			List<Bounds> solids = own.Count == 0 ? new List<Bounds>() : Physics.Solids().FindAll(c => c.attachedRigidbody != this).ConvertAll(c => c.bounds);
+			for (int axis = 0; axis < 3; axis++)
+			{
+				if (motion[axis] == 0f) continue;
+				List<Bounds> before = own.ConvertAll(c => c.bounds);
+				Vector3 step = Vector3.zero;
+				step[axis] = motion[axis];
+				transform.position += step;
+				foreach (Bounds other in solids)
+				{
+					for (int i = 0; i < own.Count; i++)
+					{
+						Bounds mine = own[i].bounds;
+						float was = Penetration(before[i], other), now = Penetration(mine, other);
+						if (now <= 1e-4f || now <= was + 1e-6f) continue;
+						Vector3 p = transform.position;
+						if (was <= 1e-4f) p[axis] += motion[axis] > 0f ? other.min[axis] - mine.max[axis] : other.max[axis] - mine.min[axis];
+						else p[axis] -= motion[axis];
+						transform.position = p;
+						Vector3 v = velocity;
+						v[axis] = 0f;
+						velocity = v;
+					}
+				}
+			}
+		}
+
+		/// <summary>How deep the boxes are in each other: the least overlap over the axes (0 or less when apart).</summary>
+		static float Penetration(Bounds a, Bounds b)
+		{
+			float least = float.PositiveInfinity;
+			for (int i = 0; i < 3; i++) least = Mathf.Min(least, Mathf.Min(a.max[i] - b.min[i], b.max[i] - a.min[i]));
+			return least;
+		}
+	
+		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+	
+		/// <summary>Bodies never sleep in the stand-in, so there is nothing to wake.</summary>
+		public void WakeUp() { }
+	
 	}
 
 	public partial class CharacterController : Collider
@@ -161,6 +211,24 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public Vector3 point { get; internal set; }
 		public Vector3 moveDirection { get; internal set; }
+		/// <summary>The face of the hit box that the controller touches, taken from the two boxes.</summary>
+		public Vector3 normal
+		{
+			get
+			{
+				Bounds me = controller.bounds, other = collider.bounds;
+				Vector3 rel = me.center - other.center, n = Vector3.zero;
+				int axis = 0; float most = -1f;
+				for (int i = 0; i < 3; i++)
+				{
+					float f = Mathf.Abs(rel[i]) / Mathf.Max(other.extents[i] + me.extents[i], 1e-6f);
+					if (f > most) { most = f; axis = i; }
+				}
+				n[axis] = Mathf.Sign(rel[axis]);
+				return n;
+			}
+		}
+	
 	}
 
 	public partial class Collision
@@ -168,6 +236,8 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
+		public Vector3 relativeVelocity { get; internal set; }
+	
 	}
 
 	public partial struct RaycastHit
@@ -186,7 +256,7 @@ namespace UnityEngine
 		internal static List<Collider> Solids() { return All().FindAll(c => !c.isTrigger); }
 
 		/// <summary>One fixed step: bodies move, then triggers report what entered, stayed and left.</summary>
-		internal static void Reset() { touching.Clear(); }
+		internal static void Reset() { touching.Clear(); contacts.Clear(); }
 
 		internal static void Step()
 		{
@@ -263,5 +333,55 @@ namespace UnityEngine
 			half = new Vector3(Mathf.Abs(half.x), Mathf.Abs(half.y), Mathf.Abs(half.z)) * 0.5f;
 			return Cast(new Ray((p1 + p2) * 0.5f, direction), half + Vector3.one * radius, out hit, distance, mask);
 		}
+
+		static readonly HashSet<KeyValuePair<Collider, Collider>> contacts = new HashSet<KeyValuePair<Collider, Collider>>();
+		const float contactMargin = 0.3f;
+
+		static bool Dynamic(Collider c) { Rigidbody r = c.attachedRigidbody; return r != null && !r.isKinematic; }
+
+		/// <summary>Once a frame: OnCollisionEnter, in its simplest form, for two solid colliders whose boxes start to
+		/// touch, at least one moved by a non-kinematic rigidbody; there is no collision response.</summary>
+		internal static void ReportCollisions()
+		{
+			List<Collider> solids = Physics.Solids();
+			List<Bounds> boxes = solids.ConvertAll(c => c.bounds);
+			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < solids.Count; i++)
+			{
+				Collider a = solids[i];
+				if (!Dynamic(a)) continue;
+				// A body stopped at a face only touches it, and the other may have moved on since: a margin
+				// counts that as contact.
+				Bounds near = boxes[i];
+				near.size += Vector3.one * contactMargin;
+				for (int j = 0; j < solids.Count; j++)
+				{
+					Collider b = solids[j];
+					if (j == i || (Dynamic(b) && j < i)) continue;
+					if (a.attachedRigidbody == b.attachedRigidbody) continue;
+					if (near.Intersects(boxes[j])) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+				}
+			}
+			foreach (KeyValuePair<Collider, Collider> p in now)
+			{
+				if (contacts.Contains(p)) continue;
+				TellCollision(p.Key, p.Value);
+				TellCollision(p.Value, p.Key);
+			}
+			contacts.Clear();
+			contacts.UnionWith(now);
+		}
+
+		/// <summary>The collider's body object hears it (or the collider's own object when it has no body).</summary>
+		static void TellCollision(Collider c, Collider other)
+		{
+			if (!c.alive || !other.alive) return;
+			Rigidbody body = c.attachedRigidbody;
+			GameObject go = body != null ? body.gameObject : c.gameObject;
+			Rigidbody otherBody = other.attachedRigidbody;
+			Vector3 v = (otherBody != null ? otherBody.velocity : Vector3.zero) - (body != null ? body.velocity : Vector3.zero);
+			go.SendMessage("OnCollisionEnter", new Collision { collider = other, relativeVelocity = v }, SendMessageOptions.DontRequireReceiver);
+		}
+	
 	}
 }

@@ -13,6 +13,10 @@ namespace UnityEngine
 	public partial class Shader : Object
 	{
 		public static void WarmupAllShaders() { }
+		static readonly Dictionary<string, Color> globalColors = new Dictionary<string, Color>();
+		/// <summary>Sets a colour that every shader with that property reads.</summary>
+		public static void SetGlobalColor(string property, Color color) { globalColors[property] = color; }
+	
 	}
 
 	public partial class Material : Object
@@ -29,6 +33,15 @@ namespace UnityEngine
 		public void SetFloat(string property, float f) { properties[property] = f; }
 		public float GetFloat(string property) { object v; return properties.TryGetValue(property, out v) ? (float)v : 0f; }
 		public bool HasProperty(string property) { return properties.ContainsKey(property); }
+		public void SetVector(string property, Vector4 v) { properties[property] = v; }
+		public Vector4 GetVector(string property) { object o; return properties.TryGetValue(property, out o) && o is Vector4 ? (Vector4)o : new Vector4(0f, 0f, 0f, 0f); }
+	
+		public Vector2 mainTextureOffset
+		{
+			get { object v; return properties.TryGetValue("_MainTex_Offset", out v) ? (Vector2)v : Vector2.zero; }
+			set { properties["_MainTex_Offset"] = value; }
+		}
+	
 	}
 
 	public partial class Renderer : Component
@@ -45,6 +58,24 @@ namespace UnityEngine
 		}
 		/// <summary>A unit box around the object, scaled with it.</summary>
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		Material[] instanceMaterials;
+		public Material[] sharedMaterials;
+		/// <summary>Reading materials makes this renderer's own copies, as the engine does; the first is material.</summary>
+		public Material[] materials
+		{
+			get
+			{
+				if (instanceMaterials == null)
+				{
+					Material[] source = sharedMaterials != null && sharedMaterials.Length > 0 ? sharedMaterials : new[] { sharedMaterial };
+					instanceMaterials = new Material[source.Length];
+					for (int i = 0; i < source.Length; i++) instanceMaterials[i] = i == 0 ? material : new Material(source[i]);
+				}
+				return instanceMaterials;
+			}
+			set { instanceMaterials = value; if (value != null && value.Length > 0) material = value[0]; }
+		}
+	
 	}
 	public partial class MeshRenderer : Renderer { }
 	public partial class SkinnedMeshRenderer : Renderer { }
