@@ -36,7 +36,7 @@ public class GRTests
 		Assert.False(SceneKit.Find("GRGame").activeSelf);
 		Assert.False(SceneKit.Find("GRCZ1Game").activeSelf);
 		Assert.True(Get<Animation>("KatIntro").IsPlaying("Idle"));
-		Assert.Equal("MINIGAME MENU HIGH SCORE", Get<UILabel>("HighScoreLabel").text);
+		Assert.Equal("High score 0", Get<UILabel>("HighScoreLabel").text);
 		Assert.Equal(0, r.exceptions);
 	}
 
@@ -95,7 +95,7 @@ public class GRTests
 	{
 		Run(Steps(Start, "wait:2.5"));
 		Assert.Equal(300f, Score);
-		Assert.Equal("MINIGAME SCORE", Get<UILabel>("ScoreLabel").text);
+		Assert.Equal("Score 300", Get<UILabel>("ScoreLabel").text);
 	}
 
 	[Fact]
@@ -122,6 +122,8 @@ public class GRTests
 		Assert.Equal("GRScoreSummary", Panel);
 		Assert.Equal(900, PlayerPrefs.GetInt("GRHighScore"));
 		Assert.Equal(0.9f, PlayerPrefs.GetFloat("GR_SCORE_1000"), 3);
+		Assert.Equal("Score 900", Get<UILabel>("SummaryScoreLabel").text);
+		Assert.Equal("High score 900", Get<UILabel>("HighScoreLabel").text);
 		Assert.True(Get<Animation>("DeathAnimation").IsPlaying("Death"));
 		Assert.Equal(0, r.exceptions);
 	}

@@ -1,4 +1,7 @@
 // Stand-in for the NGUI user interface library (2.x API): the widgets, holding what the scripts set and read; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 /// <summary>Base of everything NGUI draws; the scripts reach it for its alpha.</summary>
@@ -56,13 +59,31 @@ public class UIAtlas : MonoBehaviour
 {
 }
 
-/// <summary>Hands out the text of a key in the current language. No language data is loaded here,
-/// so every key is unknown and, as in NGUI, comes back as itself.</summary>
+/// <summary>Hands out the text of a key in the current language. As NGUI does, the starting language's file
+/// (Resources/English.txt, beside the program) is read into a dictionary of `KEY = text` lines; a key with no
+/// text comes back as itself.</summary>
 public class Localization
 {
 	static Localization mInstance;
 
+	Dictionary<string, string> mDictionary = new Dictionary<string, string>();
+
 	public static Localization instance { get { return mInstance ?? (mInstance = new Localization()); } }
 
-	public string Get(string key) { return key; }
+	Localization()
+	{
+		string path = Path.Combine(AppContext.BaseDirectory, "Resources", "English.txt");
+		if (!File.Exists(path)) return;
+		foreach (string line in File.ReadAllLines(path))
+		{
+			int eq = line.IndexOf('=');
+			if (eq > 0) mDictionary[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+		}
+	}
+
+	public string Get(string key)
+	{
+		string text;
+		return mDictionary.TryGetValue(key, out text) ? text : key;
+	}
 }
