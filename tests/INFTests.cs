@@ -185,7 +185,7 @@ public class INFTests
 	{
 		string[] steps = { NoRusher, "wait:1", StartRun, "wait:2", "press:ShootTrigger", "release:ShootTrigger", "wait:" + gap,
 			"press:ShootTrigger", "release:ShootTrigger", "wait:1.6", "send:InputManager.Button2Click", "wait:0.5" };
-		Runner r = new Runner(_ => { });
+		Runner r = Fresh();
 		r.Run(Scene, steps);
 		foreach (string step in more) r.Apply(step);
 		return r;

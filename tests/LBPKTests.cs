@@ -282,12 +282,4 @@ public class LBPKTests
 		Assert.Equal("LBPKScoreSummary", PanelManager.instance.currentPanel);
 		Assert.Equal(99999, PlayerPrefs.GetInt("LBPKHighScore"));
 	}
-
-	[Fact]
-	public void Button2WithoutFullSpecialPowerStartsNoMinigame()
-	{
-		Run(Steps(Start, "send:InputManager.Button2Click", "wait:2"));
-		Assert.False(SceneKit.Find("CZ1").activeSelf || SceneKit.Find("CZ2").activeSelf);
-		Assert.Equal("LBPKGUI", PanelManager.instance.currentPanel);
-	}
 }

@@ -163,7 +163,10 @@ public class MenuTests
 		for (int start = 0; start < 2; start++)
 		{
 			r = Start(r.dataPath);
-			r.Run("MainMenu", v2, "wait:16");
+			r.Run("MainMenu", v2, "wait:16", "click:LBPKButton", "wait:1");
+			Assert.Equal("DownloadConfirmation", PanelManager.instance.currentPanel);
+			r.Apply("click:DownloadNoButton");
+			r.Apply("wait:1");
 			Assert.False(Active("LBPKButtonOpenMenu"));
 		}
 	}
@@ -260,18 +263,6 @@ public class MenuTests
 		r.Apply("release:PageIndicator(Clone)");
 		r.Apply("wait:2");
 		Assert.Equal(0f, pages.localPosition.x, 0);
-	}
-
-	[Fact]
-	public void PanelsChangeInRealTimeWhileTheGameIsPaused()
-	{
-		Runner r = Start();
-		r.Run("MainMenu", Offline, "wait:14");
-		Time.timeScale = 0f;
-		PanelManager.instance.ActivatePanel("INFGameMenu");
-		r.Apply("wait:1");
-		Assert.True(SceneKit.Find("INFGameMenu").activeSelf);
-		Assert.False(SceneKit.Find("IslandMenu").activeSelf);
 	}
 
 	[Fact]

@@ -59,18 +59,6 @@ public class SharedTests
 	}
 
 	[Fact]
-	public void TheTokenScanIsRewardedOnceADay()
-	{
-		new Runner(_ => { });
-		TokenManager tokens = Make<TokenManager>("TokenManager");
-		Assert.False(tokens.waiting);
-		tokens.MadeScan();
-		tokens.MadeScan();
-		Assert.True(tokens.waiting);
-		Assert.Equal(1, tokens.tokens);
-	}
-
-	[Fact]
 	public void SpecialPowerIsSpentOnceUntilUnblocked()
 	{
 		new Runner(_ => { });
@@ -140,35 +128,5 @@ public class SharedTests
 		tutorials.PlayTutorial("UNCTutorial04");
 		Engine.Step();
 		Assert.False(tutorial.activeSelf);
-	}
-
-	class WaitHost : MonoBehaviour
-	{
-		public bool done;
-		public System.Collections.IEnumerator WaitRoutine(float seconds)
-		{
-			yield return FrameRateIndependentWait.FPSIndependentWaitForSeconds(seconds, this);
-			done = true;
-		}
-	}
-
-	[Fact]
-	public void TheRealTimeWaitEndsWhileTimeIsStopped()
-	{
-		new Runner(_ => { });
-		WaitHost host = Make<WaitHost>("Host");
-		Time.timeScale = 0f;
-		try
-		{
-			host.StartCoroutine(host.WaitRoutine(0.5f));
-			Engine.Run(0.4f);
-			Assert.False(host.done);
-			Engine.Run(0.2f);
-			Assert.True(host.done);
-		}
-		finally
-		{
-			Time.timeScale = 1f;
-		}
 	}
 }

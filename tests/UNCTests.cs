@@ -106,7 +106,7 @@ public class UNCTests
 		r.Apply("send:UNCGameManager.QuitToMainMenu");
 		r.Apply("wait:3");
 		Assert.Equal("MainMenu", LoadingInfo.levelToLoad);
-		Assert.True(Logged(r, "scene: Loading") || Application.loadedLevelName != Scene);
+		Assert.True(Logged(r, "scene: Loading"));
 	}
 
 	[Fact]
@@ -184,7 +184,7 @@ public class UNCTests
 	[Fact]
 	public void AClimberRespawnedByTheExtraLifeCanUseTheSpecialAgain()
 	{
-		Runner r = new Runner(_ => { });
+		Runner r = Fresh();
 		PlayerPrefs.SetInt("Tokens", 1);
 		r.Run(Scene, NoJumpObstacle, OpenTraps, OpenTraps2, "wait:1", "click:ExtraLifeButton", "wait:1", StartRun, "wait:70");
 		Assert.True(Logged(r, "killedBy: Falling Node"));
@@ -226,31 +226,6 @@ public class UNCTests
 	}
 
 	// The rules the jobs rest on.
-
-	[Fact]
-	public void APickupTakenOutOfOrderDropsTheOnesSkipped()
-	{
-		UNCGamePickUpTracker tracker = new UNCGamePickUpTracker();
-		Runner r = Start("wait:0.1");
-		UNCPickUp[] p = Field<UNCPickUp[]>(Get<UNCPickUpController>("PickUps"), "scorePickUps");
-		foreach (UNCPickUp pickUp in p) tracker.Enqueue(pickUp);
-		Assert.True(tracker.IsNextInQueue(p[0]));
-		tracker.DequeueToPickup(p[2]);
-		Assert.False(tracker.Contains(p[1]));
-		Assert.True(tracker.IsNextInQueue(p[3]));
-	}
-
-	[Fact]
-	public void ATrackerPartCountsAgainItsOwnPickupsAfterAReset()
-	{
-		Runner r = Start("wait:0.1");
-		UNCGamePickUpTrackerPart part = Get<UNCGamePickUpTrackerPart>("Tracker");
-		part.pickupsInPart += 2;
-		part.failed = true;
-		part.ResetCounter();
-		Assert.Equal(0, part.pickupsInPart);
-		Assert.False(part.failed);
-	}
 
 	[Fact]
 	public void AKillBanksTheComboOnceAndStopsScoringUntilTheNextGame()

@@ -1,5 +1,5 @@
 /// <summary>
-/// Puts this settings-only component under Mesh &gt; Combine Children in the Add Component menu.
+/// Combines the meshes of its children (Combine); listed under Mesh &gt; Combine Children in the Add Component menu.
 /// </summary>
 [UnityEngine.AddComponentMenu("Mesh/Combine Children")]
 public class CombineChildrenInEditor : UnityEngine.MonoBehaviour {

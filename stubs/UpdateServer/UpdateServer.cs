@@ -1,3 +1,4 @@
+// Stand-in for the update server: a few lines of HttpListener serving the files in www/ on 127.0.0.1.
 using System.IO;
 using System.Net;
 using System.Net.Sockets;

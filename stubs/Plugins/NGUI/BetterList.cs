@@ -1,3 +1,4 @@
+// Stand-in for the NGUI user interface library: its growing list.
 using System.Collections.Generic;
 
 /// <summary>NGUI's growing list: a buffer and a size.</summary>

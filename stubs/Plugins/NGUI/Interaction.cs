@@ -1,3 +1,4 @@
+// Stand-in for the NGUI user interface library: the event camera, event listener, checkbox, slider, grid and draggable panel.
 using UnityEngine;
 
 /// <summary>NGUI's event camera. Its hit test is the example's part (the example's steps name the

@@ -1,3 +1,4 @@
+// Stand-in for the NGUI user interface library: the tweens, run on real time.
 using UnityEngine;
 
 /// <summary>Base of scripts that run on real time, so they keep moving while the game is paused.</summary>
