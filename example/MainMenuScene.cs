@@ -211,6 +211,7 @@ static class MainMenuScene
 		row.gameObject.AddComponent<AchievementDebugButton>().info = row;
 		PageIndicator dot = SceneKit.Add<PageIndicator>("PageIndicator", prefabs);
 		dot.checkedWidget = SceneKit.Add<UISprite>("PageIndicatorChecked", dot.gameObject);
+		dot.checkedWidget.alpha = 0f;
 
 		GameObject pages = SceneKit.Obj("AchievementPages", panel);
 		AchievementsMenuSwipeHandler swipe = SceneKit.Add<AchievementsMenuSwipeHandler>("AchievementsSwipe", panel);

@@ -254,12 +254,16 @@ public class MenuTests
 		r.Run("MainMenu", "wait:16", "send:MainMenuManager.ShowAchievementsMenu", "wait:1",
 			"press:AchievementsSwipe", "drag:AchievementsSwipe:-100,0", "release:AchievementsSwipe", "wait:2");
 		Transform pages = SceneKit.Find("AchievementPages").transform;
+		PageIndicator[] dots = SceneKit.Find("PageIndicators").GetComponentsInChildren<PageIndicator>();
+		Func<float[]> lit = () => Array.ConvertAll(dots, d => d.checkedWidget.alpha);
 		Assert.Equal(-1024f, pages.localPosition.x, 0);
+		Assert.Equal(new[] { 0f, 1f }, lit());
 
 		r.Apply("press:PageIndicator(Clone)");
 		r.Apply("release:PageIndicator(Clone)");
 		r.Apply("wait:2");
 		Assert.Equal(0f, pages.localPosition.x, 0);
+		Assert.Equal(new[] { 1f, 0f }, lit());
 	}
 
 	[Fact]

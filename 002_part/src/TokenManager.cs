@@ -6,7 +6,8 @@ using System;
 /// token of progress becomes a token; the daily AR scan adds tokensPerScan. Tokens and progress
 /// are saved. In a game's menu the boost buttons book free tokens; starting a run spends the booked
 /// ones and turns on their boosts for that run. The token HUD shows the free tokens and the
-/// progress towards the next one; in the main menu a click on it starts the daily token scan.
+/// progress towards the next one; in the main menu its scan button sends StartTokenScan, which
+/// starts the daily token scan on the images of scanImageIDs.
 /// </summary>
 public class TokenManager : MonoBehaviour
 {
@@ -27,10 +28,6 @@ public class TokenManager : MonoBehaviour
 	/// The AR image targets of the daily token scan.
 	/// </summary>
 	public string[] scanImageIDs;
-	/// <summary>
-	/// The image targets of the token scan.
-	/// </summary>
-	public string[] tokenScanImageIDs;
 	
 	/// <summary>
 	/// The boosts of the current run, set by UseTokens.
@@ -82,17 +79,6 @@ public class TokenManager : MonoBehaviour
 		if( instance == this )
 		{
 			instance = null;
-		}
-	}
-	
-	/// <summary>
-	/// Opens the token scan's intro; its start (MainMenuManager.ShowAR) refuses it while waiting.
-	/// </summary>
-	void OnClick()
-	{
-		if( MainMenuManager.instance != null )
-		{
-			MainMenuManager.instance.InitializeAR( tokenScanImageIDs, ARScanType.Tokens );
 		}
 	}
 	
