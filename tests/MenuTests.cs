@@ -20,7 +20,9 @@ public class MenuTests
 	public void StartPlaysTheIntroOnceThenShowsTheIslandMenu()
 	{
 		Runner r = Start();
-		r.Run("MainMenu", Offline, "wait:30");
+		r.Run("MainMenu", Offline, "wait:10");
+		Assert.Contains(SceneKit.Find("MusicHandler").GetComponents<AudioSource>(), s => s.isPlaying && s.clip == MainMenuManager.instance.introMusic);
+		r.Apply("wait:20");
 		Assert.Equal(1, Count(r, "panel: Cinematic"));
 		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
 		Assert.Equal(1, PlayerPrefs.GetInt("HasSeenIntro"));

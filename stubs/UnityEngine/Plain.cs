@@ -164,17 +164,18 @@ namespace UnityEngine
 	/// <summary>Plays nothing; it is "playing" from Play until Stop, or until a clip that does not loop has run its length.</summary>
 	public partial class AudioSource : Behaviour
 	{
-		float startedAt = -1f;
+		bool playing;
+		float startedAt;
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
 		public bool loop, playOnAwake = true;
 		public bool isPlaying
 		{
-			get { return startedAt >= 0f && (loop || clip == null || Time.realtimeSinceStartup - startedAt < clip.length); }
+			get { return playing && (loop || clip == null || Time.realtimeSinceStartup - startedAt < clip.length); }
 		}
 		public float time { get { return isPlaying ? Time.realtimeSinceStartup - startedAt : 0f; } set { startedAt = Time.realtimeSinceStartup - value; } }
-		public void Play() { startedAt = Time.realtimeSinceStartup; }
-		public void Stop() { startedAt = -1f; }
+		public void Play() { playing = true; startedAt = Time.realtimeSinceStartup; }
+		public void Stop() { playing = false; }
 	}
 
 	public partial class AudioListener : Behaviour { }

@@ -12,6 +12,7 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task<byte[]> task;
 		byte[] data;
+		int received, length;
 		string failure;
 		AssetBundle bundle;
 		public string url { get; private set; }
@@ -19,7 +20,20 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
-			task = url.StartsWith("file://") ? Task.Run(() => File.ReadAllBytes(new Uri(url).LocalPath)) : client.GetByteArrayAsync(url);
+			task = url.StartsWith("file://") ? Task.Run(() => File.ReadAllBytes(new Uri(url).LocalPath)) : Fetch(url);
+		}
+		/// <summary>Reads the answer as it comes in, counting the bytes received.</summary>
+		async Task<byte[]> Fetch(string url)
+		{
+			using (HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead))
+			using (Stream stream = await response.EnsureSuccessStatusCode().Content.ReadAsStreamAsync())
+			{
+				length = (int)(response.Content.Headers.ContentLength ?? 0);
+				MemoryStream all = new MemoryStream();
+				byte[] buffer = new byte[8192];
+				for (int n; (n = await stream.ReadAsync(buffer, 0, buffer.Length)) > 0; received += n) all.Write(buffer, 0, n);
+				return all.ToArray();
+			}
 		}
 		/// <summary>Waits for the transfer a little, so that a simulated frame sees local transfers finish.</summary>
 		public bool isDone
@@ -32,7 +46,8 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public float progress { get { return isDone ? 1f : 0.5f; } }
+		/// <summary>The share of the bytes received; 0 while the length is not known yet.</summary>
+		public float progress { get { return isDone ? 1f : length > 0 ? (float)received / length : 0f; } }
 		public string error { get { return isDone ? failure : null; } }
 		public byte[] bytes { get { return isDone ? data : null; } }
 		public string text { get { return bytes == null ? null : System.Text.Encoding.UTF8.GetString(data); } }

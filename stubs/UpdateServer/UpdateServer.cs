@@ -49,6 +49,7 @@ public static class UpdateServer
 				file.CopyTo(data);
 				byte[] bytes = data.ToArray();
 				if (name.EndsWith(".txt")) bytes = Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(bytes).Replace("{server}", address));
+				context.Response.ContentLength64 = bytes.Length;
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			}
 		}
