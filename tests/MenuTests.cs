@@ -20,7 +20,9 @@ public class MenuTests
 	public void StartPlaysTheIntroOnceThenShowsTheIslandMenu()
 	{
 		Runner r = Start();
-		r.Run("MainMenu", Offline, "wait:30");
+		r.Run("MainMenu", Offline, "wait:10");
+		Assert.Contains(SceneKit.Find("MusicHandler").GetComponents<AudioSource>(), s => s.isPlaying && s.clip == MainMenuManager.instance.introMusic);
+		r.Apply("wait:20");
 		Assert.Equal(1, Count(r, "panel: Cinematic"));
 		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
 		Assert.Equal(1, PlayerPrefs.GetInt("HasSeenIntro"));
@@ -257,12 +259,16 @@ public class MenuTests
 		r.Run("MainMenu", "wait:16", "send:MainMenuManager.ShowAchievementsMenu", "wait:1",
 			"press:AchievementsSwipe", "drag:AchievementsSwipe:-100,0", "release:AchievementsSwipe", "wait:2");
 		Transform pages = SceneKit.Find("AchievementPages").transform;
+		PageIndicator[] dots = SceneKit.Find("PageIndicators").GetComponentsInChildren<PageIndicator>();
+		Func<float[]> lit = () => Array.ConvertAll(dots, d => d.checkedWidget.alpha);
 		Assert.Equal(-1024f, pages.localPosition.x, 0);
+		Assert.Equal(new[] { 0f, 1f }, lit());
 
 		r.Apply("press:PageIndicator(Clone)");
 		r.Apply("release:PageIndicator(Clone)");
 		r.Apply("wait:2");
 		Assert.Equal(0f, pages.localPosition.x, 0);
+		Assert.Equal(new[] { 1f, 0f }, lit());
 	}
 
 	[Fact]
