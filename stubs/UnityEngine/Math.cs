@@ -322,7 +322,7 @@ namespace UnityEngine
 		{
 			return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
 		}
-		/// <summary>Slab test: the distance along the ray to the box, if it is hit.</summary>
+		/// <summary>Slab test: the distance along the ray to the box, if it is hit (less than 0 when the ray starts inside).</summary>
 		public bool IntersectRay(Ray ray, out float distance)
 		{
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
@@ -336,7 +336,7 @@ namespace UnityEngine
 				if (tmin > tmax) { distance = 0f; return false; }
 			}
 			if (tmax < 0f) { distance = 0f; return false; }
-			distance = Mathf.Max(tmin, 0f);
+			distance = tmin;
 			return true;
 		}
 	}

@@ -309,7 +309,8 @@ namespace UnityEngine
 				Bounds b = c.bounds;
 				b.extents += grow;
 				float d;
-				if (!b.IntersectRay(ray, out d) || d > best) continue;
+				// A cast that starts inside a collider does not see it, as the engine's do not.
+				if (!b.IntersectRay(ray, out d) || d < 0f || d > best) continue;
 				best = d; found = true;
 				Vector3 p = ray.GetPoint(d), n = Vector3.zero, rel = p - b.center;
 				int axis = 0; float most = -1f;
