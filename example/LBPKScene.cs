@@ -6,7 +6,8 @@ using static SceneKit;
 /// The "LBPK" scene: the kart race (subGames[0]) and its two bonus minigames, CZ1 and CZ2, under the
 /// game manager, with the HUD singletons beside them. The track is a flat ground running along +z:
 /// the kart starts at z 0; checkpoints 0, 1 and 2 stand across it at z 40, 80 and 120 (the last one
-/// closes a lap); the left side beyond x -40 is a killzone; pickups lie along the middle.
+/// closes a lap); the left side beyond x -40 is a killzone; pickups lie along the middle, the crate in a lane
+/// just left of it and the opponent's lane just right of it, so that the kart meets both and they never meet.
 /// </summary>
 static class LBPKScene
 {
@@ -266,7 +267,7 @@ static class LBPKScene
 		LBPKLapGroup lap0 = LapGroup(pickups, "Lap0");
 		GameObject line = Obj("Line", lap0.dynamicObjectPositionsRoot.gameObject);
 		Placement(line, "Option", new Spawn(LBPKPoolIdentity.Score, 5, 10f, 20f), new Spawn(LBPKPoolIdentity.Special, 3, 24f, 32f, true),
-			new Spawn(LBPKPoolIdentity.Boost, 1, 90f, 90f), new Spawn(LBPKPoolIdentity.Obstacle, 1, 100f, 100f));
+			new Spawn(LBPKPoolIdentity.Boost, 1, 90f, 90f), new Spawn(LBPKPoolIdentity.Obstacle, 1, 110f, 110f, false, -1.1f));
 		LBPKLapGroup lap1 = LapGroup(pickups, "Lap1");
 		line = Obj("Line", lap1.dynamicObjectPositionsRoot.gameObject);
 		Placement(line, "Option", new Spawn(LBPKPoolIdentity.Score, 5, 130f, 140f), new Spawn(LBPKPoolIdentity.Jump, 1, 160f, 160f));
@@ -278,7 +279,7 @@ static class LBPKScene
 	{
 		LBPKOpponentManager manager = Add<LBPKOpponentManager>("Opponents", race);
 		LBPKOpponentSplineGroup group = Add<LBPKOpponentSplineGroup>("SplineGroup", manager.gameObject);
-		group.spline = MakeSpline(group.gameObject, new Vector3(0f, 0.5f, 0f), new Vector3(0f, 0.5f, 200f), new Vector3(0f, 0.5f, 400f));
+		group.spline = MakeSpline(group.gameObject, new Vector3(0.6f, 0.5f, 0f), new Vector3(0.6f, 0.5f, 200f), new Vector3(0.6f, 0.5f, 400f));
 		LBPKOpponentController opponent = Add<LBPKOpponentController>("Opponent", group.gameObject);
 		opponent.spline = group.spline;
 		opponent.speedCurve = AnimationCurve.Linear(-0.125f, -4f, 0.05f, 4f);
@@ -286,7 +287,7 @@ static class LBPKScene
 		opponent.motorAudio.AddComponent<AudioSource>();
 		opponent.groundLayers = 1 << GroundLayer;
 		GameObject body = Obj("Body", group.gameObject);
-		body.transform.position = new Vector3(0f, 0f, 40f);
+		body.transform.position = new Vector3(0.6f, 0f, 40f);
 		opponent.opponentTransform = body.transform;
 		opponent.shadowRenderer = Obj("Shadow", body).AddComponent<MeshRenderer>();
 		Box(body, new Vector3(1f, 1f, 1f), true).center = new Vector3(0f, 0.5f, 0f);
@@ -304,8 +305,8 @@ static class LBPKScene
 		group.opponents = new[] { opponent };
 	}
 
-	/// <summary>CZ1: the rider on a track that jumps from side to side by tilt. The track's clips are blank, so
-	/// the track does not move: the pickups are placed where the rider crosses from one side to the other.</summary>
+	/// <summary>CZ1: the rider on a track that its ride clip carries 10 m a second for the 10 s of play; the rider
+	/// jumps from side to side by tilt, and the pickups lie along the track on its two sides, in streaks.</summary>
 	static LBPKCZ1Game BuildCZ1(GameObject root, GameObject prefabs)
 	{
 		GameObject go = Obj("CZ1", root);
@@ -322,7 +323,8 @@ static class LBPKScene
 		Set(game, "onGameEndFlurryEvents", new FlurryEventBase[0]);
 
 		GameObject track = Obj("Track", go);
-		AnimationClip ride = Clip("CZ1Ride", 20f, WrapMode.Loop);
+		AnimationClip ride = Clip("CZ1Ride", 10f, WrapMode.Loop);
+		ride.SetCurve("", typeof(Transform), "localPosition.z", AnimationCurve.Linear(0f, 0f, 10f, 100f));
 		Animation trackAnim = Anim(track, ride, Clip("CZ1RideOutro", 1f));
 		// The rig's right points up, so the rider's two sides lie above and below the track, as the
 		// pickups' do.
@@ -352,12 +354,9 @@ static class LBPKScene
 		pickup.renderers = new Renderer[] { pickupGO.AddComponent<MeshRenderer>() };
 		pickup.referenceAnimation = ride;
 		pickup.effectParticle = pickupGO.AddComponent<ParticleSystem>();
-		pickup.xOffset = 0f;
 		pickup.scoreToAdd = 10f;
 		spawner.prefab = pickup;
 		spawner.pickupsPerLap = 10;
-		// The spawner holds its pickups at the rig's middle (they are made at 1000,1000,1000).
-		spawner.transform.position = Vector3.zero;
 		return game;
 	}
 
@@ -499,10 +498,10 @@ static class LBPKScene
 
 	struct Spawn
 	{
-		public LBPKPoolIdentity id; public int count; public float fromZ, toZ; public bool superOrb;
-		public Spawn(LBPKPoolIdentity id, int count, float fromZ, float toZ, bool superOrb = false)
+		public LBPKPoolIdentity id; public int count; public float fromZ, toZ, x; public bool superOrb;
+		public Spawn(LBPKPoolIdentity id, int count, float fromZ, float toZ, bool superOrb = false, float x = 0f)
 		{
-			this.id = id; this.count = count; this.fromZ = fromZ; this.toZ = toZ; this.superOrb = superOrb;
+			this.id = id; this.count = count; this.fromZ = fromZ; this.toZ = toZ; this.superOrb = superOrb; this.x = x;
 		}
 	}
 
@@ -522,7 +521,7 @@ static class LBPKScene
 		return group;
 	}
 
-	/// <summary>One placement option: a row of spawns for each entry, along a straight spline down the middle.</summary>
+	/// <summary>One placement option: a row of spawns for each entry, along a straight spline down the middle or at its x.</summary>
 	static void Placement(GameObject set, string name, params Spawn[] spawns)
 	{
 		LBPKSpawnPlacement placement = Add<LBPKSpawnPlacement>(name, set);
@@ -530,7 +529,7 @@ static class LBPKScene
 		{
 			GameObject row = Obj(s.id + "Row", placement.gameObject);
 			LBPKSpawnInfo info = row.AddComponent<LBPKSpawnInfo>();
-			MakeSpline(row, new Vector3(0f, 0.5f, s.fromZ), new Vector3(0f, 0.5f, s.toZ));
+			MakeSpline(row, new Vector3(s.x, 0.5f, s.fromZ), new Vector3(s.x, 0.5f, s.toZ));
 			info.spawnID = s.id;
 			info.spawnCount = s.count;
 			info.superOrbReplacable = s.superOrb;

@@ -75,6 +75,13 @@ public class LBPKTests
 		LBPKObstacle crate = UnityEngine.Object.FindObjectOfType<LBPKObstacle>();
 		Assert.True(crate.transform.position.z > 101f || !crate.isEnabled);
 		Runner r = Run(Steps(Start, "tilt:0.5,0,-0.85", "wait:1.5", "tilt:0,0,-1", "wait:3"));
+		// Met across, the rail holds the kart off and turns it back along the track, and it goes on to close the lap.
+		Assert.InRange(Kart.transform.position.x, 28f, 29.5f);
+		Assert.True(Kart.transform.forward.x < 0.8f);
+		List<int> laps = new List<int>();
+		LBPKCheckpointManager.onLapFinished += n => laps.Add(n);
+		r.Apply("wait:11");
+		Assert.Equal(new[] { 1 }, laps);
 		Assert.True(Kart.transform.position.x < 29.5f);
 		Assert.Equal(0, r.exceptions);
 	}
@@ -86,7 +93,7 @@ public class LBPKTests
 		List<float> combos = new List<float>();
 		LBPKCheckpointManager.LapHandler lap = n => laps.Add(n);
 		LBPKTimeManager.ComboHandler combo = (c, m) => { if (c > 0f) combos.Add(c); };
-		Run(() => { LBPKCheckpointManager.onLapFinished += lap; LBPKTimeManager.onTimeComboUpdate += combo; }, Steps(Start, "wait:8.3"));
+		Run(() => { LBPKCheckpointManager.onLapFinished += lap; LBPKTimeManager.onTimeComboUpdate += combo; }, Steps(Start, "wait:8"));
 		Assert.Equal(new[] { 0, 1 }, laps);
 		Assert.Equal(new[] { 5f, 5f, 15f }, combos);
 		Assert.Equal(0, ActivePickups<LBPKPickupScore>(0f, 120f));
@@ -178,9 +185,15 @@ public class LBPKTests
 	[Fact]
 	public void CZ1RiderJumpsByTiltAndScoresThePickups()
 	{
-		float score = MaxScore(Steps(Start, "send:LBPK.PlayLBPKCZ1", "wait:4", "tilt:0.5,0,-0.85", "wait:1"));
+		List<float> combos = new List<float>();
+		LBPKTimeManager.ComboHandler combo = (c, m) => { if (c > 0f) combos.Add(c); };
+		Run(() => LBPKTimeManager.onScoreComboUpdate += combo, Steps(Start, "send:LBPK.PlayLBPKCZ1", "wait:4", "tilt:0.5,0,-0.85", "wait:4"));
 		Assert.Equal(5f, SceneKit.Find("CZ1Rider").transform.localPosition.x, 3);
-		Assert.True(score >= 1000f);
+		// The pickups lie along the track on both sides; the rider takes those on the side it jumped to, one by one.
+		List<LBPKCZ1PickupScore> taken = new List<LBPKCZ1PickupScore>(UnityEngine.Object.FindObjectsOfType<LBPKCZ1PickupScore>()).FindAll(p => !p.isEnabled);
+		Assert.Equal(new[] { 100f, 100f }, combos);
+		Assert.Equal(2, taken.Count);
+		Assert.All(taken, p => Assert.True(p.transform.position.y > 1000f));
 		Assert.Equal(1, PlayerPrefs.GetInt("LBPKCZ1_Played"));
 	}
 
@@ -210,6 +223,21 @@ public class LBPKTests
 		SpecialPowerManager.instance.AddSpecialPower(3);
 		Assert.True(SpecialPowerManager.instance.UseSpecialPower());
 		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void ABonusGameStartedBetweenTwoCheckpointsCreditsOneAndTheRaceResumesThere()
+	{
+		// Button 2 just before checkpoint 1: the kart drives through it during the bonus game's intro.
+		List<float> combos = new List<float>();
+		List<Vector3> respawns = new List<Vector3>();
+		LBPKTimeManager.ComboHandler combo = (c, m) => { if (c > 0f) combos.Add(c); };
+		Runner r = Run(() => LBPKTimeManager.onTimeComboUpdate += combo, Steps(Start, "wait:5.4", "send:InputManager.Button2Click", "wait:12"));
+		LBPKGame.onPlayerReset += () => respawns.Add(Kart.transform.position);
+		r.Apply("wait:3");
+		Assert.Equal(new[] { 5f, 5f }, combos);
+		Assert.Equal(new[] { new Vector3(0f, 0.5f, 82f) }, respawns);
+		Assert.Equal("LBPKGUI", PanelManager.instance.currentPanel);
 	}
 
 	// The rules the jobs rest on.

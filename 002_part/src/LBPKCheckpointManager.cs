@@ -65,10 +65,11 @@ public class LBPKCheckpointManager : MonoBehaviour
 
     public void HandleCheck(int checkpointIndex)
     {
-        // A wrong checkpoint kills, unless it is the one the player respawns at.
-        if (checkpointsCanKill && checkpointIndex != nextCheckpoint)
+        // A wrong checkpoint is not credited; it kills, unless kills are off or it is the one the
+        // player respawns at.
+        if (checkpointIndex != nextCheckpoint)
         {
-            if (checkpoints[checkpointIndex] != playerCheckpointHandler.currentCheckpoint)
+            if (checkpointsCanKill && checkpoints[checkpointIndex] != playerCheckpointHandler.currentCheckpoint)
                 SendMessageUpwards("Kill");
             return;
         }

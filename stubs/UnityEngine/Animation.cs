@@ -1,5 +1,6 @@
-// Engine stand-in: legacy animation. Clips are blank placeholders with a name and a length; the
-// states' times advance with the frames by their wrap mode, so the scripts' timing works.
+// Engine stand-in: legacy animation. Clips are blank placeholders with a name and a length, or carry
+// position curves where a scene's layout rests on them; the states' times advance with the frames by
+// their wrap mode, so the scripts' timing works, and a playing clip poses what its curves animate.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,10 +15,26 @@ namespace UnityEngine
 	{
 		public float length { get; private set; }
 		public WrapMode wrapMode;
+		readonly List<KeyValuePair<string, AnimationCurve>> curves = new List<KeyValuePair<string, AnimationCurve>>();
 		/// <summary>A blank clip with a name and a length, as the example's scenes make them.</summary>
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
-		/// <summary>A blank clip has no curves, so there is no pose to set.</summary>
-		internal void SampleOn(GameObject go, float time) { }
+		/// <summary>A curve on a Transform's "localPosition.x", ".y" or ".z", on the object at the path ("" for itself).</summary>
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			curves.Add(new KeyValuePair<string, AnimationCurve>(relativePath + "/" + propertyName, curve));
+		}
+		/// <summary>Sets what the curves animate to their values at that time; a blank clip sets nothing.</summary>
+		internal void SampleOn(GameObject go, float time)
+		{
+			foreach (KeyValuePair<string, AnimationCurve> c in curves)
+			{
+				int slash = c.Key.IndexOf('/');
+				Transform t = slash == 0 ? go.transform : go.transform.Find(c.Key.Substring(0, slash));
+				Vector3 p = t.localPosition;
+				p["xyz".IndexOf(c.Key[c.Key.Length - 1])] = c.Value.Evaluate(time);
+				t.localPosition = p;
+			}
+		}
 	}
 
 	public partial class AnimationState
@@ -114,6 +131,7 @@ namespace UnityEngine
 					if (!s.enabled) continue;
 					s.time += Time.deltaTime * s.speed;
 					float len = s.length;
+					s.clip.SampleOn(a.gameObject, s.wrapMode == WrapMode.Loop ? Mathf.Repeat(s.time, len) : Mathf.Min(s.time, len));
 					switch (s.wrapMode)
 					{
 						case WrapMode.Loop:
