@@ -433,7 +433,10 @@ static class LBPKScene
 		LBPKAchievementHandler achievements = Add<LBPKAchievementHandler>("LBPKAchievements", root);
 		achievements.jumpAchievement = Counter(achievements.gameObject, "LBPK_JUMPS", 10);
 		achievements.hoardBoostAchievement = Counter(achievements.gameObject, "LBPK_TACKLES", 5);
+		// The total over all races: kept under its save ID, not reset when a race starts.
 		achievements.hoardPersistentAchievement = Counter(achievements.gameObject, "LBPK_TACKLES_TOTAL", 50);
+		achievements.hoardPersistentAchievement.achievementSaveID = "LBPK_TACKLES_TOTAL_COUNT";
+		achievements.hoardPersistentAchievement.resetOnGameStart = false;
 		achievements.driftBoostsAchievement = Counter(achievements.gameObject, "LBPK_DRIFT_BOOSTS", 10);
 		achievements.jetpacksAchievements = Counter(achievements.gameObject, "LBPK_BOOST_PADS", 10);
 		achievements.lapTimeAchievement = achievements.gameObject.AddComponent<ProgressAchievement>();
@@ -489,6 +492,8 @@ static class LBPKScene
 		achievements.achievements = infos.ToArray();
 		achievements.flurryEvent = Flurry<FlurryEventParams>(root, "Achievement Complete");
 		AchievementPopUp popUp = Add<AchievementPopUp>("AchievementPopUp", root);
+		popUp.titleLabel = Add<UILabel>("AchievementTitle", popUp.gameObject);
+		popUp.messageLabel = Add<UILabel>("AchievementMessage", popUp.gameObject);
 		Set(popUp, "popupAudio", popUp.gameObject.AddComponent<AudioSource>());
 		Set(popUp, "popupParticle", popUp.gameObject.AddComponent<ParticleSystem>());
 		achievements.achievementPopUp = popUp;

@@ -302,5 +302,11 @@ public class MenuTests
 		Assert.Contains(r.lines, l => l.EndsWith("Flurry event Achievement Complete (Achievement ID=LBPK_TACKLES)"));
 		Assert.Equal(2, r.lines.FindAll(refresh).Count);
 		Assert.NotEqual("- LBPK_TACKLES MESSAGE", SceneKit.Find("Mission").GetComponent<UILabel>().text);
+		r.Apply("wait:1");
+		Assert.Equal(1, Count(r, "achievement pop-up: LBPK_TACKLES TITLE: LBPK_TACKLES MESSAGE"));
+
+		// The total goes on counting over a race and the next.
+		foreach (string step in new[] { "send:LBPK.StartMainGame", "wait:4", boost, "send:LBPK.RestartGame", "wait:5", boost }) r.Apply(step);
+		Assert.Equal(0.14f, PlayerPrefs.GetFloat("LBPK_TACKLES_TOTAL"), 3);
 	}
 }
