@@ -75,7 +75,7 @@ public class LBPKTests
 		LBPKObstacle crate = UnityEngine.Object.FindObjectOfType<LBPKObstacle>();
 		Assert.True(crate.transform.position.z > 101f || !crate.isEnabled);
 		Runner r = Run(Steps(Start, "tilt:0.5,0,-0.85", "wait:1.5", "tilt:0,0,-1", "wait:3"));
-		// Met across, the rail holds the kart off and turns it back along the track, and it goes on to close the lap.
+		// The kart meets the rail nearly across: the rail holds it off and turns it back along the track, and it goes on to close the lap.
 		Assert.InRange(Kart.transform.position.x, 28f, 29.5f);
 		Assert.True(Kart.transform.forward.x < 0.8f);
 		List<int> laps = new List<int>();

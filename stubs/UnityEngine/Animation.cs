@@ -28,7 +28,7 @@ namespace UnityEngine
 		{
 			foreach (KeyValuePair<string, AnimationCurve> c in curves)
 			{
-				int slash = c.Key.IndexOf('/');
+				int slash = c.Key.LastIndexOf('/');
 				Transform t = slash == 0 ? go.transform : go.transform.Find(c.Key.Substring(0, slash));
 				Vector3 p = t.localPosition;
 				p["xyz".IndexOf(c.Key[c.Key.Length - 1])] = c.Value.Evaluate(time);
