@@ -73,7 +73,8 @@ public class LBPKTests
 	{
 		Run(Steps(Start, "wait:7"));
 		LBPKObstacle crate = UnityEngine.Object.FindObjectOfType<LBPKObstacle>();
-		Assert.True(crate.transform.position.z > 101f || !crate.isEnabled);
+		// The kart knocks the crate on from where it lies, at z 110.
+		Assert.True(crate.transform.position.z > 111f);
 		Runner r = Run(Steps(Start, "tilt:0.5,0,-0.85", "wait:1.5", "tilt:0,0,-1", "wait:3"));
 		// The kart meets the rail nearly across: the rail holds it off and turns it back along the track, and it goes on to close the lap.
 		Assert.InRange(Kart.transform.position.x, 28f, 29.5f);
