@@ -10,7 +10,8 @@ using static SceneKit;
 /// Pieces: the start-area piece (three crystals and a locked super orb on the floor); each area's
 /// start piece (crystals on the floor); each standard piece (crystals on the floor, a Nevi on the
 /// ceiling at z 10 to kick from the floor, a danger on the floor at z 17); each transition piece
-/// (a rush from z 4 to z 16, then the area blend).
+/// (a rush from z 4 to z 16, then the area blend); area B's harder pieces, from the second difficulty
+/// level on (a laser, a trap, a gap in the left wall).
 /// </summary>
 static class GRScene
 {
@@ -206,6 +207,9 @@ static class GRScene
 			Area(mgrGO, "AreaA", new Color(0.1f, 0.3f, 0.6f), new Color(0.6f, 0.8f, 1f), lm, challenge),
 			Area(mgrGO, "AreaB", new Color(0.6f, 0.3f, 0.1f), new Color(1f, 0.8f, 0.6f), lm, challenge),
 		};
+		// Area B's harder pieces, its second difficulty level.
+		GRAreaRoot areaB = lm.difficultyRoots[1];
+		areaB.standardModuleRoots = new[] { areaB.standardModuleRoots[0], Hard(areaB.gameObject, "AreaB") };
 
 		// Pieces any area may use: three standard ones, no start or transition pieces.
 		GRGeneralAreaRoot general = Add<GRGeneralAreaRoot>("GeneralArea", mgrGO);
@@ -256,6 +260,28 @@ static class GRScene
 			Row(GRPoolIdentity.ScoreCrystal, 3, true, Floor, 3f, 9f),
 			Row(GRPoolIdentity.Nevi, 1, false, Ceiling, 10f, 10f),
 			Row(GRPoolIdentity.Danger, 1, false, Floor, 17f, 17f));
+	}
+
+	/// <summary>The harder pieces: a laser across the right wall at z 10, a trap on the left wall at z 10,
+	/// and a gap in the left wall from z 4 on, where a runner who stays on that wall falls out of the
+	/// fall box.</summary>
+	static Transform Hard(GameObject area, string name)
+	{
+		Transform root = Obj("Standard1", area).transform;
+		Hazard<GRLaserKillzone>(Piece<GRLevelModule>(root, name + "-Laser"), "Laser", new Vector3(2.5f, 0f, 10f), new Vector3(1f, 6f, 0.2f));
+		Hazard<GRKillzone>(Piece<GRLevelModule>(root, name + "-Trap"), "Trap", new Vector3(-2.5f, 0f, 10f), new Vector3(1f, 2f, 2f));
+		Transform left = Piece<GRLevelModule>(root, name + "-Gap").transform.Find("LeftWall");
+		left.localPosition = new Vector3(-4f, 0f, 2f);
+		left.GetComponent<BoxCollider>().size = new Vector3(2f, 8f, 4f);
+		return root;
+	}
+
+	static void Hazard<T>(GRLevelModule piece, string name, Vector3 at, Vector3 size) where T : Component
+	{
+		GameObject go = Obj(name, piece.gameObject);
+		go.transform.localPosition = at;
+		Box(go, size, true);
+		go.AddComponent<T>();
 	}
 
 	static readonly Vector3 Floor = new Vector3(0f, -2.5f, 0f), Ceiling = new Vector3(0f, 2.5f, 0f);
