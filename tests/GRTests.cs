@@ -232,6 +232,36 @@ public class GRTests
 		Assert.Equal(Mathf.RoundToInt(Score), PlayerPrefs.GetInt("GRHighScore"));
 	}
 
+	// Issue 20: the hazards of area B's harder pieces, met from its second standard piece on: the gap, the
+	// laser, then (with more pieces an area) the trap.
+
+	static readonly string[] Hard = { "set:LevelModuleManager.GRLevelModuleManager.modulesPerDifficulty=1", "set:LevelModuleManager.GRLevelModuleManager.modulesPerTransition=7" };
+
+	[Theory]
+	[InlineData("Laser", "swipe:right wait:12")]
+	[InlineData("Trap", "swipe:right wait:10.4 swipe:left wait:6")]
+	[InlineData("Killbox", "swipe:left wait:10")]
+	public void TheLaserTheTrapAndTheFallKill(string hazard, string steps)
+	{
+		Runner r = Run(Steps(Hard, Steps(Start, Steps(new[] { "wait:1" }, steps.Split(' ')))));
+		Assert.Equal("GRScoreSummary", Panel);
+		Bounds player = Get<BoxCollider>("Player").bounds;
+		Assert.Equal(hazard != "Killbox", Get<BoxCollider>(hazard).bounds.Intersects(player));
+		Assert.Equal(hazard == "Laser", Logged(r, "killedByLaser: True"));
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void AWallChangeInTheFallSavesThePlayerAndCountsTheLastMinuteSave()
+	{
+		Runner r = Run(Steps(new[] { Hard[0] }, Steps(Start, "wait:1", "swipe:left", "wait:8.6")));
+		Assert.Equal(0f, PlayerPrefs.GetFloat("GR_LAST_MINUTE_SAVE"));
+		foreach (string step in new[] { "swipe:right", "wait:1.5" }) r.Apply(step);
+		Assert.Equal(1f, PlayerPrefs.GetFloat("GR_LAST_MINUTE_SAVE"));
+		Assert.Equal("GRGUI", Panel);
+		Assert.Equal(GRPlayerController.GravityDirection.Right, Player.currentDirection);
+	}
+
 	// The rules the jobs rest on.
 
 	[Fact]
