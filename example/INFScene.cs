@@ -259,11 +259,21 @@ static class INFScene
 		Set(sign, "score", 100f);
 		Set(sign, "special", 10);
 
-		SceneKit.Add<AchievementManager>("AchievementManager").achievements = new[]
+		// Achievements: a completed one sends its analytics event, shows the pop-up and adds token progress.
+		AchievementManager achievements = SceneKit.Add<AchievementManager>("AchievementManager");
+		achievements.achievements = new[]
 		{
 			new AchievementInfo { achievementID = "INFPlayedBoth" },
 			new AchievementInfo { achievementID = "INFRushersInOneThrow" },
 		};
+		achievements.flurryEvent = Flurry<FlurryEventParams>(achievements.gameObject, "Achievement Unlocked");
+		AchievementPopUp popUp = SceneKit.Add<AchievementPopUp>("AchievementPopUp", ui);
+		popUp.titleLabel = SceneKit.Add<UILabel>("AchievementTitle", popUp.gameObject);
+		popUp.messageLabel = SceneKit.Add<UILabel>("AchievementMessage", popUp.gameObject);
+		Set(popUp, "popupAudio", popUp.gameObject.AddComponent<AudioSource>());
+		Set(popUp, "popupParticle", SceneKit.Add<ParticleSystem>("AchievementSparkle", popUp.gameObject));
+		achievements.achievementPopUp = popUp;
+		SceneKit.Add<TokenManager>("TokenManager");
 		IncrementalAchievement rushersInThrow = SceneKit.Add<IncrementalAchievement>("RushersInOneThrow", quick.gameObject);
 		rushersInThrow.achievementID = "INFRushersInOneThrow";
 		rushersInThrow.countToUnlock = 3;
