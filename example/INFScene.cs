@@ -156,6 +156,13 @@ static class INFScene
 		Set(pickup.AddComponent<INFPickup>(), "pickUpRange", 2f);
 		Pool(poolManager, "PickupPool", pickup, 2);
 
+		GameObject powerPickup = SceneKit.Obj("PowerPickup", prefabs);
+		powerPickup.AddComponent<INFPoolObject>();
+		INFPickupPower power = powerPickup.AddComponent<INFPickupPower>();
+		Set(power, "pickUpRange", 2f);
+		Set(power, "powerValue", 10);
+		Pool(poolManager, "PowerPickupPool", powerPickup, 1);
+
 		GameObject obstacle = SceneKit.Obj("Obstacle", prefabs);
 		obstacle.AddComponent<INFPoolObject>();
 		Body(obstacle, Vector3.one, false, true);
@@ -242,6 +249,7 @@ static class INFScene
 			appacheSpawn,
 			zombieSpawn,
 			Spawn("LampPoleSpawn", m1, "LampPolePool", new Vector3(0f, 0f, 10f)),
+			Spawn("PowerPickupSpawn", m1, "PowerPickupPool", new Vector3(0f, 1f, 20f)),
 		});
 
 		INFAddSign sign = SceneKit.Add<INFAddSign>("Billboard", m0.gameObject);

@@ -252,6 +252,38 @@ public class INFTests
 	}
 
 	[Fact]
+	public void BothKindsOfBonusGameInOneRunCompleteTheAchievement()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:2", "send:INFGameManager.PlayINFCZ2", "wait:11",
+			"send:INFGameManager.PlayINFCZ1", "wait:1");
+		Assert.True(Logged(r, "Flurry event Achievement Unlocked (Achievement ID=INFPlayedBoth)"));
+		Assert.Equal("INFCZ1GUI", PanelManager.instance.currentPanel);
+		Assert.Equal(0.5f, TokenManager.instance.progress, 3);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void ARestartStartsLikeAFreshRun()
+	{
+		Runner r = Start("wait:1", StartRun, "wait:2", "send:Player.Shoot", "wait:0.2", "send:Player.Shoot", "wait:2",
+			"send:INFGameManager.RestartGame", "wait:2.1", "send:Player.Shoot", "wait:0.2", "send:Player.Shoot", "wait:2.5");
+		Assert.Equal(2, r.lines.FindAll(l => l.EndsWith("Score +100 = 100")).Count);
+		Assert.Equal(2, r.lines.FindAll(l => l.EndsWith("Combo +1 = 101")).Count);
+	}
+
+	[Fact]
+	public void ASecondBonusGameSpendsTheMeterRefilledAfterTheFirst()
+	{
+		Runner r = Bonus("0.1", "touch:833,282:0.1", "wait:11");
+		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
+		Assert.True(SpecialPowerManager.instance.specialPowerFull);
+		r.Apply("send:InputManager.Button2Click");
+		r.Apply("wait:0.5");
+		Assert.False(SpecialPowerManager.instance.specialPowerFull);
+		Assert.True(SceneKit.Find("INFCZ1Game").activeSelf || SceneKit.Find("INFCZ2Game").activeSelf);
+	}
+
+	[Fact]
 	public void ARestartDuringBonusGameOneLaysTheLevelOutAfresh()
 	{
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:7", "send:INFGameManager.PlayINFCZ1", "wait:2",
@@ -286,7 +318,7 @@ public class INFTests
 		Runner r = Start("wait:1", "send:ModulePool.FindModules", "send:Module_Second.FindSpawns",
 			"send:INFGameMoveManager.FindThreats", "send:AddSignSpawn.Spawn");
 		Assert.Equal(4, Get<INFModulePool>("ModulePool").mPool.Length);
-		Assert.Equal(3, Field<INFSpawn[]>(Get<INFLevelModule>("Module_Second"), "spawns").Length);
+		Assert.Equal(4, Field<INFSpawn[]>(Get<INFLevelModule>("Module_Second"), "spawns").Length);
 		Assert.Equal(6, Field<INFGrabNGUI[]>(Get<INFGameMoveManager>("INFGameMoveManager"), "threats").Length);
 		Transform spawned = SceneKit.Find("AddSignSpawn").transform.GetChild(0);
 		Assert.Equal(new Vector3(10f, 2f, 60f), spawned.position);

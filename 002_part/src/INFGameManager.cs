@@ -167,15 +167,17 @@ public class INFGameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Requires a full special-power meter and spends it. Random.value of 0.5 or more picks game 1,
-    /// which suspends the main game; otherwise game 2, which runs beside it.
+    /// Requires a full special-power meter and spends it; a blocked meter starts nothing. Random.value
+    /// of 0.5 or more picks game 1, which suspends the main game; otherwise game 2, which runs beside it.
     /// </summary>
     private void PlayRandomMinigame() {
         if (!SpecialPowerManager.instance.specialPowerFull) {
             return;
         }
 
-        SpecialPowerManager.instance.UseSpecialPower();
+        if (!SpecialPowerManager.instance.UseSpecialPower()) {
+            return;
+        }
 
         int game = Random.value >= 0.5f ? 1 : 2;
 
@@ -223,13 +225,16 @@ public class INFGameManager : MonoBehaviour {
 
     /// <summary>
     /// The main game is restarted only when it was suspended. currentGame still holds the bonus
-    /// index here, so the variant is that index - 1.
+    /// index here, so the variant is that index - 1. The special power is unblocked before
+    /// onMinigameFinished.
     /// </summary>
     private IEnumerator ReturnFromMinigameRoutine(GameBase minigame, bool resumeMainGame) {
         yield return minigame.StopGame(this);
         if(resumeMainGame) {
             yield return this.subGames[0].StartGame(this, currentGame - 1);
         }
+
+        SpecialPowerManager.instance.UnBlockSpecialPower();
 
         if(INFGameManager.onMinigameFinished != null) {
             INFGameManager.onMinigameFinished();

@@ -106,11 +106,12 @@ public class INFLevelModule : MonoBehaviour {
     }
 
     /// <summary>
-    /// Restores the start pose and links. Modules that don't load on awake go back to their pool,
-    /// with their spawns, and are hidden.
+    /// Every module goes back to its pool with its spawns, then gets its start pose and links back.
+    /// Modules that load on awake come out again and spawn afresh; the others stay hidden.
     /// </summary>
     void GameEnd()
     {
+        Remove();
         Dock(mStartPos, mStartRotation);
         nextModule = mStartNextMod;
         previousModule = mStartPrevMod;
@@ -122,8 +123,6 @@ public class INFLevelModule : MonoBehaviour {
         }
         else
         {
-            // Hidden while still in use, the module would never be withdrawn again.
-            Remove();
             gameObject.SetActive(false);
         }
     }

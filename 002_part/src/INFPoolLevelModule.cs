@@ -7,7 +7,7 @@ public class INFPoolLevelModule : INFPoolObject
 
     /// <summary>
     /// Resets the module after the base deposit, so it spawns its objects again when it is next
-    /// withdrawn and docked.
+    /// withdrawn and docked, and its billboards wait for their hits again.
     /// </summary>
     public override void Deposit(bool killed)
     {
@@ -22,5 +22,9 @@ public class INFPoolLevelModule : INFPoolObject
             mModule = GetComponent<INFLevelModule>();
         }
         mModule.myReset();
+        foreach (INFAddSign sign in GetComponentsInChildren<INFAddSign>(true))
+        {
+            sign.myReset();
+        }
     }
 }
