@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using static SceneKit;
 
@@ -99,7 +100,6 @@ static class INFScene
 		Set(move, "cameraLookAtSpline", cameraLookAt);
 		Set(move, "startingCameraLookAtSpline", cameraLookAt);
 		Set(move, "threatPools", new[] { SceneKit.Find("NGUITargets").transform });
-		Set(move, "threats", new INFGrabNGUI[0]);
 		Set(infPlayer, "moveManager", move);
 
 		// The shoot button at the centre of the GUI, and the hold point of grabbed things.
@@ -347,6 +347,17 @@ static class INFScene
 		sign.gameObject.layer = Stickable;
 		Set(cz2, "hasPlayedAchievements", new[] { PlayedBoth(cz2.gameObject) });
 
+		// The pools of grabbables were filled in the editor, their targets under NGUITargets, and the
+		// camera's threats found among those targets, as the scene saves them.
+		foreach (string name in new[] { "RocketPool", "RusherPool", "ObstaclePool", "AppachePool" })
+		{
+			INFPool filled = SceneKit.Find(name).GetComponent<INFPool>();
+			Set(filled, "populateOnAwake", false);
+			EditorCall(filled, "Populate");
+			EditorCall(filled, "FixPool");
+		}
+		EditorCall(move, "FindThreats");
+
 		// Level tools: a billboard spawner, and a factory with one building of box parts.
 		GameObject signPrefab = SceneKit.Obj("BillboardPrefab", prefabs);
 		signPrefab.AddComponent<BoxCollider>().size = new Vector3(6f, 4f, 2f);
@@ -364,6 +375,12 @@ static class INFScene
 	}
 
 	const int Stickable = 8;
+
+	/// <summary>Runs a method of the component as the designer did in the editor before saving the scene.</summary>
+	static void EditorCall(object target, string method)
+	{
+		target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
+	}
 
 	/// <summary>An achievement for having played both bonus games, checked by each of them.</summary>
 	static CheckBoolsAchievement PlayedBoth(GameObject parent)

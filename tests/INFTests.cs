@@ -8,7 +8,7 @@ public class INFTests
 {
 	const string Scene = "TestSceneLevelModules";
 	const string StartRun = "send:INFGameManager.StartMainGame";
-	const string NoRusher = "set:Rusher.INFEnemyRusher.jumpRange=0";
+	const string NoRusher = "set:Rusher(Clone)_000.INFEnemyRusher.jumpRange=0";
 
 	static Runner Start(params string[] steps) { return Run(Scene, steps); }
 
