@@ -156,6 +156,7 @@ static class INFScene
 		Set(pickup.AddComponent<INFPickup>(), "pickUpRange", 2f);
 		Pool(poolManager, "PickupPool", pickup, 2);
 
+		// A power pickup, which fills the special-power meter instead of scoring.
 		GameObject powerPickup = SceneKit.Obj("PowerPickup", prefabs);
 		powerPickup.AddComponent<INFPoolObject>();
 		INFPickupPower power = powerPickup.AddComponent<INFPickupPower>();
