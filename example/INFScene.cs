@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using static SceneKit;
 
@@ -99,7 +100,6 @@ static class INFScene
 		Set(move, "cameraLookAtSpline", cameraLookAt);
 		Set(move, "startingCameraLookAtSpline", cameraLookAt);
 		Set(move, "threatPools", new[] { SceneKit.Find("NGUITargets").transform });
-		Set(move, "threats", new INFGrabNGUI[0]);
 		Set(infPlayer, "moveManager", move);
 
 		// The shoot button at the centre of the GUI, and the hold point of grabbed things.
@@ -155,6 +155,14 @@ static class INFScene
 		pickup.AddComponent<INFPoolObject>();
 		Set(pickup.AddComponent<INFPickup>(), "pickUpRange", 2f);
 		Pool(poolManager, "PickupPool", pickup, 2);
+
+		// A power pickup, which fills the special-power meter instead of scoring.
+		GameObject powerPickup = SceneKit.Obj("PowerPickup", prefabs);
+		powerPickup.AddComponent<INFPoolObject>();
+		INFPickupPower power = powerPickup.AddComponent<INFPickupPower>();
+		Set(power, "pickUpRange", 2f);
+		Set(power, "powerValue", 10);
+		Pool(poolManager, "PowerPickupPool", powerPickup, 1);
 
 		GameObject obstacle = SceneKit.Obj("Obstacle", prefabs);
 		obstacle.AddComponent<INFPoolObject>();
@@ -242,6 +250,7 @@ static class INFScene
 			appacheSpawn,
 			zombieSpawn,
 			Spawn("LampPoleSpawn", m1, "LampPolePool", new Vector3(0f, 0f, 10f)),
+			Spawn("PowerPickupSpawn", m1, "PowerPickupPool", new Vector3(0f, 1f, 20f)),
 		});
 
 		INFAddSign sign = SceneKit.Add<INFAddSign>("Billboard", m0.gameObject);
@@ -259,11 +268,21 @@ static class INFScene
 		Set(sign, "score", 100f);
 		Set(sign, "special", 10);
 
-		SceneKit.Add<AchievementManager>("AchievementManager").achievements = new[]
+		// Achievements: a completed one sends its analytics event, shows the pop-up and adds token progress.
+		AchievementManager achievements = SceneKit.Add<AchievementManager>("AchievementManager");
+		achievements.achievements = new[]
 		{
 			new AchievementInfo { achievementID = "INFPlayedBoth" },
 			new AchievementInfo { achievementID = "INFRushersInOneThrow" },
 		};
+		achievements.flurryEvent = Flurry<FlurryEventParams>(achievements.gameObject, "Achievement Unlocked");
+		AchievementPopUp popUp = SceneKit.Add<AchievementPopUp>("AchievementPopUp", ui);
+		popUp.titleLabel = SceneKit.Add<UILabel>("AchievementTitle", popUp.gameObject);
+		popUp.messageLabel = SceneKit.Add<UILabel>("AchievementMessage", popUp.gameObject);
+		Set(popUp, "popupAudio", popUp.gameObject.AddComponent<AudioSource>());
+		Set(popUp, "popupParticle", SceneKit.Add<ParticleSystem>("AchievementSparkle", popUp.gameObject));
+		achievements.achievementPopUp = popUp;
+		SceneKit.Add<TokenManager>("TokenManager");
 		IncrementalAchievement rushersInThrow = SceneKit.Add<IncrementalAchievement>("RushersInOneThrow", quick.gameObject);
 		rushersInThrow.achievementID = "INFRushersInOneThrow";
 		rushersInThrow.countToUnlock = 3;
@@ -329,6 +348,17 @@ static class INFScene
 		sign.gameObject.layer = Stickable;
 		Set(cz2, "hasPlayedAchievements", new[] { PlayedBoth(cz2.gameObject) });
 
+		// The pools of grabbables were filled in the editor, their targets under NGUITargets, and the
+		// camera's threats found among those targets, as the scene saves them.
+		foreach (string name in new[] { "RocketPool", "RusherPool", "ObstaclePool", "AppachePool" })
+		{
+			INFPool filled = SceneKit.Find(name).GetComponent<INFPool>();
+			Set(filled, "populateOnAwake", false);
+			EditorCall(filled, "Populate");
+			EditorCall(filled, "FixPool");
+		}
+		EditorCall(move, "FindThreats");
+
 		// Level tools: a billboard spawner, and a factory with one building of box parts.
 		GameObject signPrefab = SceneKit.Obj("BillboardPrefab", prefabs);
 		signPrefab.AddComponent<BoxCollider>().size = new Vector3(6f, 4f, 2f);
@@ -346,6 +376,12 @@ static class INFScene
 	}
 
 	const int Stickable = 8;
+
+	/// <summary>Runs a method of the component as the designer did in the editor before saving the scene.</summary>
+	static void EditorCall(object target, string method)
+	{
+		target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
+	}
 
 	/// <summary>An achievement for having played both bonus games, checked by each of them.</summary>
 	static CheckBoolsAchievement PlayedBoth(GameObject parent)
