@@ -249,7 +249,7 @@ public class INFGameManager : MonoBehaviour {
 
     /// <summary>
     /// Aborts the bonus game before the main game. At -1 nothing is aborted; afterwards currentGame
-    /// is always -1.
+    /// is always -1, and the special power of a bonus game cut short is unblocked.
     /// </summary>
     private IEnumerator QuitAllGamesRoutine() {
         if(this.currentGame == 0) {
@@ -261,6 +261,7 @@ public class INFGameManager : MonoBehaviour {
         }
 
         this.currentGame = -1;
+        SpecialPowerManager.instance.UnBlockSpecialPower();
     }
 
     /// <summary>
