@@ -125,6 +125,13 @@ public class UNCTests
 	}
 
 	[Fact]
+	public void ButtonTwoPlaysAMinigameInARunStartedAgainAfterAGameOver()
+	{
+		Runner r = Start("wait:3", StartRun, "wait:9", "send:UNCGameManager.RestartGame", "wait:3.9", "swipe:up", "wait:8", "send:InputManager.Button2Click", "wait:1");
+		Assert.True(Logged(r, "Flurry event UNC CZ1 Start"));
+	}
+
+	[Fact]
 	public void ATempleTrapClosesOnTheRunnerInItsSlot()
 	{
 		Runner r = Start(NoJumpObstacle, "wait:2", StartRun, "wait:28");

@@ -692,6 +692,8 @@ public class UNCGameManager : MonoBehaviour
 		}
 
 		currentGame = -1;
+		// A player who died blocked the meter, and a run cut short never reaches its unblock.
+		SpecialPowerManager.instance.UnBlockSpecialPower();
 	}
 
 	private void PauseGame()
