@@ -346,8 +346,19 @@ static class UNCScene
 		Set(climbWall, "waterfallAudioPosition", SceneKit.Obj("WaterfallAudioPosition", climbWall.gameObject).transform);
 		Set(climbWall, "freeCoins", new UNCPickUpCoin[0]);
 		Set(climbWall, "randomObjects", new GameObject[0]);
-		climbWall.dangers = new UNCClimbDangerFalling[0];
 		climbWall.climbNodes = new[] { Hold("Node_00", climbWall.gameObject, 0f, climber), Hold("Node_01", climbWall.gameObject, 3f, climber), Hold("Node_02", climbWall.gameObject, 6f, climber) };
+		// A falling rock over the middle hold, set off by grabbing it: it hits a climber who stays there.
+		GameObject dangerRoot = SceneKit.Obj("ClimbDangers", climbWall.gameObject);
+		Set(Add<UNCDangerName>(dangerRoot), "player", climber);
+		UNCClimbDangerFalling rock = Add<UNCClimbDangerFalling>(At("Danger", dangerRoot, 0f, 4f, -0.5f));
+		Set(rock, "rock", SceneKit.Obj("Rock", rock.gameObject).transform);
+		Set(rock, "warningSystems", new[] { Add<ParticleSystem>(SceneKit.Obj("Warning", rock.gameObject)) });
+		Set(rock, "warningTime", 1.5f);
+		rock.player = climber;
+		rock.activatedByNodes = new UNCClimbNode[0];
+		climbWall.dangers = new[] { rock };
+		climbWall.climbNodes[1].activatesDangers = new[] { rock };
+		Set(climbTier, "dangerFill", 1f);
 		for (int i = 0; i < 2; i++)
 		{
 			climbWall.climbNodes[i].climbableNodes = new[] { climbWall.climbNodes[i + 1] };
@@ -362,7 +373,6 @@ static class UNCScene
 			spawn.player = climber;
 			spawn.spawned = climbWall.climbNodes[i];
 		}
-		Set(Add<UNCDangerName>(climbWall.gameObject), "player", climber);
 		Add<UNCClimbNodeDangerPairer>(climbWall.gameObject);
 		modules.Add(climbWall);
 		UNCGameModuleClimbExit climbExit = Add<UNCGameModuleClimbExit>(SceneKit.Obj("ClimbExit", track));

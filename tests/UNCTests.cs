@@ -158,6 +158,13 @@ public class UNCTests
 	}
 
 	[Fact]
+	public void ARockSetOffByAHoldKillsAClimberWhoStaysUnderIt()
+	{
+		Runner r = Start(NoJumpObstacle, OpenTraps, OpenTraps2, "wait:2", StartRun, "wait:64.5", "swipe:up", "wait:4");
+		Assert.True(Logged(r, "killedBy: FallingStone"));
+	}
+
+	[Fact]
 	public void TheBalanceBeamIsCrossedBackFromATiltAndAHardTiltThrowsTheRunnerOff()
 	{
 		Runner level = Start(NoJumpObstacle, "wait:2", StartRun, "wait:17", "tilt:0.3,0,-1", "wait:1.5", "tilt:0,0,-1", "wait:3.5");
