@@ -618,8 +618,11 @@ static class UNCScene
 		for (int i = 0; i < 8; i++)
 		{
 			UNCCZ1CoinChunk chunk = Add<UNCCZ1CoinChunk>(SceneKit.Obj("CoinChunk" + i.ToString("_00"), lm.gameObject));
+			// The pair on its two lanes, one above the other: the layout keeps a chunk 1.5 off each plane.
 			chunk.upCoin = MinigameCoin("UpCoin", chunk.gameObject);
+			chunk.upCoin.transform.localPosition = new Vector3(0f, 1.5f, 0f);
 			chunk.downCoin = MinigameCoin("DownCoin", chunk.gameObject);
+			chunk.downCoin.transform.localPosition = new Vector3(0f, -1.5f, 0f);
 			chunks.Add(chunk);
 			coins.Add(chunk.upCoin);
 			coins.Add(chunk.downCoin);
