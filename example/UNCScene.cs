@@ -650,7 +650,7 @@ static class UNCScene
 		Set(lm, "fadeOutTime", 1f);
 		Set(lm, "intro1CutEarly", 0.2f);
 		Set(lm, "clankIntroAnimation", Clips(SceneKit.Obj("ClankIntro", lm.gameObject), lm, 1.5f, "clankIntroName"));
-		Set(lm, "tutorialID", "UNCTutorial07");
+		Set(lm, "tutorialID", "UNCTutorial04");
 		Set(lm, "bounceAchievement", bounces);
 
 		UNCCZ2PlayerController player = Add<UNCCZ2PlayerController>(SceneKit.Obj("Clank", lm.gameObject));
