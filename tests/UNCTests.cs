@@ -125,6 +125,13 @@ public class UNCTests
 	}
 
 	[Fact]
+	public void ButtonTwoPlaysAMinigameInARunStartedAgainAfterAGameOver()
+	{
+		Runner r = Start("wait:3", StartRun, "wait:9", "send:UNCGameManager.RestartGame", "wait:3.9", "swipe:up", "wait:8", "send:InputManager.Button2Click", "wait:1");
+		Assert.True(Logged(r, "Flurry event UNC CZ1 Start"));
+	}
+
+	[Fact]
 	public void ATempleTrapClosesOnTheRunnerInItsSlot()
 	{
 		Runner r = Start(NoJumpObstacle, "wait:2", StartRun, "wait:28");
@@ -148,6 +155,13 @@ public class UNCTests
 		Assert.Equal("ClimbExit", Module());
 		climbed.Apply("wait:3");
 		Assert.False(Logged(climbed, "killedBy"));
+	}
+
+	[Fact]
+	public void ARockSetOffByAHoldKillsAClimberWhoStaysUnderIt()
+	{
+		Runner r = Start(NoJumpObstacle, OpenTraps, OpenTraps2, "wait:2", StartRun, "wait:64.5", "swipe:up", "wait:4");
+		Assert.True(Logged(r, "killedBy: FallingStone"));
 	}
 
 	[Fact]
