@@ -664,12 +664,7 @@ static class GRScene
 
 		manager.achievements = infos.ToArray();
 		manager.flurryEvent = Flurry<FlurryEventParams>(manager.gameObject, "Achievement Unlocked");
-		AchievementPopUp popUp = Add<AchievementPopUp>("AchievementPopUp", ui);
-		popUp.titleLabel = Add<UILabel>("AchievementTitle", popUp.gameObject);
-		popUp.messageLabel = Add<UILabel>("AchievementMessage", popUp.gameObject);
-		Set(popUp, "popupAudio", popUp.gameObject.AddComponent<AudioSource>());
-		Set(popUp, "popupParticle", Add<ParticleSystem>("AchievementSparkle", popUp.gameObject));
-		manager.achievementPopUp = popUp;
+		manager.achievementPopUp = SceneKit.PopUp(ui);
 	}
 
 	static BoostButtonController Boost(GameObject parent, string name)

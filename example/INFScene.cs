@@ -276,12 +276,7 @@ static class INFScene
 			new AchievementInfo { achievementID = "INFRushersInOneThrow", titleID = "INFRushersInOneThrow TITLE", messageID = "INFRushersInOneThrow MESSAGE", category = AchievementCategory.INF },
 		};
 		achievements.flurryEvent = Flurry<FlurryEventParams>(achievements.gameObject, "Achievement Unlocked");
-		AchievementPopUp popUp = SceneKit.Add<AchievementPopUp>("AchievementPopUp", ui);
-		popUp.titleLabel = SceneKit.Add<UILabel>("AchievementTitle", popUp.gameObject);
-		popUp.messageLabel = SceneKit.Add<UILabel>("AchievementMessage", popUp.gameObject);
-		Set(popUp, "popupAudio", popUp.gameObject.AddComponent<AudioSource>());
-		Set(popUp, "popupParticle", SceneKit.Add<ParticleSystem>("AchievementSparkle", popUp.gameObject));
-		achievements.achievementPopUp = popUp;
+		achievements.achievementPopUp = SceneKit.PopUp(ui);
 		SceneKit.Add<TokenManager>("TokenManager");
 		IncrementalAchievement rushersInThrow = SceneKit.Add<IncrementalAchievement>("RushersInOneThrow", quick.gameObject);
 		rushersInThrow.achievementID = "INFRushersInOneThrow";

@@ -491,12 +491,7 @@ static class LBPKScene
 			infos.Add(new AchievementInfo { achievementID = id, titleID = id + " TITLE", messageID = id + " MESSAGE", category = AchievementCategory.LBPK });
 		achievements.achievements = infos.ToArray();
 		achievements.flurryEvent = Flurry<FlurryEventParams>(root, "Achievement Complete");
-		AchievementPopUp popUp = Add<AchievementPopUp>("AchievementPopUp", root);
-		popUp.titleLabel = Add<UILabel>("AchievementTitle", popUp.gameObject);
-		popUp.messageLabel = Add<UILabel>("AchievementMessage", popUp.gameObject);
-		Set(popUp, "popupAudio", popUp.gameObject.AddComponent<AudioSource>());
-		Set(popUp, "popupParticle", popUp.gameObject.AddComponent<ParticleSystem>());
-		achievements.achievementPopUp = popUp;
+		achievements.achievementPopUp = SceneKit.PopUp(root);
 	}
 
 	// Helpers.

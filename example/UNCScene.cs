@@ -156,12 +156,7 @@ static class UNCScene
 		visitAll.achievementID = "UNC_VISIT_ALL";
 		visitAll.bools = new[] { "UNC_VISITED_JungleEnter", "UNC_VISITED_TempleEnter", "UNC_VISITED_ClimbEnter", "UNC_VISITED_BalanceBeam" };
 		achievementManager.flurryEvent = Flurry<FlurryEventParams>(achievementManager.gameObject, "Achievement Unlocked");
-		AchievementPopUp popUp = SceneKit.Add<AchievementPopUp>("AchievementPopUp", ui);
-		popUp.titleLabel = SceneKit.Add<UILabel>("AchievementTitle", popUp.gameObject);
-		popUp.messageLabel = SceneKit.Add<UILabel>("AchievementMessage", popUp.gameObject);
-		Set(popUp, "popupAudio", popUp.gameObject.AddComponent<AudioSource>());
-		Set(popUp, "popupParticle", SceneKit.Add<ParticleSystem>("AchievementSparkle", popUp.gameObject));
-		achievementManager.achievementPopUp = popUp;
+		achievementManager.achievementPopUp = SceneKit.PopUp(ui);
 
 		UNCGameAudioManager audio = Add<UNCGameAudioManager>(SceneKit.Obj("Audio", managers));
 		Add<UNCAudioHelper>(audio.gameObject);
