@@ -196,11 +196,11 @@ public class MenuTests
 	public void TheTokenScanIsRewardedOnceThenRefusedWhileWaiting()
 	{
 		Runner r = Start();
-		r.Run("MainMenu", Offline, "wait:14", "send:TokenManager.StartTokenScan", "send:MainMenuManager.ShowAR", "wait:2",
+		r.Run("MainMenu", Offline, "wait:14", "click:TokenManager", "send:MainMenuManager.ShowAR", "wait:2",
 			"scan:TokenCard", "wait:3.5", "send:MainMenuManager.HideAR", "wait:2");
 		Assert.Equal(1, TokenManager.instance.tokens);
 
-		r.Apply("send:TokenManager.StartTokenScan");
+		r.Apply("click:TokenManager");
 		r.Apply("send:MainMenuManager.ShowAR");
 		r.Apply("wait:1");
 		Assert.Contains(r.lines, l => l.EndsWith("pop-up: MAIN MENU AR MENU CONTINUE BUTTON: MAIN MENU AR MENU ONCE A DAY"));

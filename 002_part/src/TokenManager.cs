@@ -6,8 +6,8 @@ using System;
 /// token of progress becomes a token; the daily AR scan adds tokensPerScan. Tokens and progress
 /// are saved. In a game's menu the boost buttons book free tokens; starting a run spends the booked
 /// ones and turns on their boosts for that run. The token HUD shows the free tokens and the
-/// progress towards the next one; in the main menu its scan button sends StartTokenScan, which
-/// starts the daily token scan on the images of scanImageIDs.
+/// progress towards the next one; in the main menu a click on it starts the daily token scan on the
+/// images of scanImageIDs.
 /// </summary>
 public class TokenManager : MonoBehaviour
 {
@@ -125,11 +125,15 @@ public class TokenManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// UI message of the token HUD's scan button: opens the daily token scan's intro.
+	/// A click on the token HUD opens the daily token scan's intro; its start (MainMenuManager.ShowAR)
+	/// refuses it while waiting.
 	/// </summary>
-	void StartTokenScan()
+	void OnClick()
 	{
-		MainMenuManager.instance.InitializeAR( scanImageIDs, ARScanType.Tokens );
+		if( MainMenuManager.instance != null )
+		{
+			MainMenuManager.instance.InitializeAR( scanImageIDs, ARScanType.Tokens );
+		}
 	}
 	
 	/// <summary>
