@@ -679,18 +679,12 @@ static class GRScene
 		return boost;
 	}
 
-	static AchievementInfo Info(string id)
-	{
-		return new AchievementInfo { achievementID = id, titleID = id + " TITLE", messageID = id + " MESSAGE", category = AchievementCategory.GR };
-	}
+	static AchievementInfo Info(string id) { return Achievement(id, AchievementCategory.GR); }
 
 	static IncrementalAchievement Counter(GameObject go, List<AchievementInfo> infos, string id, int countToUnlock)
 	{
-		IncrementalAchievement a = go.AddComponent<IncrementalAchievement>();
-		a.achievementID = id;
-		a.countToUnlock = countToUnlock;
 		infos.Add(Info(id));
-		return a;
+		return SceneKit.Counter(go, id, countToUnlock);
 	}
 
 	static CheckBoolsAchievement Bools(GameObject go, List<AchievementInfo> infos, string id, params string[] bools)

@@ -272,8 +272,8 @@ static class INFScene
 		AchievementManager achievements = SceneKit.Add<AchievementManager>("AchievementManager");
 		achievements.achievements = new[]
 		{
-			new AchievementInfo { achievementID = "INFPlayedBoth", titleID = "INFPlayedBoth TITLE", messageID = "INFPlayedBoth MESSAGE", category = AchievementCategory.INF },
-			new AchievementInfo { achievementID = "INFRushersInOneThrow", titleID = "INFRushersInOneThrow TITLE", messageID = "INFRushersInOneThrow MESSAGE", category = AchievementCategory.INF },
+			Achievement("INFPlayedBoth", AchievementCategory.INF),
+			Achievement("INFRushersInOneThrow", AchievementCategory.INF),
 		};
 		achievements.flurryEvent = Flurry<FlurryEventParams>(achievements.gameObject, "Achievement Unlocked");
 		achievements.achievementPopUp = SceneKit.PopUp(ui);

@@ -488,7 +488,7 @@ static class LBPKScene
 		AchievementManager achievements = Add<AchievementManager>("Achievements", root);
 		List<AchievementInfo> infos = new List<AchievementInfo>();
 		foreach (string id in new[] { "LBPK_JUMPS", "LBPK_TACKLES", "LBPK_TACKLES_TOTAL", "LBPK_DRIFT_BOOSTS", "LBPK_BOOST_PADS", "LBPK_FAST_LAP", "LBPK_PLAY_BONUS" })
-			infos.Add(new AchievementInfo { achievementID = id, titleID = id + " TITLE", messageID = id + " MESSAGE", category = AchievementCategory.LBPK });
+			infos.Add(Achievement(id, AchievementCategory.LBPK));
 		achievements.achievements = infos.ToArray();
 		achievements.flurryEvent = Flurry<FlurryEventParams>(root, "Achievement Complete");
 		achievements.achievementPopUp = SceneKit.PopUp(root);
@@ -557,14 +557,6 @@ static class LBPKScene
 	static LBPKGame.AnimationInfo Info(Animation node, string clip) { return new LBPKGame.AnimationInfo { animationNode = node, animationName = clip }; }
 	static LBPKCZ1Game.AnimationInfo CZ1Info(Animation node, string clip) { return new LBPKCZ1Game.AnimationInfo { animationNode = node, animationName = clip }; }
 	static LBPKCZ2Game.AnimationInfo CZ2Info(Animation node, string clip) { return new LBPKCZ2Game.AnimationInfo { animationNode = node, animationName = clip }; }
-
-	static IncrementalAchievement Counter(GameObject go, string id, int countToUnlock)
-	{
-		IncrementalAchievement a = go.AddComponent<IncrementalAchievement>();
-		a.achievementID = id;
-		a.countToUnlock = countToUnlock;
-		return a;
-	}
 
 	static FlurryEventBase Flurry(GameObject root, string eventName) { return Flurry<FlurryEventBase>(root, eventName); }
 

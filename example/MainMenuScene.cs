@@ -192,10 +192,6 @@ static class MainMenuScene
 		return manager;
 	}
 
-	static AchievementInfo Achievement(string id, AchievementCategory category)
-	{
-		return new AchievementInfo { achievementID = id, titleID = id + " TITLE", messageID = id + " MESSAGE", category = category };
-	}
 
 	/// <summary>The achievements menu: two pages that a swipe or a page dot turns, the first listing the games
 	/// on the device, the second the downloadable one (offline, only the first). Each list builds its rows from

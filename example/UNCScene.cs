@@ -500,18 +500,12 @@ static class UNCScene
 		return t;
 	}
 
-	static AchievementInfo Info(string id)
-	{
-		return new AchievementInfo { achievementID = id, titleID = id + " TITLE", messageID = id + " MESSAGE", category = AchievementCategory.UNC };
-	}
+	static AchievementInfo Info(string id) { return Achievement(id, AchievementCategory.UNC); }
 
 	static IncrementalAchievement Counter(GameObject go, List<AchievementInfo> infos, string id, int countToUnlock)
 	{
-		IncrementalAchievement a = go.AddComponent<IncrementalAchievement>();
-		a.achievementID = id;
-		a.countToUnlock = countToUnlock;
 		infos.Add(Info(id));
-		return a;
+		return SceneKit.Counter(go, id, countToUnlock);
 	}
 
 	/// <summary>Every Transform or GameObject field still empty gets a child object of its own name.</summary>
