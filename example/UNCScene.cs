@@ -135,7 +135,7 @@ static class UNCScene
 		SceneKit.Add<MusicHandler>("MusicHandler");
 		SceneKit.Add<SpecialPowerManager>("SpecialPowerManager").maxSpecialPower = 3;
 		TutorialPanelManager tutorials = SceneKit.Add<TutorialPanelManager>("TutorialPanelManager", ui);
-		foreach (string id in new[] { "UNCTutorial04", "UNCTutorial05", "UNCTutorial06", "UNCTutorial07" }) SceneKit.Obj(id, tutorials.gameObject);
+		foreach (string id in new[] { "UNCTutorial04", "UNCTutorial05", "UNCTutorial06" }) SceneKit.Obj(id, tutorials.gameObject);
 		SceneKit.Add<TouchInputHandler>("TouchInput", ui).isGenericEventHandler = true;
 		MissionController missions = SceneKit.Add<MissionController>("MissionController", ui);
 		GameObject missionBranch = SceneKit.Obj("Missions", missions.gameObject);

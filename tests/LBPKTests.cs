@@ -176,6 +176,14 @@ public class LBPKTests
 		Assert.False(SpecialPowerManager.instance.specialPowerFull);
 	}
 
+	[Fact]
+	public void Button2StartsABonusGameAgainAfterARestartCutOneShort()
+	{
+		Run(Steps(new[] { "set:TimeManager.LBPKTimeManager.startTime=30" }, Steps(Start, "wait:4", "send:InputManager.Button2Click", "wait:4",
+			"send:LBPK.RestartGame", "wait:5", "set:SpecialPowerManager.SpecialPowerManager.specialPower=3", "wait:1", "send:InputManager.Button2Click", "wait:0.5")));
+		Assert.Equal("LBPKCZIntro", PanelManager.instance.currentPanel);
+	}
+
 	static float MaxScore(params string[] steps)
 	{
 		float score = 0f;

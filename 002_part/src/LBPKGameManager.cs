@@ -304,6 +304,7 @@ public class LBPKGameManager : MonoBehaviour {
 		}
 
 		currentGame = -1;
+		SpecialPowerManager.instance.UnBlockSpecialPower();
 	}
 
 	void PauseGame() {
