@@ -619,8 +619,8 @@ static class GRScene
 		AudioManager audio = Add<AudioManager>("AudioManager");
 		foreach (string id in new[] { "KatKick", "KatKickVO", "KatJump", "KatLand", "KatLandHard", "KatFootstep", "FreeFallEnter", "FreeFallExit",
 			"KatDies", "KatFallDeath", "NeviSmallCoreHit", "NeviDeath", "CrystalPickup", "Countdown1", "Countdown2", "Countdown3" })
-			SFX(audio.gameObject, id, false);
-		SFX(audio.gameObject, "FreeFallLoop", true);
+			Sfx(id, audio.gameObject);
+		Sfx("FreeFallLoop", audio.gameObject, 2f).sfxAudioSources[0].loop = true;
 
 		// Missions: the outstanding GR achievements, shown over the start and the pause.
 		MissionController missions = Add<MissionController>("MissionController", ui);
@@ -696,17 +696,6 @@ static class GRScene
 		return a;
 	}
 
-	/// <summary>A sound effect by ID: one source with a blank clip.</summary>
-	static void SFX(GameObject audio, string id, bool loop)
-	{
-		RandomSFX sfx = Add<RandomSFX>(id, audio);
-		AudioSource source = sfx.gameObject.AddComponent<AudioSource>();
-		source.clip = Sound(id, loop ? 2f : 0.5f);
-		source.loop = loop;
-		source.playOnAwake = false;
-		sfx.sfxAudioSources = new[] { source };
-	}
-
 	// Helpers.
 
 	static RotationConstraintSettings Constraint(GameObject target) { return new RotationConstraintSettings { target = target.transform }; }
@@ -728,5 +717,4 @@ static class GRScene
 		}
 		return spline;
 	}
-
 }

@@ -278,10 +278,7 @@ static class INFScene
 		achievements.flurryEvent = Flurry<FlurryEventParams>(achievements.gameObject, "Achievement Unlocked");
 		achievements.achievementPopUp = SceneKit.PopUp(ui);
 		SceneKit.Add<TokenManager>("TokenManager");
-		IncrementalAchievement rushersInThrow = SceneKit.Add<IncrementalAchievement>("RushersInOneThrow", quick.gameObject);
-		rushersInThrow.achievementID = "INFRushersInOneThrow";
-		rushersInThrow.countToUnlock = 3;
-		quick.infObstacleAchievementKillRushersInThrow = rushersInThrow;
+		quick.infObstacleAchievementKillRushersInThrow = Counter(SceneKit.Obj("RushersInOneThrow", quick.gameObject), "INFRushersInOneThrow", 3);
 
 		// Bonus game 1: a board on the plane 10 in front of its camera, catching pickups that fall from
 		// the lower half of an ellipse; missed ones fall into the remover below.
@@ -430,15 +427,6 @@ static class INFScene
 		return point;
 	}
 
-	/// <summary>A sound effect with one blank source.</summary>
-	static RandomSFX Sfx(string name, GameObject parent)
-	{
-		RandomSFX sfx = SceneKit.Add<RandomSFX>(name, parent);
-		sfx.sfxAudioSources = new[] { sfx.gameObject.AddComponent<AudioSource>() };
-		sfx.sfxAudioSources[0].clip = SceneKit.Sound(name, 0.5f);
-		return sfx;
-	}
-
 	static INFSpawn Spawn(string name, INFLevelModule module, string poolName, Vector3 localPosition)
 	{
 		return Spawn<INFSpawn>(name, module, poolName, localPosition);
@@ -505,5 +493,4 @@ static class INFScene
 		});
 		return floor;
 	}
-
 }

@@ -572,5 +572,4 @@ static class LBPKScene
 		}
 		return spline;
 	}
-
 }

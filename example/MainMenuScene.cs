@@ -176,22 +176,17 @@ static class MainMenuScene
 		};
 		manager.flurryEvent = SceneKit.Add<FlurryEventParams>("AchievementFlurryEvent", manager.gameObject);
 		manager.flurryEvent.eventName = "Achievement Completed";
-		AchievementPopUp popUp = SceneKit.Add<AchievementPopUp>("AchievementPopUp", ui);
-		popUp.titleLabel = SceneKit.Add<UILabel>("AchievementPopUpTitle", popUp.gameObject);
-		popUp.messageLabel = SceneKit.Add<UILabel>("AchievementPopUpMessage", popUp.gameObject);
+		AchievementPopUp popUp = SceneKit.PopUp(ui);
 		TweenAlpha fade = SceneKit.Add<UISprite>("AchievementPopUpWindow", popUp.gameObject).gameObject.AddComponent<TweenAlpha>();
 		fade.from = 0f;
 		fade.to = 1f;
 		fade.duration = 0.5f;
-		AudioSource audio = popUp.gameObject.AddComponent<AudioSource>();
+		AudioSource audio = popUp.GetComponent<AudioSource>();
 		audio.playOnAwake = false;
 		audio.clip = SceneKit.Sound("AchievementJingle", 1f);
-		Set(popUp, "popupAudio", audio);
-		Set(popUp, "popupParticle", SceneKit.Add<ParticleSystem>("AchievementPopUpSparkle", popUp.gameObject));
 		manager.achievementPopUp = popUp;
 		return manager;
 	}
-
 
 	/// <summary>The achievements menu: two pages that a swipe or a page dot turns, the first listing the games
 	/// on the device, the second the downloadable one (offline, only the first). Each list builds its rows from
@@ -354,15 +349,4 @@ static class MainMenuScene
 		}
 		Set(manager, "screens", screens.ToArray());
 	}
-
-	/// <summary>A sound effect known to the AudioManager by its object's name.</summary>
-	static void Sfx(string name, GameObject audioManager, float length)
-	{
-		RandomSFX sfx = SceneKit.Add<RandomSFX>(name, audioManager);
-		AudioSource source = sfx.gameObject.AddComponent<AudioSource>();
-		source.playOnAwake = false;
-		source.clip = SceneKit.Sound(name, length);
-		sfx.sfxAudioSources = new[] { source };
-	}
-
 }

@@ -8,7 +8,6 @@ using static SceneKit;
 /// its two minigames, with the fewest objects their scripts reach.</summary>
 static class UNCScene
 {
-
 	static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
 
 	/// <summary>An object at a local position under the parent.</summary>
@@ -696,17 +695,6 @@ static class UNCScene
 		boost.alphaToggleTrueWidgets = new GameObject[0];
 		boost.alphaToggleFalseWidgets = new GameObject[0];
 		return boost;
-	}
-
-	/// <summary>A sound effect with one blank sound.</summary>
-	static BaseSFX Sfx(string name, GameObject parent)
-	{
-		RandomSFX sfx = Add<RandomSFX>(SceneKit.Obj(name, parent));
-		AudioSource source = Add<AudioSource>(sfx.gameObject);
-		source.playOnAwake = false;
-		source.clip = SceneKit.Sound(name, 0.5f);
-		sfx.sfxAudioSources = new[] { source };
-		return sfx;
 	}
 
 	/// <summary>A pooled visual's template: it waits, inactive, under the prefab holder.</summary>

@@ -155,7 +155,6 @@ namespace UnityEngine
 			}
 		}
 		public AnimationState CrossFadeQueued(string stateName) { return PlayQueued(stateName); }
-	
 	}
 
 	public partial class Animator : Behaviour
@@ -198,6 +197,5 @@ namespace UnityEngine
 			Array.Sort(keys, (a, b) => a.time.CompareTo(b.time));
 			return Array.IndexOf(keys, key);
 		}
-	
 	}
 }

@@ -415,5 +415,4 @@ namespace UnityEngine
 	}
 	public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 	public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-
 }

@@ -25,7 +25,6 @@ namespace UnityEngine
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
 		public void Normalize() { this = normalized; }
-	
 	}
 
 	public partial struct Vector3
@@ -274,7 +273,6 @@ namespace UnityEngine
 		{
 			return SmoothDamp(current, target, ref velocity, smoothTime, maxSpeed, Time.deltaTime);
 		}
-	
 	}
 
 	public partial struct Color

@@ -147,12 +147,10 @@ namespace UnityEngine
 			for (int i = 0; i < 3; i++) least = Mathf.Min(least, Mathf.Min(a.max[i] - b.min[i], b.max[i] - a.min[i]));
 			return least;
 		}
-	
+
 		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-	
 		/// <summary>Bodies never sleep in the stand-in, so there is nothing to wake.</summary>
 		public void WakeUp() { }
-	
 	}
 
 	public partial class CharacterController : Collider
@@ -228,7 +226,6 @@ namespace UnityEngine
 				return n;
 			}
 		}
-	
 	}
 
 	public partial class Collision
@@ -237,7 +234,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 		public Vector3 relativeVelocity { get; internal set; }
-	
 	}
 
 	public partial struct RaycastHit
@@ -383,6 +379,5 @@ namespace UnityEngine
 			Vector3 v = (otherBody != null ? otherBody.velocity : Vector3.zero) - (body != null ? body.velocity : Vector3.zero);
 			go.SendMessage("OnCollisionEnter", new Collision { collider = other, relativeVelocity = v }, SendMessageOptions.DontRequireReceiver);
 		}
-	
 	}
 }

@@ -13,10 +13,8 @@ namespace UnityEngine
 	public partial class Shader : Object
 	{
 		public static void WarmupAllShaders() { }
-		static readonly Dictionary<string, Color> globalColors = new Dictionary<string, Color>();
-		/// <summary>Sets a colour that every shader with that property reads.</summary>
-		public static void SetGlobalColor(string property, Color color) { globalColors[property] = color; }
-	
+		/// <summary>Nothing is drawn, so a global shader colour goes nowhere.</summary>
+		public static void SetGlobalColor(string property, Color color) { }
 	}
 
 	public partial class Material : Object
@@ -35,13 +33,11 @@ namespace UnityEngine
 		public bool HasProperty(string property) { return properties.ContainsKey(property); }
 		public void SetVector(string property, Vector4 v) { properties[property] = v; }
 		public Vector4 GetVector(string property) { object o; return properties.TryGetValue(property, out o) && o is Vector4 ? (Vector4)o : new Vector4(0f, 0f, 0f, 0f); }
-	
 		public Vector2 mainTextureOffset
 		{
 			get { object v; return properties.TryGetValue("_MainTex_Offset", out v) ? (Vector2)v : Vector2.zero; }
 			set { properties["_MainTex_Offset"] = value; }
 		}
-	
 	}
 
 	public partial class Renderer : Component
@@ -75,7 +71,6 @@ namespace UnityEngine
 			}
 			set { instanceMaterials = value; if (value != null && value.Length > 0) material = value[0]; }
 		}
-	
 	}
 	public partial class MeshRenderer : Renderer { }
 	public partial class SkinnedMeshRenderer : Renderer { }
