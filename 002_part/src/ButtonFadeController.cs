@@ -156,12 +156,13 @@ public class ButtonFadeController : MonoBehaviour
 	private void ChangeState(bool state)
 	{
 		// Input is off at once. isActive returns only after a fade-in; after a fade-out it stays
-		// false.
+		// false. A fade still running is stopped, so it cannot end after this one.
 		isActive = false;
 		buttonCollider.enabled = false;
 		if(gameObject.activeInHierarchy)
 		{
-			StartCoroutine(ChangeStateRoutine(state));
+			StopCoroutine("ChangeStateRoutine");
+			StartCoroutine("ChangeStateRoutine", state);
 		}
 	}
 
