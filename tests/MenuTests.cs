@@ -64,6 +64,14 @@ public class MenuTests
 		Assert.False(inf.buttonCollider.enabled);
 		Assert.Equal(0f, inf.widgets[0].alpha);
 
+		// The island menu opened and closed again within the fade leaves the button off.
+		r.Apply("send:MainMenuManager.ShowIslandMenu");
+		r.Apply("wait:0.1");
+		r.Apply("send:MainMenuManager.ShowInfamousMenu");
+		r.Apply("wait:1");
+		Assert.False(inf.buttonCollider.enabled);
+		Assert.Equal(0f, inf.widgets[0].alpha);
+
 		r.Apply("send:MainMenuManager.ShowIslandMenu");
 		r.Apply("wait:1");
 		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
@@ -96,6 +104,16 @@ public class MenuTests
 		Assert.Equal(0f, options.localPosition.y, 3);
 		r.Apply("click:SoundButton");
 		Assert.False(SceneKit.Find("3DCamera").GetComponent<AudioListener>().enabled);
+	}
+
+	[Fact]
+	public void InfoScreensStillChangeAfterTheMenuWasLeftMidChange()
+	{
+		Runner r = Start();
+		r.Run("MainMenu", Offline, "wait:14", "send:MainMenuManager.ShowInfoScreen", "wait:1", "click:CreditsButton", "wait:1",
+			"click:HelpButton", "wait:0.1", "send:InfoScreenManager.DoBackFunction", "wait:1",
+			"send:MainMenuManager.ShowInfoScreen", "wait:1", "click:CreditsButton", "wait:1");
+		Assert.True(SceneKit.Find("Credits").activeSelf);
 	}
 
 	[Fact]
@@ -190,6 +208,20 @@ public class MenuTests
 		r.Apply("send:MainMenuManager.HideAR");
 		r.Apply("wait:2");
 		Assert.Equal("MainMenu", PanelManager.instance.currentPanel);
+	}
+
+	[Fact]
+	public void AnImageTargetWithoutItsTrackableIsStillHidden()
+	{
+		new Runner(_ => { });
+		GameObject target = new GameObject("LBPKUnlock");
+		CustomTrackableEventHandler handler = target.AddComponent<CustomTrackableEventHandler>();
+		handler.targetAnimation = SceneKit.Add<Animation>("LBPKUnlockModel", target);
+		MeshRenderer mesh = SceneKit.Add<MeshRenderer>("LBPKUnlockMesh", target);
+		handler.startParticleSystem = SceneKit.Add<ParticleSystem>("LBPKUnlockBurst", target);
+		handler.loopParticleSystem = SceneKit.Add<ParticleSystem>("LBPKUnlockSparkle", target);
+		handler.Initialize();
+		Assert.False(mesh.enabled);
 	}
 
 	[Fact]

@@ -50,11 +50,16 @@ public class CustomTrackableEventHandler : MonoBehaviour,
 									TrackableBehaviour.Status previousStatus,
 									TrackableBehaviour.Status newStatus)
 	{
-		// Both DETECTED and TRACKED count as found; every other status hides the content.
+		// Both DETECTED and TRACKED count as found, and a change between them is the same sighting;
+		// every other status hides the content.
 		if (newStatus == TrackableBehaviour.Status.DETECTED ||
 			newStatus == TrackableBehaviour.Status.TRACKED)
 		{
-			OnTrackingFound();
+			if (previousStatus != TrackableBehaviour.Status.DETECTED &&
+				previousStatus != TrackableBehaviour.Status.TRACKED)
+			{
+				OnTrackingFound();
+			}
 		}
 		else
 		{
@@ -138,7 +143,9 @@ public class CustomTrackableEventHandler : MonoBehaviour,
 		loopParticleSystem.Stop ();
 		startParticleSystem.Stop ();
 
-		Debug.Log ("Trackable " + mTrackableBehaviour.TrackableName + " lost");
+		if (mTrackableBehaviour) {
+			Debug.Log ("Trackable " + mTrackableBehaviour.TrackableName + " lost");
+		}
 	}
 
 	IEnumerator TrackingRoutine() {

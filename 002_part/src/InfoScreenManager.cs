@@ -21,8 +21,10 @@ public class InfoScreenManager : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// Every enable starts with all screens hidden and none current.
+		// Every enable starts with all screens hidden, none current and no transition running (a
+		// disable stops the one that ran).
 		currentScreen = string.Empty;
+		nonInteractable = false;
 		foreach(InfoScreen screen in screens)
 		{
 			screen.DeactivateImmediately();
