@@ -59,6 +59,20 @@ public class SharedTests
 	}
 
 	[Fact]
+	public void ARunForEndsOnOne()
+	{
+		new Runner(_ => { });
+		float last = 0f, lastWithStop = 0f;
+		bool successful = false;
+		Delayer.RunFor(1f, (Delayer.Running)(t => last = t));
+		Delayer.RunFor(1f, t => { lastWithStop = t; return true; }).Then(s => successful = s);
+		Engine.Run(1.5f);
+		Assert.Equal(1f, last);
+		Assert.Equal(1f, lastWithStop);
+		Assert.True(successful);
+	}
+
+	[Fact]
 	public void SpecialPowerIsSpentOnceUntilUnblocked()
 	{
 		new Runner(_ => { });

@@ -117,9 +117,9 @@ public static class Delayer
 	}
 	
 	/// <summary>
-	/// Passes t/time from 0 upward; the last value is often below 1 because t overshoots. E.g. time
-	/// 1 at 0.3 s frames: 0, 0.3, 0.6, 0.9. Time 0 passes NaN (0/0) once, and a negative time skips
-	/// the loop.
+	/// Passes t/time from 0 upward, then 1 once t has passed time (twice if t lands on it). E.g.
+	/// time 1 at 0.3 s frames: 0, 0.3, 0.6, 0.9, 1. Time 0 passes NaN (0/0) once before the 1, and a
+	/// negative time passes only the 1.
 	/// </summary>
 	static IEnumerator RunFor_coroutine(float time, Running callback, ChainedDelay chain)
 	{
@@ -133,6 +133,7 @@ public static class Delayer
 			yield return null;
 			t += Time.deltaTime;
 		}
+		callback(1f);
 		
 		// With a negative time this runs before RunFor returns, so a Then attached afterwards
 		// never fires.
@@ -157,6 +158,10 @@ public static class Delayer
 			
 			yield return null;
 			t += Time.deltaTime;
+		}
+		if(successful && callback(1f) == false)
+		{
+			successful = false;
 		}
 		
 		chain.Execute(successful);
