@@ -300,9 +300,14 @@ public class MainMenuManager : MonoBehaviour
 		// once.
 		PlayerPrefs.SetInt("HasSeenIntro", 1);
 
-		// Only replays show the menu and restart the music here; on first load Start does both.
+		// Only replays put the camera on menuCameraRoot, show the menu and restart the music here;
+		// on first load Start does all three.
 		if(mainMenuInitialized)
 		{
+			threeDCamera.transform.parent = menuCameraRoot;
+			threeDCamera.transform.localPosition = Vector3.zero;
+			threeDCamera.transform.localRotation = Quaternion.identity;
+			threeDCamera.fov = menuFOV;
 			ShowIslandMenu();
 			MusicHandler.instance.Play(mainMenuMusic, 1f, mainMenuMusicFadeInTime);
 		}
