@@ -159,6 +159,26 @@ public class LBPKTests
 		Assert.Equal(new[] { new Vector3(0f, 0.5f, 122f) }, respawns);
 	}
 
+	[Fact]
+	public void OnFlatGroundTheWheelSitsAtItsRestHeight()
+	{
+		// The ground lies at the far end of the wheel's ray, so the suspension neither lifts nor lowers it.
+		Run(Steps(Start, "wait:1"));
+		Assert.Equal(0.6f, SceneKit.Find("Wheel").transform.localPosition.z, 3);
+	}
+
+	[Fact]
+	public void ADestroyedCheckpointHandlerNoLongerHearsTheGame()
+	{
+		Runner r = Run(Steps(Start));
+		UnityEngine.Object.Destroy(Get<LBPKPlayerCheckpointHandler>("Checkpoints"));
+		r.Apply("wait:0.1");
+		int before = r.lines.Count;
+		r.Apply("send:LBPK.RestartGame");
+		r.Apply("wait:5");
+		Assert.DoesNotContain(r.lines.GetRange(before, r.lines.Count - before), l => l.Contains("Checkpoints RestartGame"));
+	}
+
 	// Issue 11: the bonus minigames.
 
 	[Fact]
@@ -213,6 +233,28 @@ public class LBPKTests
 		Assert.True(score >= 100f);
 		Assert.True(SceneKit.Find("CZ2Runner").transform.localPosition.x > 0f);
 		Assert.Equal(1, PlayerPrefs.GetInt("LBPKCZ2_Played"));
+	}
+
+	[Fact]
+	public void CZ2RunnerLeansOverItsIdle()
+	{
+		Run(Steps(Start, "send:LBPK.PlayLBPKCZ2", "wait:3", "tilt:-0.2,0,-0.95", "wait:2"));
+		Animation runner = Get<Animation>("CZ2Runner");
+		Assert.True(runner.IsPlaying("Idle"));
+		Assert.True(runner.IsPlaying("LeanL") && runner["LeanL"].weight > 0f);
+	}
+
+	[Fact]
+	public void CZ1RiderStaysOnItsSideWithoutInputAt120FramesASecond()
+	{
+		// Some frames then have no fixed step, so an Update can come before any input is read.
+		Engine.frameTime = 1f / 120f;
+		try
+		{
+			Run(Steps(Start, "send:LBPK.PlayLBPKCZ1", "wait:6"));
+			Assert.Equal(-5f, SceneKit.Find("CZ1Rider").transform.localPosition.x, 3);
+		}
+		finally { Engine.frameTime = 1f / 30f; }
 	}
 
 	[Fact]
@@ -279,6 +321,18 @@ public class LBPKTests
 	}
 
 	[Fact]
+	public void AScoreComboInTheLastWindowCountsInTheFinalScore()
+	{
+		Runner r = Run(Steps(new[] { "set:TimeManager.LBPKTimeManager.startTime=3" }, Start));
+		while (Field<float>(LBPKTimeManager.instance, "currentTime") > 0.2f) r.Apply("wait:0.1");
+		float score = Field<float>(LBPKTimeManager.instance, "currentScore");
+		LBPKTimeManager.instance.AddScoreCombo(500f);
+		r.Apply("wait:2");
+		Assert.Equal("LBPKScoreSummary", PanelManager.instance.currentPanel);
+		Assert.True(PlayerPrefs.GetInt("LBPKHighScore") >= score + 500f);
+	}
+
+	[Fact]
 	public void ABookedExtraLifeAddsTimeOnceWhenTheClockRunsOut()
 	{
 		Run("set:TimeManager.LBPKTimeManager.startTime=3", "wait:1", "send:TokenManager.MadeScan", "click:ExtraLifeButton",
@@ -318,5 +372,38 @@ public class LBPKTests
 		r.Run("LBPK", Steps(new[] { "set:TimeManager.LBPKTimeManager.startTime=3" }, Steps(Start, "wait:3")));
 		Assert.Equal("LBPKScoreSummary", PanelManager.instance.currentPanel);
 		Assert.Equal(99999, PlayerPrefs.GetInt("LBPKHighScore"));
+	}
+
+	[Fact]
+	public void AHoardPersistentCountGoesToItsOwnTotal()
+	{
+		Run("wait:1", "send:LBPKAchievements.IncrementHoardPersistentAchievement");
+		Assert.Equal(0.02f, PlayerPrefs.GetFloat("LBPK_TACKLES_TOTAL"), 3);
+		Assert.Equal(0f, PlayerPrefs.GetFloat("LBPK_BOOST_PADS"));
+	}
+
+	[Fact]
+	public void ASpawnRowInactiveAtStartIsPlacedToo()
+	{
+		Runner r = Run("wait:1");
+		GameObject set = new GameObject("Placement");
+		set.SetActive(false);
+		GameObject row = new GameObject("Row");
+		row.transform.parent = set.transform;
+		row.SetActive(false);
+		row.AddComponent<LBPKSpawnInfo>().spawnCount = 2;
+		Spline spline = row.GetComponent<Spline>();
+		foreach (float z in new[] { 10f, 20f })
+		{
+			GameObject node = new GameObject("Node");
+			node.transform.parent = row.transform;
+			node.transform.position = new Vector3(0f, 0.5f, z);
+			spline.splineNodesArray.Add(node.AddComponent<SplineNode>());
+		}
+		LBPKSpawnPlacement placement = set.AddComponent<LBPKSpawnPlacement>();
+		set.SetActive(true);
+		r.Apply("wait:0.1");
+		Assert.Equal(new[] { 10f, 20f }, Array.ConvertAll(placement.GetSpawnPlacementPositions(), p => p.position.z));
+		Assert.Equal(0, r.exceptions);
 	}
 }

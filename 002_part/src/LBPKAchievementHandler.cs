@@ -36,7 +36,7 @@ public class LBPKAchievementHandler : MonoBehaviour {
 	}
 
 	public void IncrementHoardPersistentAchievement() {
-		jetpacksAchievements.IncrementAchievementCounter(1);
+		hoardPersistentAchievement.IncrementAchievementCounter(1);
 	}
 
 	public void IncrementDriftBoostAchievement() {

@@ -67,6 +67,7 @@ public class LBPKCZ1PlayerController : MonoBehaviour
 		LBPKCZ1Game.onDeinitialize -= Deinitialize;
 
 		LBPKCZ1Game.onInitialize -= ResetPlayer;
+		Deinitialize();
 	}
 
 	/// <summary>
@@ -102,6 +103,7 @@ public class LBPKCZ1PlayerController : MonoBehaviour
 		isActive = true;
 		sideMultiplier = -1;
 		transitioning = false;
+		filteredInput = 0f;
 		playerTransform.localPosition = xOffset * sideMultiplier * Vector3.right;
 
 		targetAnimation[animationName].speed = animationSpeed;

@@ -33,6 +33,12 @@ public class LBPKCZ2PlayerController : MonoBehaviour
 		LBPKCZ2Game.onDeinitialize += Deinitialize;
 
 		LBPKCZ2Game.onInitialize += ResetPlayer;
+
+		// Each clip on its own layer, so that playing one does not stop the others and both leans
+		// blend over idle.
+		playerAnimation[idleName].layer = 1;
+		playerAnimation[leanLeftName].layer = 2;
+		playerAnimation[leanRightName].layer = 3;
 	}
 
 	void OnDestroy()
@@ -41,6 +47,7 @@ public class LBPKCZ2PlayerController : MonoBehaviour
 		LBPKCZ2Game.onDeinitialize -= Deinitialize;
 
 		LBPKCZ2Game.onInitialize -= ResetPlayer;
+		Deinitialize();
 	}
 
 	void Initialize()

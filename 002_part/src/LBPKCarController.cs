@@ -153,6 +153,7 @@ public class LBPKCarController : MonoBehaviour
         LBPKGame.onPlayerAlive -= ResurrectCar;
         LBPKGame.onPlayerReset -= ResetCar;
         LBPKGame.onSpecialPlayerReset -= ResetCar;
+        Deinitialize();
     }
 
     void Initialize()
@@ -363,6 +364,7 @@ public class LBPKCarController : MonoBehaviour
             if (currentVelocity <= 0)
             {
                 DisablePowerSlide(false);
+                return;
             }
 
             if (isGrounded)

@@ -32,6 +32,7 @@ public class LBPKOpponentRagdoolPool : MonoBehaviour {
 	void OnDestroy() {
 		LBPKGame.onInitialize -= Initialize;
 		LBPKGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 	
 	private void Initialize() {
@@ -43,6 +44,7 @@ public class LBPKOpponentRagdoolPool : MonoBehaviour {
 	}
 	
 	private void ResetAllRagdolls() {
+		StopAllCoroutines();
 		foreach (Rigidbody ragdoll in ragdollList) {
 			ragdoll.gameObject.SetActive(false);
 		}

@@ -24,6 +24,7 @@ public class LBPKPlayerCheckpointHandler : MonoBehaviour
 		LBPKGame.onInitialize -= Initialize;
 		LBPKGame.onDeinitialize -= Deinitialize;
 		LBPKGame.onPlayerReset -= RespawnPlayer;
+		Deinitialize();
 	}
 
 	void Initialize()

@@ -49,7 +49,7 @@ public class LBPKSpawnPlacement : MonoBehaviour {
                     for (int i = 0; i < countToPlace; i++) {
                         // Spreads the points from 0 to 1 along the spline; 3 items land at 0, 0.5
                         // and 1. A single item uses divisor 1 and sits at 0.
-                        Vector3 placePosition = spawnInfo.spline.GetPositionOnSpline((((float)i) / (countToPlace - ((countToPlace == 1) ? 0 : 1))));
+                        Vector3 placePosition = spawnInfo.GetComponent<Spline>().GetPositionOnSpline((((float)i) / (countToPlace - ((countToPlace == 1) ? 0 : 1))));
                         Quaternion placeRotation = spawnInfo.transform.rotation;
 
                         // A non-zero height snaps the point to the ground plus that height. If the

@@ -182,9 +182,9 @@ public class LBPKTimeManager : MonoBehaviour {
 			onScoreComboUpdate(scoreComboValue, 0f);
 		currentTime = startTime;
 		lastTime = startTime;
-		// The run stays alive while time remains, a time combo is still pending, a respawn is in
-		// progress or a minigame is playing. The run ends only when all four are false.
-		while (currentTime > 0f || timeComboValue > 0f || respawning || LBPKGameManager.instance.isPlayingMinigame) {
+		// The run stays alive while time remains, a time or score combo is still pending, a respawn
+		// is in progress or a minigame is playing. The run ends only when all five are false.
+		while (currentTime > 0f || timeComboValue > 0f || scoreComboValue > 0f || respawning || LBPKGameManager.instance.isPlayingMinigame) {
 			// Score accrues scoreMultiplier points per second of play, whether or not the timer is
 			// paused.
 			currentScore += Time.deltaTime * scoreMultiplier;
@@ -458,7 +458,8 @@ public class LBPKTimeManager : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Same as the GameRoutine loop condition, except that it ignores a playing minigame.
+	/// Same as the GameRoutine loop condition, except that it ignores a pending score combo and a
+	/// playing minigame.
 	/// </summary>
 	public bool HasTimeLeft() {
 		return currentTime > 0f || timeComboValue > 0f || respawning;

@@ -33,9 +33,9 @@ public class LBPKWheelSuspension : MonoBehaviour
             // Casts from above the rest point down past the wheel radius.
             if (Physics.Raycast(wheelTransform.parent.position + wheelTransform.parent.forward * suspensionDistance, -wheelTransform.parent.forward, out hit, wheelRadius + suspensionDistance, groundLayers))
             {
-                // A hit at distance d puts the wheel at rest - d + radius. With rest 0, d 0.8 and
-                // radius 0.5, that is -0.3.
-                wheelTransform.localPosition = new Vector3(0f, 0f, yOffset + -hit.distance + wheelRadius);
+                // A hit at distance d puts the wheel at rest + suspensionDistance - d + radius. With
+                // rest 0, suspensionDistance 0.5, d 0.8 and radius 0.5, that is 0.2.
+                wheelTransform.localPosition = new Vector3(0f, 0f, yOffset + suspensionDistance + -hit.distance + wheelRadius);
             }
             else
             {
