@@ -279,4 +279,28 @@ public class UNCTests
 		r.Apply("wait:0.8");
 		Assert.True(runner.GetRolling());
 	}
+
+	[Fact]
+	public void TheClimbTierCanKeepItsLastDangerToggleAndPickUp()
+	{
+		Runner r = Start("set:ClimbTier0.UNCClimbModuleTier.dangerFill=0.5", "set:ClimbTier0.UNCClimbModuleTier.toggleFill=0.5",
+			"set:ClimbTier0.UNCClimbModuleTier.pickUpFill=0.5", "set:ClimbTier0.UNCClimbModuleTier.coinUpgradeChance=1", "wait:2");
+		UNCGameModuleClimb wall = Get<UNCGameModuleClimb>("ClimbWall");
+		UNCClimbDangerFalling lastDanger = (Object.Instantiate(wall.dangers[0].gameObject) as GameObject).GetComponent<UNCClimbDangerFalling>();
+		wall.dangers = new[] { wall.dangers[0], lastDanger };
+		foreach (UNCClimbNode node in wall.climbNodes) node.canToggle = true;
+		UNCClimbNode lastNode = wall.climbNodes[2];
+		bool dangerKept = false, toggleKept = false, pickUpKept = false;
+		for (int i = 0; i < 10; i++)
+		{
+			Get<UNCClimbModuleTier>("ClimbTier0").GetModule();
+			dangerKept |= lastDanger.activeInTier;
+			toggleKept |= lastNode.toggling;
+			pickUpKept |= Field<bool>(lastNode.pickup, "upgraded");
+		}
+		Assert.True(dangerKept);
+		Assert.True(toggleKept);
+		Assert.True(pickUpKept);
+		Assert.Equal(0, r.exceptions);
+	}
 }

@@ -71,7 +71,7 @@ public class UNCClimbModuleTier : UNCGameModuleTier
 
         for (int i = 0; i < dangersToRemove; i++)
         {
-            dangerCopy.RemoveAt(Random.Range(0, totalDangers - i - 1));
+            dangerCopy.RemoveAt(Random.Range(0, totalDangers - i));
         }
 
         foreach (var item in dangerCopy)
@@ -104,7 +104,7 @@ public class UNCClimbModuleTier : UNCGameModuleTier
 
         for (int i = 0; i < togglesToDisable; i++)
         {
-            togList.RemoveAt(Random.Range(0, totalToggles - i - 1));
+            togList.RemoveAt(Random.Range(0, totalToggles - i));
         }
 
         foreach (var item in togList)
@@ -130,7 +130,7 @@ public class UNCClimbModuleTier : UNCGameModuleTier
 
         for (int i = 0; i < picksToRemove; i++)
         {
-            int index = Random.Range(0, totalPicks - i - 1);
+            int index = Random.Range(0, totalPicks - i);
             if (Random.value < coinUpgradeChance)
             {
                 pickList[index].pickup.Upgrade();
