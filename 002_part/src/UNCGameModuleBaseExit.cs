@@ -31,7 +31,7 @@ public class UNCGameModuleBaseExit : UNCGameModuleBase
 			}
 		}
 
-		if(loopGuard < 0)
+		if(loopGuard <= 0)
 		{
 			Debug.LogError("No Free Modules in " + name);
 		}

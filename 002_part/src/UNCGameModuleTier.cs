@@ -30,7 +30,7 @@ public class UNCGameModuleTier : MonoBehaviour
 			}
 		}
 
-		if(loopGuard < 0)
+		if(loopGuard <= 0)
 		{
 			Debug.LogError("No Free Modules in " + name);
 		}

@@ -43,7 +43,7 @@ public class UNCRunModuleTier : UNCGameModuleTier
 				}
 			}
 
-			if(loopGuard < 0)
+			if(loopGuard <= 0)
 			{
 				Debug.LogError("No Free Obstacle Set in " + name);
 			}
