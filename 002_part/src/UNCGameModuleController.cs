@@ -141,7 +141,7 @@ public class UNCGameModuleController : MonoBehaviour {
 		yield return null; // Wait a frame just to be safe (for the camera to be reset on player move back for instance)
 		
 		// Skip crossing?
-		if(Input.GetKey(KeyCode.N))
+		if(Input.GetKey(KeyCode.N) && currentModule)
 		{
 			currentModule.Skip();
 		}
