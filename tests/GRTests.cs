@@ -81,6 +81,20 @@ public class GRTests
 	}
 
 	[Fact]
+	public void ARaisedRowSitsItsHeightAboveTheFloorOfItsPiece()
+	{
+		Runner r = Fresh();
+		r.Run("Gravity Rush");
+		GRObjectSpline row = SceneKit.Find("StartPiece").transform.Find("Variety0/ScoreCrystalRow").GetComponent<GRObjectSpline>();
+		SceneKit.Set(row, "height", 1f);
+		SceneKit.Set(row, "groundLayers", (LayerMask)Player.groundedLayerMask);
+		foreach (string step in Start) r.Apply(step);
+		GRDynamicObjectBase[] crystals = System.Array.FindAll(UnityEngine.Object.FindObjectsOfType<GRDynamicObjectBase>(), c => c.owner == row && c.isEnabled);
+		Assert.Equal(3, crystals.Length);
+		foreach (GRDynamicObjectBase c in crystals) Assert.Equal(new Vector3(0f, -2f, c.transform.position.z), c.transform.position);
+	}
+
+	[Fact]
 	public void ARushIsSteeredByTiltAndLandsOnTheWallItEndsNearest()
 	{
 		Runner r = Run(Steps(Start, "wait:1", "swipe:left", "wait:10.6"));

@@ -40,13 +40,14 @@ public class GRObjectSpline : MonoBehaviour {
 			for(int i = 0; i < spawnCount; i++) {
 				// Parameter i/(n-1) includes both ends. For n = 5: 0, 0.25, 0.5, 0.75, 1. For n =
 				// 1 the divisor is 1, so t = 0.
-				Vector3 newPosition = transform.InverseTransformPoint(spline.GetPositionOnSpline((float)i / (float)(spawnCount - (spawnCount == 1 ? 0 : 1))));
+				Vector3 splinePosition = spline.GetPositionOnSpline((float)i / (float)(spawnCount - (spawnCount == 1 ? 0 : 1)));
+				Vector3 newPosition = transform.InverseTransformPoint(splinePosition);
 				Quaternion newRotation = transform.localRotation;
 
 				// Ground snapping applies only when height is non-zero; a miss keeps the spline
 				// position.
-				if(height != 0 && Physics.Raycast(newPosition, -transform.up, out hit, 100, groundLayers)) {
-					newPosition = transform.InverseTransformPoint(new Vector3(newPosition.x, hit.point.y + height, newPosition.z));
+				if(height != 0 && Physics.Raycast(splinePosition, -transform.up, out hit, 100, groundLayers)) {
+					newPosition = transform.InverseTransformPoint(new Vector3(splinePosition.x, hit.point.y + height, splinePosition.z));
 
 					if(rotateToGround) {
 						newRotation = Quaternion.LookRotation(hit.normal, transform.forward);
