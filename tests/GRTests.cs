@@ -95,6 +95,19 @@ public class GRTests
 	}
 
 	[Fact]
+	public void ARushEmitsItsParticlesAtSixtyFramesASecond()
+	{
+		Runner r = Run(Steps(Start, "wait:1", "swipe:left", "wait:10.6"));
+		ParticleSystem particles = Get<ParticleSystem>("RushParticles");
+		int before = particles.particleCount;
+		Engine.frameTime = 1f / 60f;
+		try { r.Apply("wait:0.5"); }
+		finally { Engine.frameTime = 1f / 30f; }
+		Assert.True(Player.isRushing);
+		Assert.InRange(particles.particleCount - before, 14, 16);
+	}
+
+	[Fact]
 	public void ARushIsSteeredByTiltAndLandsOnTheWallItEndsNearest()
 	{
 		Runner r = Run(Steps(Start, "wait:1", "swipe:left", "wait:10.6"));

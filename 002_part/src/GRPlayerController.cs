@@ -91,6 +91,7 @@ public class GRPlayerController : MonoBehaviour {
 	private float currentRegularForwardSpeed;
 	private Vector2 rushTargetPosition = Vector3.zero;
 	private float movePositionDistance = 0f;
+	private float rushParticlesToEmit = 0f;
 	private bool isKicking = false;
 	public bool killedByLaser = false;
 	private bool dead = false;
@@ -290,7 +291,10 @@ public class GRPlayerController : MonoBehaviour {
 		}
 
 		if (isRushing == true) {
-			rushParticleSystem.Emit(Mathf.RoundToInt(rushParticleEmission * Time.deltaTime));
+			// The fraction left over is kept for the next frame, so high frame rates still emit.
+			rushParticlesToEmit += rushParticleEmission * Time.deltaTime;
+			rushParticleSystem.Emit(Mathf.FloorToInt(rushParticlesToEmit));
+			rushParticlesToEmit -= Mathf.FloorToInt(rushParticlesToEmit);
 			currentForwardSpeed = Mathf.Lerp(currentForwardSpeed, rushingForwardSpeed, Time.deltaTime * 6f);
 
 			if (movePositionDistance > airDistanceThreshold) {
