@@ -126,6 +126,16 @@ public class GRTests
 	}
 
 	[Fact]
+	public void AComboRunningWhenTheRunEndsCountsInItAndNotInTheNext()
+	{
+		Run(Steps(Start, "wait:5.3", "send:GRGameManager.Kill", "wait:1"));
+		Assert.Equal("GRScoreSummary", Panel);
+		Assert.Equal(800, PlayerPrefs.GetInt("GRHighScore"));
+		Run(Steps(Start, "wait:5.3", "send:GRGameManager.RestartGame", "wait:3"));
+		Assert.Equal(300f, Score);
+	}
+
+	[Fact]
 	public void AKickFromBelowKillsANeviAndFillsTheSpecialPower()
 	{
 		Run(Steps(new[] { "set:SpecialPowerManager.SpecialPowerManager.maxSpecialPower=1" }, Steps(Start, "wait:5.5", "swipe:up", "wait:0.5")));

@@ -87,6 +87,7 @@ public class GRScoreManager : MonoBehaviour {
 		isActive = true;
 		currentScore = 0;
 
+		scoreComboTimer = 0f;
 		scoreComboValue = 0;
 		if (onScoreComboUpdate != null) {
 			onScoreComboUpdate(scoreComboValue, 0f);
@@ -98,6 +99,12 @@ public class GRScoreManager : MonoBehaviour {
 
 	void GameOver () {
 		isActive = false;
+
+		// A combo still running is added now, so the score reported below counts it.
+		StopCoroutine("ScoreComboRoutine");
+		scoreComboTimer = 0f;
+		currentScore += scoreComboValue;
+		scoreComboValue = 0;
 
 		if (onScoreUpdate != null) {
 			onScoreUpdate(GetLocalizedScore());
