@@ -117,9 +117,14 @@ public class GRGeneralAreaRoot : MonoBehaviour
         }
         if (useLowerDifficulties)
         {
-            // With useLowerDifficulties, returns the total across all levels rather than one
-            // level.
-            return totalModuleCount;
+            // With useLowerDifficulties, returns the total across levels 0..difficultyLevel, the
+            // ones PlaceModule draws from, rather than one level.
+            int count = 0;
+            for (int i = 0; i <= difficultyLevel; ++i)
+            {
+                count += moduleCounts[i];
+            }
+            return count;
         }
         return moduleCounts[difficultyLevel];
     }
