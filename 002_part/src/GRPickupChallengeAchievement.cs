@@ -24,6 +24,7 @@ public class GRPickupChallengeAchievement : MonoBehaviour {
 	void OnDestroy() {
 		GRGame.onInitialize -= Initialize;
 		GRGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 
 	void Initialize() {
@@ -56,10 +57,12 @@ public class GRPickupChallengeAchievement : MonoBehaviour {
 
 	public void DeactivateAchievementCounter() {
 		// Example: 15 pickups with pickupCount 20 gives 0.75; 25 pickups gives 1.25, which is
-		// clamped to 1.
-		float achievementProgress = (float)counter / (float)pickupCount;
+		// clamped to 1. A variety without crystals (pickupCount 0) reports nothing.
+		if(pickupCount > 0) {
+			float achievementProgress = (float)counter / (float)pickupCount;
 
-		GRAchievementHandler.instance.ReportProgressAchievement(achievementGameObjectName, Mathf.Clamp01(achievementProgress));
+			GRAchievementHandler.instance.ReportProgressAchievement(achievementGameObjectName, Mathf.Clamp01(achievementProgress));
+		}
 
 		counter = 0;
 		counting = false;
