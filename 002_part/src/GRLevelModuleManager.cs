@@ -60,6 +60,7 @@ public class GRLevelModuleManager : MonoBehaviour
 	{
         GRGame.onInitialize -= Initialize;
         GRGame.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     private void Initialize()

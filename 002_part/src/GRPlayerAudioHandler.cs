@@ -24,6 +24,7 @@ public class GRPlayerAudioHandler : MonoBehaviour {
 	void OnDestroy() {
 		GRGame.onInitialize -= Initialize;
 		GRGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 	
 	void Initialize() {

@@ -57,6 +57,7 @@ public class GRPlayerCamera : MonoBehaviour {
 	void OnDestroy() {
 		GRGame.onInitialize -= Initialize;
 		GRGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 	
 	void Initialize() {

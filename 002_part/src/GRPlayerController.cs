@@ -110,6 +110,7 @@ public class GRPlayerController : MonoBehaviour {
 	void OnDestroy() {
 		GRGame.onInitialize -= Initialize;
 		GRGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 
 	void Initialize() {
