@@ -81,6 +81,33 @@ public class GRTests
 	}
 
 	[Fact]
+	public void ARaisedRowSitsItsHeightAboveTheFloorOfItsPiece()
+	{
+		Runner r = Fresh();
+		r.Run("Gravity Rush");
+		GRObjectSpline row = SceneKit.Find("StartPiece").transform.Find("Variety0/ScoreCrystalRow").GetComponent<GRObjectSpline>();
+		SceneKit.Set(row, "height", 1f);
+		SceneKit.Set(row, "groundLayers", (LayerMask)Player.groundedLayerMask);
+		foreach (string step in Start) r.Apply(step);
+		GRDynamicObjectBase[] crystals = System.Array.FindAll(UnityEngine.Object.FindObjectsOfType<GRDynamicObjectBase>(), c => c.owner == row && c.isEnabled);
+		Assert.Equal(3, crystals.Length);
+		foreach (GRDynamicObjectBase c in crystals) Assert.Equal(new Vector3(0f, -2f, c.transform.position.z), c.transform.position);
+	}
+
+	[Fact]
+	public void ARushEmitsItsParticlesAtSixtyFramesASecond()
+	{
+		Runner r = Run(Steps(Start, "wait:1", "swipe:left", "wait:10.6"));
+		ParticleSystem particles = Get<ParticleSystem>("RushParticles");
+		int before = particles.particleCount;
+		Engine.frameTime = 1f / 60f;
+		try { r.Apply("wait:0.5"); }
+		finally { Engine.frameTime = 1f / 30f; }
+		Assert.True(Player.isRushing);
+		Assert.InRange(particles.particleCount - before, 14, 16);
+	}
+
+	[Fact]
 	public void ARushIsSteeredByTiltAndLandsOnTheWallItEndsNearest()
 	{
 		Runner r = Run(Steps(Start, "wait:1", "swipe:left", "wait:10.6"));
@@ -96,6 +123,16 @@ public class GRTests
 		Run(Steps(Start, "wait:2.5"));
 		Assert.Equal(300f, Score);
 		Assert.Equal("Score 300", Get<UILabel>("ScoreLabel").text);
+	}
+
+	[Fact]
+	public void AComboRunningWhenTheRunEndsCountsInItAndNotInTheNext()
+	{
+		Run(Steps(Start, "wait:5.3", "send:GRGameManager.Kill", "wait:1"));
+		Assert.Equal("GRScoreSummary", Panel);
+		Assert.Equal(800, PlayerPrefs.GetInt("GRHighScore"));
+		Run(Steps(Start, "wait:5.3", "send:GRGameManager.RestartGame", "wait:3"));
+		Assert.Equal(300f, Score);
 	}
 
 	[Fact]
