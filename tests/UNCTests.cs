@@ -27,6 +27,44 @@ public class UNCTests
 		Assert.Equal(0, r.exceptions);
 	}
 
+	// The minigame's coin layout, the pickups' effects, a scene loaded again mid-run.
+
+	static UNCPickUpCoin[] CZ1Coins()
+	{
+		UNCPickUpCoin[] coins = new UNCPickUpCoin[16];
+		for (int i = 0; i < 8; i++)
+		{
+			UNCCZ1CoinChunk chunk = Get<UNCCZ1CoinChunk>("CoinChunk" + i.ToString("_00"));
+			coins[2 * i] = chunk.upCoin;
+			coins[2 * i + 1] = chunk.downCoin;
+		}
+		return coins;
+	}
+
+	[Fact]
+	public void EachCZ1SectionOfAnOddChunkCountEndsOnAStatueThatShowsItsUpgrade()
+	{
+		// Eight chunks over three sections: 3, 3 and 2.
+		Runner r = Start("set:CZ1Logic.UNCCZ1LogicManager.numberOfPickUpSections=3", "wait:3", StartRun, "wait:4", "send:UNCGameManager.PlayMinigame1", "wait:4");
+		UNCPickUpCoin[] statues = System.Array.FindAll(CZ1Coins(), c => Field<bool>(c, "upgraded"));
+		Assert.Equal(3, statues.Length);
+		Assert.All(statues, s => Assert.True(Field<ParticleSystem>(s, "myParticleSystem").isPlaying));
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void ACZ1FlipPlannedAtAnOddChunkTurnsTheCoinPathBack()
+	{
+		// One section of eight chunks, placed two a step; the flip is planned at the third, in the second step.
+		Runner r = Start("set:CZ1Logic.UNCCZ1LogicManager.numberOfPickUpSections=1", "set:CZ1Logic.UNCCZ1LogicManager.flipAfterProgressionOfSection=0.3",
+			"set:CZ1Logic.UNCCZ1LogicManager.sectionChanceToFlipGravity=1", "wait:3", StartRun, "wait:4", "send:UNCGameManager.PlayMinigame1", "wait:4");
+		// The path's chunks are the odd ones: it rises from the lower plane, then falls after the flip.
+		Transform[] path = System.Array.ConvertAll(new[] { 1, 3, 5, 7 }, i => SceneKit.Find("CoinChunk" + i.ToString("_00")).transform);
+		Assert.True(path[1].position.y > path[0].position.y);
+		Assert.True(path[3].position.y < path[2].position.y);
+		Assert.Equal(0, r.exceptions);
+	}
+
 	[Fact]
 	public void StartingTheRunPlaysTheEscapeThenTheJungleWithItsGui()
 	{

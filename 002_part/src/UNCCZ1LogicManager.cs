@@ -134,6 +134,7 @@ public class UNCCZ1LogicManager : MonoBehaviour
     {
         UNCCZ1.onInitialize -= Initialize;
         UNCCZ1.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     private void Initialize()
@@ -570,7 +571,7 @@ public class UNCCZ1LogicManager : MonoBehaviour
             SpawnPickUp(currentPickUp, pickupsBeginning / miniGameTime, currentOffset); currentPickUp++;
             // Flipping gravity resets vertical speed, the same as a player swipe does.
             CalcOffset(ref currentOffset, ref currentOffsetSpeed, ref airbourne, ref reverseGravity, sections[currentSectionIndex].timeStep, true);
-            if(!flippedInSection && (currentPickUp - pickUpsSpawnedPrevSection == progressToFlip) && UnityEngine.Random.value < sectionChanceToFlipGravity)
+            if(!flippedInSection && (currentPickUp - pickUpsSpawnedPrevSection >= progressToFlip) && (currentPickUp - pickUpsSpawnedPrevSection < progressToFlip + 2) && UnityEngine.Random.value < sectionChanceToFlipGravity)
             {
                 currentOffsetSpeed = Vector3.zero;
                 reverseGravity = !reverseGravity;
@@ -579,7 +580,7 @@ public class UNCCZ1LogicManager : MonoBehaviour
             pickupsBeginning += sections[currentSectionIndex].timeStep;
             // At a section end, the last chunk is upgraded and both its coins leave the not-low
             // tracker. This undoes the two increments from SpawnPickUp.
-            if(currentPickUp - pickUpsSpawnedPrevSection == sections[currentSectionIndex].pickups)
+            if(currentPickUp - pickUpsSpawnedPrevSection >= sections[currentSectionIndex].pickups)
             {
                 pickupChunks[currentPickUp - 1].Upgrade();
 		    	trackerNotLow.pickupsInPart--;

@@ -101,9 +101,10 @@ public class UNCPickUpCoin : UNCPickUp
 		visual = poolStatue.visual;
 		visualAnimation = poolStatue.visualAnimation;
 		
-		myParticleSystem.Play();
-		
+		// After base.Show, whose SetVisible stops the particle.
 		base.Show();
+		
+		myParticleSystem.Play();
 	}
 
 	public override void Show()
