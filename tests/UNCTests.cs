@@ -66,6 +66,18 @@ public class UNCTests
 	}
 
 	[Fact]
+	public void ACollectedSuperOrbPlaysItsOwnParticle()
+	{
+		Runner r = Fresh();
+		PlayerPrefs.SetInt("Tokens", 1);
+		r.Run(Scene, NoJumpObstacle, "set:OrbTutorialPickUps_Pickup_00.UNCPickUpCZ.superChance=1", "wait:1", "click:SuperOrbsButton", "wait:2", StartRun, "wait:14");
+		UNCPickUpCZ orb = Get<UNCPickUpCZ>("OrbTutorialPickUps_Pickup_00");
+		Assert.True(Field<bool>(orb, "usingSuper"));
+		Assert.True(Field<ParticleSystem>(orb, "mySuperParticleSystem").isPlaying);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
 	public void StartingTheRunPlaysTheEscapeThenTheJungleWithItsGui()
 	{
 		Runner r = Start("wait:2", StartRun, "wait:4");

@@ -132,6 +132,8 @@ public class UNCPickUpCZ : UNCPickUp
 	
 	public override void StartHide()
 	{
+		// A super orb's particle is the one that shows and is waited for.
+		if(usingSuper) { myParticleSystem = mySuperParticleSystem; }
 		base.StartHide();
 		superVisual.enabled = false;
 	}
