@@ -78,6 +78,21 @@ public class UNCTests
 	}
 
 	[Fact]
+	public void ASceneLoadedAgainMidRunLeavesNoDestroyedObjectToReset()
+	{
+		Runner r = Start("wait:2", StartRun, "wait:4", "load:Uncharted", "wait:2");
+		foreach (string e in new[] { "onPlayerReset", "onReturnFromMinigame" })
+		{
+			System.Delegate handlers = (System.Delegate)typeof(UNCGame).GetField(e, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+			if (handlers != null) Assert.DoesNotContain(handlers.GetInvocationList(), h => (h.Target is UNCGamePlayerAnimation || h.Target is UNCResetTransform) && (Object)h.Target == null);
+		}
+		r.Apply(StartRun);
+		r.Apply("wait:4");
+		Assert.Equal("JungleEnter", Module());
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
 	public void StartingTheRunPlaysTheEscapeThenTheJungleWithItsGui()
 	{
 		Runner r = Start("wait:2", StartRun, "wait:4");

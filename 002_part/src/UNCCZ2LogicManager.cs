@@ -66,6 +66,7 @@ public class UNCCZ2LogicManager : MonoBehaviour {
     private void OnDestroy() {
 	    UNCCZ2.onInitialize -= Initialize;
 	    UNCCZ2.onDeinitialize -= Deinitialize;
+	    Deinitialize();
     }
 
     private void Initialize() {

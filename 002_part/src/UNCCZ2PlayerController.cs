@@ -70,6 +70,7 @@ public class UNCCZ2PlayerController : MonoBehaviour {
     private void OnDestroy() {
         UNCCZ2.onInitialize -= Initialize;
         UNCCZ2.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     void Initialize() {

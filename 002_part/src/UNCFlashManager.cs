@@ -43,6 +43,7 @@ public class UNCFlashManager : MonoBehaviour
   {
     UNCGame.onInitialize -= new UNCGame.GameStateHandler(this.Initialize);
     UNCGame.onDeinitialize -= new UNCGame.GameStateHandler(this.Deinitialize);
+    this.Deinitialize();
   }
 
   private void Initialize() => UNCGame.onGameStart += new UNCGame.GameStateHandler(this.SetUseFlash);

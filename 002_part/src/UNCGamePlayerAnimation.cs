@@ -173,6 +173,7 @@ public class UNCGamePlayerAnimation : MonoBehaviour
 	{
 		UNCGame.onInitialize -= Initialize;
 		UNCGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 
 	void Initialize()

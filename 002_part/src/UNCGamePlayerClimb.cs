@@ -74,6 +74,8 @@ public class UNCGamePlayerClimb : UNCGamePlayer {
         base.MyOnDestroy();
         UNCGame.onInitialize -= Initialize;
         UNCGame.onDeinitialize -= Deinitialize;
+        Deinitialize();
+        SetRunning(false);
     }
 
     private void Initialize() {

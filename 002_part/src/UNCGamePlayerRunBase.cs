@@ -35,6 +35,7 @@ public class UNCGamePlayerRunBase : UNCGamePlayer
 	{
 		base.MyOnDestroy();
 		UNCGame.onPlayerReset -= PlayerReset;
+		SetRunning(false);
 	}
 
 	/// <summary>

@@ -42,6 +42,7 @@ public class UNCPickUp : MonoBehaviour
 	{
 		UNCGame.onInitialize -= Initialize;
 		UNCGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 	
 	protected virtual void Initialize()

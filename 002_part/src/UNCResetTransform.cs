@@ -25,6 +25,7 @@ public class UNCResetTransform : MonoBehaviour
 	{
 		UNCGame.onInitialize -= Initialize;
 		UNCGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 
 	/// <summary>
