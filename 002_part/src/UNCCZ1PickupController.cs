@@ -34,6 +34,7 @@ public class UNCCZ1PickupController : MonoBehaviour
 	public void Initialize()
 	{
 		spawnedColumns = 0;
+		spawnsWithoutStatue = 0f;
 		for(int i = 0; i < pickupColumns.Length; i++)
 		{
 			spawnsWithoutStatue++;
@@ -79,7 +80,6 @@ public class UNCCZ1PickupController : MonoBehaviour
 			{
 				Step(false);
 			}
-			spawnedColumns ++;
 		}
 	}
 
