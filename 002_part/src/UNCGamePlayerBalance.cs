@@ -157,15 +157,15 @@ public class UNCGamePlayerBalance : UNCGamePlayer {
     }
     public override float  ExitControl(float moduleProgression) {
 		if (dying != deaths.none) {
-			// Unlike ActOnInput, Die is called on every frame after the fall clip ends; only the
-			// splash is guarded by playedDeath.
+			// As in ActOnInput, the splash and Die run once after the fall clip ends, guarded by
+			// playedDeath.
 			if (dying == deaths.left && UNCGamePlayerAnimation.instance.balanceFallLeft.time >= UNCGamePlayerAnimation.instance.balanceFallLeft.length
 							|| dying == deaths.right && UNCGamePlayerAnimation.instance.balanceFallRight.time >= UNCGamePlayerAnimation.instance.balanceFallRight.length) {
 				if (!playedDeath) {
 					playedDeath = true;
 					UNCGameAudioManager.instance.sfxBalanceSplash.Play();
+					Die("Bad Balance");
 				}
-				Die("Bad Balance");
 			}
 			UNCScoreManager.instance.HandleKill();
 			return 1;
