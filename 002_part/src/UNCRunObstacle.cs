@@ -20,8 +20,8 @@ public class UNCRunObstacle : MonoBehaviour
     {
         // With one flag set, the player survives only by doing that move alone. Jumping while also
         // rolling counts as a hit.
-        if ((requireJumping && !(player.GetJumping() && !player.GetRolling())) ||
-            (requireRolling && !(player.GetRolling() && !player.GetJumping())) ||
+        if ((requireJumping && !requireRolling && !(player.GetJumping() && !player.GetRolling())) ||
+            (requireRolling && !requireJumping && !(player.GetRolling() && !player.GetJumping())) ||
             requireJumping && requireRolling && !(player.GetJumping() && player.GetRolling()))
         {
             HitObstacle();

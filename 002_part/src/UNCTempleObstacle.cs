@@ -22,8 +22,8 @@ public class UNCTempleObstacle : MonoBehaviour
     {
         // With one flag set, only that move alone avoids a hit. Doing both moves at once counts as
         // a hit.
-        if ((requireJumping && !(player.GetJumping() && !player.GetRolling())) ||
-            (requireRolling && !(player.GetRolling() && !player.GetJumping())) ||
+        if ((requireJumping && !requireRolling && !(player.GetJumping() && !player.GetRolling())) ||
+            (requireRolling && !requireJumping && !(player.GetRolling() && !player.GetJumping())) ||
             requireJumping && requireRolling && !(player.GetJumping() && player.GetRolling()))
         {
             HitObstacle();
