@@ -43,6 +43,7 @@ static class INFScene
 			Panel("INFMenu", Container("INFMenuPanel", ui, 0.5f)),
 			Panel("INFGUI", Container("INFGUIPanel", ui, 0.5f)),
 			Panel("INFCZ1GUI", Container("INFCZ1GUIPanel", ui, 0.5f)),
+			Panel("INFCZ2GUI", Container("INFCZ2GUIPanel", ui, 0.5f)),
 			Panel("INFPause", Container("INFPausePanel", ui, 0.5f)),
 			Panel("INFScoreSummary", Container("INFScoreSummaryPanel", ui, 0.5f)),
 		};

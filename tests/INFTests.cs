@@ -241,6 +241,7 @@ public class INFTests
 	public void BonusGameTwoStickersKillTheEnemyHitAndTheMainGameRunsOn()
 	{
 		Runner r = Bonus("0.1", "touch:833,282:0.1", "wait:2");
+		Assert.Equal("INFCZ2GUI", PanelManager.instance.currentPanel);
 		Assert.Equal(1, PlayerPrefs.GetInt("INFCZ2_Played"));
 		Assert.True(SceneKit.Find("INFGame").activeSelf);
 		Assert.True(Logged(r, "Hit StickerHit Rusher(Clone)_000"));

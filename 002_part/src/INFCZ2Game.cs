@@ -67,7 +67,7 @@ public class INFCZ2Game : GameBase {
             achievement.CheckBools();
         }
 
-        PanelManager.instance.ActivatePanel("INFCZ1GUI");
+        PanelManager.instance.ActivatePanel("INFCZ2GUI");
 
         if(onActivateGame != null) {
             onActivateGame();
