@@ -226,6 +226,22 @@ public class INFTests
 	}
 
 	[Fact]
+	public void HealthDoesNotDrainWhileTheMainGameIsSuspendedOrBonusGameOneHasEnded()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:3", "send:INFGameManager.PlayINFCZ1");
+		float suspended = Health();
+		Engine.Step();
+		Assert.Equal(suspended, Health());
+		r.Apply("wait:1");
+		while (SceneKit.Find("INFCZ1Game").activeSelf) Engine.Step();
+		float ended = Health();
+		Engine.Step();
+		Assert.Equal(ended, Health());
+		r.Apply("wait:1");
+		Assert.True(Health() < ended);
+	}
+
+	[Fact]
 	public void MissedPickupsFallIntoTheRemoverWithoutScoring()
 	{
 		Runner r = Bonus("0.2", "touch:100,650:3");

@@ -57,28 +57,32 @@ public class INFHealthManager : MonoBehaviour {
 		
 		INFCZ2Game.onInitialize -= InitializeCZ2;
 		INFCZ2Game.onDeinitialize -= DeinitializeCZ2;
+		
+		DeinitializeMain();
+		DeinitializeCZ1();
+		DeinitializeCZ2();
 	}
 	
 	private void InitializeMain () {
 		INFGame.onGameStart += ResetHealth;
 		INFGame.onActivateGame += Activate;
-		INFGame.onDeactivateGame += Activate;
+		INFGame.onDeactivateGame += Deactivate;
 	}
 	
 	private void DeinitializeMain () {
 		INFGame.onGameStart -= ResetHealth;
 		INFGame.onActivateGame -= Activate;
-		INFGame.onDeactivateGame -= Activate;
+		INFGame.onDeactivateGame -= Deactivate;
 	}
 	
 	private void InitializeCZ1 () {
 		INFCZ1Game.onActivateGame += Activate;
-		INFCZ1Game.onDeactivateGame += Activate;
+		INFCZ1Game.onDeactivateGame += Deactivate;
 	}
 	
 	private void DeinitializeCZ1 () {
 		INFCZ1Game.onActivateGame -= Activate;
-		INFCZ1Game.onDeactivateGame -= Activate;
+		INFCZ1Game.onDeactivateGame -= Deactivate;
 	}
 	
 	private void InitializeCZ2 () {
