@@ -91,6 +91,8 @@ public class INFTests
 			Assert.Equal(0f, Time.timeScale);
 			Assert.Equal(1f, reported);
 			Assert.Equal(1, PlayerPrefs.GetInt("INFHighScore"));
+			INFEnemyRusher rusher = Get<INFPool>("RusherPool").mPool[0].GetComponent<INFEnemyRusher>();
+			Assert.Equal(Color.white, Field<Renderer>(rusher, "visual").material.color);
 		}
 		finally
 		{
@@ -317,6 +319,19 @@ public class INFTests
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:12", "send:INFGameManager.RestartGame", "wait:10");
 		Assert.False(Logged(r, "No free Spawnable in ModulePool"));
 		Assert.Equal(2, r.lines.FindAll(l => l.Contains("Player entered Module_Second, next Module_")).Count);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void ALoadMidRunLeavesNoHandlerOfTheOldPickupsRusherOrHealthOnTheGameEvents()
+	{
+		Runner r = Start("wait:1", StartRun, "wait:3", "load:" + Scene, "wait:1", StartRun, "wait:2");
+		foreach (string name in new[] { "onActivateGame", "onDeactivateGame", "onGameStart" })
+		{
+			Delegate handlers = (Delegate)typeof(INFGame).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			Assert.DoesNotContain(handlers.GetInvocationList(), h => (h.Target is INFPickup || h.Target is INFEnemyRusher
+				|| h.Target is INFHealthManager) && (UnityEngine.Object)h.Target == null);
+		}
 		Assert.Equal(0, r.exceptions);
 	}
 

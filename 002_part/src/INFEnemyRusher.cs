@@ -62,6 +62,7 @@ public class INFEnemyRusher : INFEnemy {
         base.myOnDestroy();
         INFGame.onInitialize -= Initialize;
         INFGame.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     protected override void Initialize() {

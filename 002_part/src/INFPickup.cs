@@ -31,6 +31,7 @@ public class INFPickup : MonoBehaviour {
         INFGame.onInitialize -= Initialize;
         INFGame.onDeinitialize -= Deinitialize;
         INFGame.onGameEnd -= myReset;
+        Deinitialize();
     }
 
     void Initialize()
