@@ -310,6 +310,9 @@ public class INFGameManager : MonoBehaviour {
         SpecialPowerManager.instance.ResetSpecialPower();
 
         this.SetMinigame(2, false);
+
+        var main = subGames[0].GetComponent<INFGame>();
+        main.LBPCZMoveStart();
     }
 
     public delegate void GameStateHandler();
