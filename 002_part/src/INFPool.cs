@@ -293,7 +293,10 @@ public class INFPool : MonoBehaviour {
                 }
 
 
-                newUI.transform.parent = nGUITargets.transform;
+                if (nGUITargets != null)
+                {
+                    newUI.transform.parent = nGUITargets.transform;
+                }
                 if (grabbableFixer.grabbable.highlightTransform != null)
                 {
                     grabbableFixer.grabbable.highlightTransform.targetTransform 
