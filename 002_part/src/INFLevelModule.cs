@@ -156,6 +156,7 @@ public class INFLevelModule : MonoBehaviour {
         if (!newModuleObject)
         {
             Debug.LogError(mTierManager.name + " failed to return an INFPoolObject");
+            return;
         }
 
         nextModule.nextModule = newModuleObject.GetComponent<INFLevelModule>();
