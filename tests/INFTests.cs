@@ -91,6 +91,8 @@ public class INFTests
 			Assert.Equal(0f, Time.timeScale);
 			Assert.Equal(1f, reported);
 			Assert.Equal(1, PlayerPrefs.GetInt("INFHighScore"));
+			INFEnemyRusher rusher = Get<INFPool>("RusherPool").mPool[0].GetComponent<INFEnemyRusher>();
+			Assert.Equal(Color.white, Field<Renderer>(rusher, "visual").material.color);
 		}
 		finally
 		{
@@ -226,6 +228,22 @@ public class INFTests
 	}
 
 	[Fact]
+	public void HealthDoesNotDrainWhileTheMainGameIsSuspendedOrBonusGameOneHasEnded()
+	{
+		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:3", "send:INFGameManager.PlayINFCZ1");
+		float suspended = Health();
+		Engine.Step();
+		Assert.Equal(suspended, Health());
+		r.Apply("wait:1");
+		while (SceneKit.Find("INFCZ1Game").activeSelf) Engine.Step();
+		float ended = Health();
+		Engine.Step();
+		Assert.Equal(ended, Health());
+		r.Apply("wait:1");
+		Assert.True(Health() < ended);
+	}
+
+	[Fact]
 	public void MissedPickupsFallIntoTheRemoverWithoutScoring()
 	{
 		Runner r = Bonus("0.2", "touch:100,650:3");
@@ -241,6 +259,7 @@ public class INFTests
 	public void BonusGameTwoStickersKillTheEnemyHitAndTheMainGameRunsOn()
 	{
 		Runner r = Bonus("0.1", "touch:833,282:0.1", "wait:2");
+		Assert.Equal("INFCZ2GUI", PanelManager.instance.currentPanel);
 		Assert.Equal(1, PlayerPrefs.GetInt("INFCZ2_Played"));
 		Assert.True(SceneKit.Find("INFGame").activeSelf);
 		Assert.True(Logged(r, "Hit StickerHit Rusher(Clone)_000"));
@@ -300,6 +319,19 @@ public class INFTests
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:12", "send:INFGameManager.RestartGame", "wait:10");
 		Assert.False(Logged(r, "No free Spawnable in ModulePool"));
 		Assert.Equal(2, r.lines.FindAll(l => l.Contains("Player entered Module_Second, next Module_")).Count);
+		Assert.Equal(0, r.exceptions);
+	}
+
+	[Fact]
+	public void ALoadMidRunLeavesNoHandlerOfTheOldPickupsRusherOrHealthOnTheGameEvents()
+	{
+		Runner r = Start("wait:1", StartRun, "wait:3", "load:" + Scene, "wait:1", StartRun, "wait:2");
+		foreach (string name in new[] { "onActivateGame", "onDeactivateGame", "onGameStart" })
+		{
+			Delegate handlers = (Delegate)typeof(INFGame).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			Assert.DoesNotContain(handlers.GetInvocationList(), h => (h.Target is INFPickup || h.Target is INFEnemyRusher
+				|| h.Target is INFHealthManager) && (UnityEngine.Object)h.Target == null);
+		}
 		Assert.Equal(0, r.exceptions);
 	}
 
