@@ -198,7 +198,7 @@ public class INFTests
 	[Fact]
 	public void ButtonTwoWithAFullMeterStartsBonusGameOneAndSuspendsTheMainGame()
 	{
-		Runner r = Bonus("0.2");
+		Runner r = Bonus("0.1");
 		Assert.Equal("INFCZ1GUI", PanelManager.instance.currentPanel);
 		Assert.False(SceneKit.Find("INFGame").activeSelf);
 		Assert.True(SceneKit.Find("INFCZ1Game").activeSelf);
@@ -212,7 +212,7 @@ public class INFTests
 	[Fact]
 	public void BonusGameOneCatchesPickupsWithTheBoardAndReturnsToTheMainGameWithTheScore()
 	{
-		Runner r = Bonus("0.2", "touch:640,200:4");
+		Runner r = Bonus("0.1", "touch:640,200:4");
 		Vector3 board = SceneKit.Find("HoverBoard").transform.position;
 		Assert.Equal(0f, board.x, 1);
 		Assert.Equal(-102.6f, board.y, 1);
@@ -246,7 +246,7 @@ public class INFTests
 	[Fact]
 	public void MissedPickupsFallIntoTheRemoverWithoutScoring()
 	{
-		Runner r = Bonus("0.2", "touch:100,650:3");
+		Runner r = Bonus("0.1", "touch:100,650:3");
 		Assert.Equal(101f, Score(), 1);
 		INFPool pickups = Get<INFPool>("CZPickupPool");
 		Assert.True(Array.TrueForAll(pickups.mPool, p => !p.inUse || p.transform.position.y > -107.6f));
@@ -258,7 +258,7 @@ public class INFTests
 	[Fact]
 	public void BonusGameTwoStickersKillTheEnemyHitAndTheMainGameRunsOn()
 	{
-		Runner r = Bonus("0.1", "touch:833,282:0.1", "wait:2");
+		Runner r = Bonus("0.2", "touch:833,282:0.1", "wait:2");
 		Assert.Equal("INFCZ2GUI", PanelManager.instance.currentPanel);
 		Assert.Equal(1, PlayerPrefs.GetInt("INFCZ2_Played"));
 		Assert.True(SceneKit.Find("INFGame").activeSelf);
@@ -293,7 +293,7 @@ public class INFTests
 	[Fact]
 	public void ASecondBonusGameSpendsTheMeterRefilledAfterTheFirst()
 	{
-		Runner r = Bonus("0.1", "touch:833,282:0.1", "wait:11");
+		Runner r = Bonus("0.2", "touch:833,282:0.1", "wait:11");
 		Assert.Equal("INFGUI", PanelManager.instance.currentPanel);
 		Assert.True(SpecialPowerManager.instance.specialPowerFull);
 		r.Apply("send:InputManager.Button2Click");

@@ -111,7 +111,7 @@ public class INFPool : MonoBehaviour {
             MyInitialize();
         }
         
-        int start = UnityEngine.Random.Range(0, mPool.Length - 1);
+        int start = UnityEngine.Random.Range(0, mPool.Length);
         // With an empty pool this loop never runs and null is returned.
         for (int i = 0; i < mPool.Length; i++)
         {
