@@ -32,6 +32,12 @@ public class GRCZ1PlayerController : MonoBehaviour {
 	void OnDestroy () {
 		GRCZ1Game.onInitialize -= Initialize;
 		GRCZ1Game.onDeinitialize -= Deinitialize;
+
+		GRCZ1Game.onActivateGame -= Activate;
+		GRCZ1Game.onDeactivateGame -= Deactivate;
+
+		InputManager.onButton1Down -= ButtonDown;
+		InputManager.onButton1Up -= ButtonUp;
 	}
 
 	void Initialize () {

@@ -54,6 +54,7 @@ public class GRCZ2PlayerController : MonoBehaviour {
 		// unregister game callbacks
 		GRCZ2Game.onInitialize -= Initialize;
 		GRCZ2Game.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 	
 	void Initialize() {

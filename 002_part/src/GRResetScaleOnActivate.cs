@@ -17,6 +17,7 @@ public class GRResetScaleOnActivate : MonoBehaviour {
 	void OnDestroy () {
 		GRGame.onInitialize -= Initialize;
 		GRGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 
 	void Initialize () {
