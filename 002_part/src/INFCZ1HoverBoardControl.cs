@@ -23,6 +23,7 @@ public class INFCZ1HoverBoardControl : MonoBehaviour {
     private void OnDestroy() {
         INFCZ1Game.onInitialize -= this.Initialize;
         INFCZ1Game.onDeinitialize -= this.Deinitialize;
+        this.Deinitialize();
     }
 
     private void Initialize() {

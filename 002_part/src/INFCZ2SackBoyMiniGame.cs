@@ -33,6 +33,7 @@ public class INFCZ2SackBoyMiniGame : MonoBehaviour {
 	void OnDestroy() {
 		INFCZ2Game.onInitialize -= Initialize;
         INFCZ2Game.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 	
 	private void Initialize() {

@@ -24,6 +24,7 @@ public class INFCZ2Sticker : MonoBehaviour {
     void OnDestroy() {
         INFCZ2Game.onInitialize -= Initialize;
         INFCZ2Game.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     private void Initialize() {

@@ -36,6 +36,7 @@ public class INFCZPickUpSpawner : MonoBehaviour {
     void OnDestroy() {
         INFCZ1Game.onInitialize -= Initialize;
         INFCZ1Game.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     private void Initialize() {

@@ -19,6 +19,7 @@ public class INFCZPickup : MonoBehaviour {
 	void OnDestroy() {
 		INFCZ1Game.onInitialize -= Initialize;
 		INFCZ1Game.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 
 	private void Initialize() {

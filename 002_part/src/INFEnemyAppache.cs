@@ -65,6 +65,7 @@ public class INFEnemyAppache : INFEnemy {
         base.myOnDestroy();
         INFGame.onInitialize -= Initialize;
         INFGame.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     protected override void Initialize() {

@@ -64,6 +64,7 @@ public class INFLevelModule : MonoBehaviour {
         INFGameManager.onSetup2 -= Setup2;
         INFGame.onInitialize -= Initialize;
         INFGame.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     void Initialize()

@@ -17,6 +17,7 @@ public class INFLineRendererTargets : MonoBehaviour {
     void OnDestroy() {
         INFCZ1Game.onInitialize -= Initialize;
         INFCZ1Game.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     private void Initialize() {

@@ -43,6 +43,7 @@ public class INFPlayer : MonoBehaviour {
         INFGame.onInitialize -= Initialize;
         INFGame.onDeinitialize -= Deinitialize;
         INFGame.onGameEnd -= GameEnd;
+        Deinitialize();
     }
 
     void Initialize() {

@@ -30,6 +30,7 @@ public class INFTierManager : INFPool {
     {
         INFGame.onInitialize -= Initialize;
         INFGame.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     void Initialize()

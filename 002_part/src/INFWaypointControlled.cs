@@ -41,6 +41,7 @@ public class INFWaypointControlled : MonoBehaviour {
     private void OnDestroy() {
         INFGame.onInitialize -= this.Initialize;
         INFGame.onDeinitialize -= this.Deinitialize;
+        this.Deinitialize();
     }
 
     /// <summary>
