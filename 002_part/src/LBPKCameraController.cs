@@ -50,6 +50,7 @@ public class LBPKCameraController : MonoBehaviour {
 		LBPKGame.onInitialize -= Initialize;
 		LBPKGame.onDeinitialize -= Deinitialize;
 		LBPKGame.onPlayerReset -= ResetCamera;
+		Deinitialize();
 	}
 
 	/// <summary>

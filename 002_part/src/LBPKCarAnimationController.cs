@@ -76,6 +76,7 @@ public class LBPKCarAnimationController : MonoBehaviour
 	{
 		LBPKGame.onInitialize -= Initialize;
 		LBPKGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 
 	void Start()

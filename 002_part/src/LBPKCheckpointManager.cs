@@ -39,6 +39,7 @@ public class LBPKCheckpointManager : MonoBehaviour
     {
         LBPKGame.onInitialize -= Initialize;
         LBPKGame.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     void Initialize()

@@ -32,6 +32,7 @@ public class LBPKDynamicObjectManager : MonoBehaviour {
     private void OnDestroy() {
         LBPKGame.onInitialize -= Initialize;
         LBPKGame.onDeinitialize -= Deinitialize;
+        Deinitialize();
     }
 
     private void Initialize() {

@@ -52,6 +52,7 @@ public class LBPKOpponentController : MonoBehaviour {
 	void OnDestroy() {
 		LBPKGame.onInitialize -= Initialize;
 		LBPKGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 	
 	private void Initialize() {

@@ -14,6 +14,7 @@ public class LBPKOpponentManager : MonoBehaviour {
 	void OnDestroy() {
 		LBPKGame.onInitialize -= Initialize;
 		LBPKGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 	
 	private void Initialize() {
