@@ -49,6 +49,7 @@ public class UNCGameModuleBase : MonoBehaviour
 	{
 		UNCGame.onInitialize -= Initialize;
 		UNCGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 	
 	/// <summary>

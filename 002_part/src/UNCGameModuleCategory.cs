@@ -23,6 +23,7 @@ public class UNCGameModuleCategory : MonoBehaviour
 	{
 		UNCGame.onInitialize -= Initialize;
 		UNCGame.onDeinitialize -= Deinitialize;
+		Deinitialize();
 	}
 
 	void Initialize()

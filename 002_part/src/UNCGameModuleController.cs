@@ -50,6 +50,7 @@ public class UNCGameModuleController : MonoBehaviour {
 		UNCGame.onDeinitialize -= Deinitialize;
 
 		UNCGameManager.onGameOver -= GameOver;
+		Deinitialize();
 	}
 
 	void Initialize()
