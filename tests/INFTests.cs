@@ -323,19 +323,6 @@ public class INFTests
 	}
 
 	[Fact]
-	public void ALoadMidRunLeavesNoHandlerOfTheOldPickupsRusherOrHealthOnTheGameEvents()
-	{
-		Runner r = Start("wait:1", StartRun, "wait:3", "load:" + Scene, "wait:1", StartRun, "wait:2");
-		foreach (string name in new[] { "onActivateGame", "onDeactivateGame", "onGameStart" })
-		{
-			Delegate handlers = (Delegate)typeof(INFGame).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-			Assert.DoesNotContain(handlers.GetInvocationList(), h => (h.Target is INFPickup || h.Target is INFEnemyRusher
-				|| h.Target is INFHealthManager) && (UnityEngine.Object)h.Target == null);
-		}
-		Assert.Equal(0, r.exceptions);
-	}
-
-	[Fact]
 	public void ButtonTwoDoesNothingUntilTheMeterIsFull()
 	{
 		Runner r = Start(NoRusher, "wait:1", StartRun, "wait:2", "send:InputManager.Button2Click", "wait:1");

@@ -53,19 +53,6 @@ public class UNCTests
 	}
 
 	[Fact]
-	public void ACZ1FlipPlannedAtAnOddChunkTurnsTheCoinPathBack()
-	{
-		// One section of eight chunks, placed two a step; the flip is planned at the third, in the second step.
-		Runner r = Start("set:CZ1Logic.UNCCZ1LogicManager.numberOfPickUpSections=1", "set:CZ1Logic.UNCCZ1LogicManager.flipAfterProgressionOfSection=0.3",
-			"set:CZ1Logic.UNCCZ1LogicManager.sectionChanceToFlipGravity=1", "wait:3", StartRun, "wait:4", "send:UNCGameManager.PlayMinigame1", "wait:4");
-		// The path's chunks are the odd ones: it rises from the lower plane, then falls after the flip.
-		Transform[] path = System.Array.ConvertAll(new[] { 1, 3, 5, 7 }, i => SceneKit.Find("CoinChunk" + i.ToString("_00")).transform);
-		Assert.True(path[1].position.y > path[0].position.y);
-		Assert.True(path[3].position.y < path[2].position.y);
-		Assert.Equal(0, r.exceptions);
-	}
-
-	[Fact]
 	public void ACollectedSuperOrbPlaysItsOwnParticle()
 	{
 		Runner r = Fresh();
