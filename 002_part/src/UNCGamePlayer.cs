@@ -48,6 +48,8 @@ public class UNCGamePlayer : MonoBehaviour
 		UNCGameManager.onRespawn -= Respawn;
 		UNCGameManager.onFadingToMinigame -= FadingToMinigame;
         UNCGameManager.onDoneFadingToMinigame -= DoneFadingToMinigame;
+		// A destroyed player takes no more input.
+		SetRunning(false);
 	}
 	
 	void FadingToMinigame()

@@ -75,7 +75,6 @@ public class UNCGamePlayerClimb : UNCGamePlayer {
         UNCGame.onInitialize -= Initialize;
         UNCGame.onDeinitialize -= Deinitialize;
         Deinitialize();
-        SetRunning(false);
     }
 
     private void Initialize() {

@@ -35,7 +35,6 @@ public class UNCGamePlayerRunBase : UNCGamePlayer
 	{
 		base.MyOnDestroy();
 		UNCGame.onPlayerReset -= PlayerReset;
-		SetRunning(false);
 	}
 
 	/// <summary>
