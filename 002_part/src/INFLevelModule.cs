@@ -137,7 +137,7 @@ public class INFLevelModule : MonoBehaviour {
             return;
         }
         // Keeps exactly one module queued beyond the next one. If that slot is filled, nothing is
-        // withdrawn.
+        // withdrawn. If the tier manager hands out none, the slot stays empty until the next entry.
         if (nextModule.nextModule)
         {
             return;
