@@ -1,8 +1,11 @@
+using System.Collections.Generic;
+using UnityEngine;
+
 /// <summary>
 /// Combines the meshes of its children (Combine); listed under Mesh &gt; Combine Children in the Add Component menu.
 /// </summary>
-[UnityEngine.AddComponentMenu("Mesh/Combine Children")]
-public class CombineChildrenInEditor : UnityEngine.MonoBehaviour {
+[AddComponentMenu("Mesh/Combine Children")]
+public class CombineChildrenInEditor : MonoBehaviour {
     public bool generateTriangleStrips;
     public bool removeOldObjects = true;
     public bool generateLightmapUVs = true;
@@ -14,9 +17,9 @@ public class CombineChildrenInEditor : UnityEngine.MonoBehaviour {
     /// With removeOldObjects the merged children are deleted.
     /// </summary>
     public void Combine() {
-        System.Collections.Generic.List<UnityEngine.Material> materials = new System.Collections.Generic.List<UnityEngine.Material>();
+        List<Material> materials = new List<Material>();
         int parts = 0;
-        foreach (UnityEngine.Renderer rend in GetComponentsInChildren<UnityEngine.Renderer>()) {
+        foreach (Renderer rend in GetComponentsInChildren<Renderer>()) {
             if (!rend.enabled) {
                 continue;
             }
@@ -26,23 +29,23 @@ public class CombineChildrenInEditor : UnityEngine.MonoBehaviour {
             }
         }
 
-        UnityEngine.Transform[] oldChildren = new UnityEngine.Transform[transform.childCount];
+        Transform[] oldChildren = new Transform[transform.childCount];
         for (int i = 0; i < oldChildren.Length; i++) {
             oldChildren[i] = transform.GetChild(i);
         }
 
-        UnityEngine.GameObject combined = new UnityEngine.GameObject("Combined mesh");
+        GameObject combined = new GameObject("Combined mesh");
         combined.transform.parent = transform;
-        combined.transform.localPosition = UnityEngine.Vector3.zero;
-        combined.transform.localRotation = UnityEngine.Quaternion.identity;
-        UnityEngine.MeshRenderer combinedRenderer = combined.AddComponent<UnityEngine.MeshRenderer>();
+        combined.transform.localPosition = Vector3.zero;
+        combined.transform.localRotation = Quaternion.identity;
+        MeshRenderer combinedRenderer = combined.AddComponent<MeshRenderer>();
         combinedRenderer.sharedMaterials = materials.ToArray();
 
         if (removeOldObjects) {
-            foreach (UnityEngine.Transform child in oldChildren) {
+            foreach (Transform child in oldChildren) {
                 DestroyImmediate(child.gameObject);
             }
         }
-        UnityEngine.Debug.Log(name + ": combined " + parts + " parts into " + materials.Count + " materials");
+        Debug.Log(name + ": combined " + parts + " parts into " + materials.Count + " materials");
     }
 }
