@@ -30,9 +30,9 @@ public class GRDynamicLevelObjectPool : MonoBehaviour {
 	/// Returns the first idle object without enabling it; the caller must call ActivatePickup.
 	/// </summary>
 	public GRDynamicObjectBase GetObject() {
-		foreach(GRDynamicObjectBase obj in objectPool) {
-			if(!obj.isEnabled) {
-				return obj;
+		foreach(GRDynamicObjectBase pooledObject in objectPool) {
+			if(!pooledObject.isEnabled) {
+				return pooledObject;
 			}
 		}
 
@@ -56,9 +56,9 @@ public class GRDynamicLevelObjectPool : MonoBehaviour {
 	}
 
 	public void ResetPool () {
-		foreach(GRDynamicObjectBase obj in objectPool) {
-			obj.transform.position = Vector3.zero;
-			obj.DeactivatePickup();
+		foreach(GRDynamicObjectBase pooledObject in objectPool) {
+			pooledObject.transform.position = Vector3.zero;
+			pooledObject.DeactivatePickup();
 		}
 	}
 }
