@@ -194,10 +194,10 @@ public class GRScoreManager : MonoBehaviour {
 		scoreComboTweenConfig.scale(scoreComboFeedbackCurve.Evaluate(scoreComboValue), true);
 		scoreComboTweenConfig.easeType = GoEaseType.Punch;
 
-		foreach (TweenTransformInfo tweenTransformInfo in tweenTransformInfo) {
+		foreach (TweenTransformInfo feedbackInfo in tweenTransformInfo) {
 			// The scale is reset before each punch, so overlapping combos don't stack.
-			tweenTransformInfo.transform.localScale = tweenTransformInfo.scale;
-			Go.to (tweenTransformInfo.transform, 0.45f, scoreComboTweenConfig);
+			feedbackInfo.transform.localScale = feedbackInfo.scale;
+			Go.to (feedbackInfo.transform, 0.45f, scoreComboTweenConfig);
 		}
 
 		scoreComboValue = 0;
