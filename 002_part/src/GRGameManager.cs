@@ -86,8 +86,8 @@ public class GRGameManager : MonoBehaviour {
 
         // Saves the fade tween's start colour and duration, then forces an instant black start.
         // Both are restored after the wait below.
-        float d = initialBlack.duration;
-        Color c = initialBlack.from;
+        float fadeDuration = initialBlack.duration;
+        Color fadeFromColor = initialBlack.from;
         initialBlack.from = Color.black;
         initialBlack.duration = 0;
 
@@ -102,8 +102,8 @@ public class GRGameManager : MonoBehaviour {
 
         MusicHandler.instance.Play(ingameMusic, 0.5f, 0.5f, ingameMusicVolume);
 
-        initialBlack.from = c;
-        initialBlack.duration = d;
+        initialBlack.from = fadeFromColor;
+        initialBlack.duration = fadeDuration;
 
         DoGRMenu();
 	}
@@ -228,15 +228,15 @@ public class GRGameManager : MonoBehaviour {
     
     /// <summary>
     /// Bound to button 2. It is ignored while dead, or when the special power is not full or cannot
-    /// be spent. r alternates between 1 and 2 on each successful call.
+    /// be spent. The minigame alternates between 1 and 2 on each successful call.
     /// </summary>
     private void PlayRandomMinigame() {
         if (isDead) { return; }
         if (!SpecialPowerManager.instance.specialPowerFull) { return; }
         if (!SpecialPowerManager.instance.UseSpecialPower()) { return; }
-        int r = czMinigamePicker ? 1 : 2;
+        int minigame = czMinigamePicker ? 1 : 2;
         czMinigamePicker = !czMinigamePicker;
-        SetMinigame(r);
+        SetMinigame(minigame);
     }
 
     Coroutine SetMinigame(int game) {
