@@ -146,10 +146,10 @@ public class GRPlayerAnimationController : MonoBehaviour {
 		yield return new WaitForSeconds(duration * 0.1f);
 		
 		// duration
-		float f = 0.0f;
-		while(f < 1.0f) {
-			f += Time.deltaTime / (duration * 0.3f);
-			playerAnimation[landAnimationName].weight = Mathf.Lerp(1.0f, 0.0f, f);
+		float lerpValue = 0.0f;
+		while(lerpValue < 1.0f) {
+			lerpValue += Time.deltaTime / (duration * 0.3f);
+			playerAnimation[landAnimationName].weight = Mathf.Lerp(1.0f, 0.0f, lerpValue);
 			yield return null;
 		}
 	}

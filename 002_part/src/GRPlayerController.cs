@@ -446,14 +446,14 @@ public class GRPlayerController : MonoBehaviour {
 	/// cooldown, direction and rushing checks apply anew.
 	/// </summary>
 	IEnumerator ChangeGravityBufferRoutine (GravityDirection direction) {
-		float lerpValue = 0f;
+		float elapsedTime = 0f;
 
-		while (lerpValue < changeGravityBufferTime) {
+		while (elapsedTime < changeGravityBufferTime) {
 			if (canChangeGravity == true) {
 				break;
 			}
 
-			lerpValue += Time.deltaTime;
+			elapsedTime += Time.deltaTime;
 			yield return null;
 		}
 
@@ -466,7 +466,7 @@ public class GRPlayerController : MonoBehaviour {
 	}
 
 	IEnumerator KickRoutine () {
-		float lerpValue = 0f;
+		float elapsedTime = 0f;
 		// Zeroing the trail time for one frame drops the old trail before it jumps to the player.
 		// The saved time is then restored.
 		float kickTrailRendererTime = kickTrailRenderer.time;
@@ -474,9 +474,9 @@ public class GRPlayerController : MonoBehaviour {
 		yield return null;
 		kickTrailRenderer.transform.position = transform.position;
 		kickTrailRenderer.time = kickTrailRendererTime;
-		while (lerpValue < kickTrailTime) {
+		while (elapsedTime < kickTrailTime) {
 			kickTrailRenderer.transform.position = transform.position;
-			lerpValue += Time.deltaTime;
+			elapsedTime += Time.deltaTime;
 			yield return null;
 		}
 	}
