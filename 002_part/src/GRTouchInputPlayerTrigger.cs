@@ -77,11 +77,7 @@ public class GRTouchInputPlayerTrigger : MonoBehaviour
 		float minY = Mathf.Min(viewTopRightFront.y, viewTopLeftFront.y, viewBottomRightFront.y, viewBottomLeftFront.y, viewTopRightBack.y, viewTopLeftBack.y, viewBottomRightBack.y, viewBottomLeftBack.y);
 		float minZ = Mathf.Min(viewTopRightFront.z, viewTopLeftFront.z, viewBottomRightFront.z, viewBottomLeftFront.z, viewTopRightBack.z, viewTopLeftBack.z, viewBottomRightBack.z, viewBottomLeftBack.z);
 
-		float xx = maxX - minX;
-		float yy = maxY - minY;
-		float zz = maxZ - minZ;
-
-		return new Vector3(xx, yy, zz);
+		return new Vector3(maxX - minX, maxY - minY, maxZ - minZ);
 	}
 	
 }
