@@ -52,8 +52,7 @@ public class INFTierManager : INFPool {
             mCurrentTier++;
         }
         mSpawnedInTier[mCurrentTier]++;
-        INFPoolObject retObj = tiers[mCurrentTier].Withdraw();
-        return retObj;
+        return tiers[mCurrentTier].Withdraw();
     }
 
     /// <summary>
@@ -62,8 +61,7 @@ public class INFTierManager : INFPool {
     public INFPoolObject Withdraw(INFPoolObject specific)
     {
         Debug.Log("Specific withdraw: " + specific);
-        INFPoolObject retObj = tiers[mCurrentTier].Withdraw(specific);
-        return retObj;
+        return tiers[mCurrentTier].Withdraw(specific);
     }
 
     /// <summary>
