@@ -15,10 +15,10 @@ public class LBPKCZ1ObjectSpawner : MonoBehaviour
 		var list = new BetterList<LBPKCZ1PickupScore>();
 		for (int i = 0; i < pickupsPerLap; i++)
 		{
-			var ze = Instantiate(prefab, Vector3.one * 1000, Quaternion.identity) as LBPKCZ1PickupScore;
-			ze.SetDisabled();
-			ze.transform.parent = transform;
-			list.Add(ze);
+			var pickup = Instantiate(prefab, Vector3.one * 1000, Quaternion.identity) as LBPKCZ1PickupScore;
+			pickup.SetDisabled();
+			pickup.transform.parent = transform;
+			list.Add(pickup);
 		}
 		objectList = list.ToArray();
 

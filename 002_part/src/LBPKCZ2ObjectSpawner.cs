@@ -20,10 +20,10 @@ public class LBPKCZ2ObjectSpawner : MonoBehaviour
 		var list = new BetterList<LBPKCZ2PickupScore>();
 		for (int i = 0; i < pickups; i++)
 		{
-			var ze = Instantiate(prefab, Vector3.one * 1000, Quaternion.identity) as LBPKCZ2PickupScore;
-			ze.SetDisabled();
-			ze.transform.parent = transform;
-			list.Add(ze);
+			var pickup = Instantiate(prefab, Vector3.one * 1000, Quaternion.identity) as LBPKCZ2PickupScore;
+			pickup.SetDisabled();
+			pickup.transform.parent = transform;
+			list.Add(pickup);
 		}
 		objectList = list.ToArray();
 
