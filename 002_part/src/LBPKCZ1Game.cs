@@ -201,9 +201,9 @@ public class LBPKCZ1Game : GameBase {
     /// up, control goes back to the game manager.
     /// </summary>
     private IEnumerator GameRoutine() {
-        float infectionTimer = 0.0f;
-        while (infectionTimer < timeLimit) {
-            infectionTimer += Time.deltaTime;
+        float elapsedTime = 0.0f;
+        while (elapsedTime < timeLimit) {
+            elapsedTime += Time.deltaTime;
             yield return null;
         }
 
@@ -211,10 +211,10 @@ public class LBPKCZ1Game : GameBase {
     }
 
     private void Awake() {
-        foreach (AnimationInfo animList in animInfo) {
+        foreach (AnimationInfo info in animInfo) {
             // Layer 10 gives these clips priority over lower layers on the same Animation
             // component.
-            animList.animationNode[animList.animationName].layer = 10;
+            info.animationNode[info.animationName].layer = 10;
         }
     }
 

@@ -213,9 +213,9 @@ public class LBPKCZ2Game : GameBase {
     /// Uses scaled Time.deltaTime, so a time scale of zero halts the countdown.
     /// </summary>
     private IEnumerator GameRoutine() {
-        float infectionTimer = 0.0f;
-        while (infectionTimer < timeLimit) {
-            infectionTimer += Time.deltaTime;
+        float elapsedTime = 0.0f;
+        while (elapsedTime < timeLimit) {
+            elapsedTime += Time.deltaTime;
             yield return null;
         }
         
