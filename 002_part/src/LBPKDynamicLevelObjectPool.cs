@@ -17,10 +17,10 @@ public class LBPKDynamicLevelObjectPool : MonoBehaviour {
 		// pooledNumber copies are made up front. Zero or less leaves the pool empty, so every
 		// request takes the growth path below.
 		for (int i = 0; i < pooledNumber; i++) {
-            LBPKDynamicObjectBase boost = Instantiate(objectPrefab, Vector3.zero, Quaternion.identity) as LBPKDynamicObjectBase;
-            boost.transform.parent = transform;
-            boost.DeactivatePickup();
-            bList.Add(boost);
+            LBPKDynamicObjectBase pooledObject = Instantiate(objectPrefab, Vector3.zero, Quaternion.identity) as LBPKDynamicObjectBase;
+            pooledObject.transform.parent = transform;
+            pooledObject.DeactivatePickup();
+            bList.Add(pooledObject);
         }
 
         objectPool = bList.ToArray();

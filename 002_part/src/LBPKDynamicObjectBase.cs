@@ -61,8 +61,8 @@ public class LBPKDynamicObjectBase : MonoBehaviour {
         }
 
         // renderers must be assigned, even if it is empty.
-        foreach (Renderer roomRenderer in renderers) {
-            roomRenderer.enabled = true;
+        foreach (Renderer pickupRenderer in renderers) {
+            pickupRenderer.enabled = true;
         }
     }
 
@@ -73,8 +73,8 @@ public class LBPKDynamicObjectBase : MonoBehaviour {
             pickupCollider.enabled = false;
         }
 
-        foreach (Renderer roomRenderer in renderers) {
-            roomRenderer.enabled = false;
+        foreach (Renderer pickupRenderer in renderers) {
+            pickupRenderer.enabled = false;
         }
     }
 }
