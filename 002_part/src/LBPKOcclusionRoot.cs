@@ -9,8 +9,8 @@ public class LBPKOcclusionRoot : MonoBehaviour {
 	}
 
 	public void SetOcclusionState(bool state) {
-		foreach(Renderer go in this.renderers) {
-			go.enabled = state;
+		foreach(Renderer childRenderer in this.renderers) {
+			childRenderer.enabled = state;
 		}
 	}
 
@@ -20,8 +20,8 @@ public class LBPKOcclusionRoot : MonoBehaviour {
 	public void SetOcclusionStateEditor(bool state) {
 		Renderer[] renderers = this.GetComponentsInChildren<Renderer>();
 
-		foreach(Renderer go in renderers) {
-			go.enabled = state;
+		foreach(Renderer childRenderer in renderers) {
+			childRenderer.enabled = state;
 		}
 	}
 }
