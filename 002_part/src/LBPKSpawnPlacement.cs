@@ -56,7 +56,7 @@ public class LBPKSpawnPlacement : MonoBehaviour {
                         // ray finds no ground within 100 units, the spline point and the row's
                         // rotation are kept.
                         if (spawnInfo.height != 0.0f) {
-                            if (Physics.Raycast(placePosition, -spawnInfo.transform.up, out raycastHit, 100.0f, (int)spawnInfo.groundLayers)) {
+                            if (Physics.Raycast(placePosition, -spawnInfo.transform.up, out raycastHit, 100.0f, spawnInfo.groundLayers)) {
                                 placePosition = new Vector3(placePosition.x, raycastHit.point.y + spawnInfo.height, placePosition.z);
 
                                 if (spawnInfo.rotateToGround) {
