@@ -70,41 +70,40 @@ public class UNCGame : GameBase
   /// </summary>
   private IEnumerator StartGameRoutine()
   {
-    UNCGame uncGame = this;
     InputManager.instance.SetReference(Vector3.forward);
-    yield return (object) PanelManager.instance.ActivatePanel("UNCFadeOut");
-    uncGame.renderSettings.Apply();
-    uncGame.gameCamera.SetActive(true);
-    ((Component) uncGame).gameObject.SetActive(true);
-    yield return (object) null;
-    uncGame.Initialize();
+    yield return PanelManager.instance.ActivatePanel("UNCFadeOut");
+    this.renderSettings.Apply();
+    this.gameCamera.SetActive(true);
+    this.gameObject.SetActive(true);
+    yield return null;
+    this.Initialize();
     // Yielding any plain object waits one frame, the same as null.
-    yield return (object) true;
+    yield return true;
     if (UNCGame.onPlayerReset != null)
       UNCGame.onPlayerReset();
     else
-      Debug.Log((object) "No player reset");
+      Debug.Log("No player reset");
     if (UNCGame.onActivateGame != null)
       UNCGame.onActivateGame();
     else
-      Debug.Log((object) "No activate");
+      Debug.Log("No activate");
     PanelManager.instance.ActivatePanel("UNCGUI");
     // The first start sends start analytics and onGameStart. Later starts without a stop in
     // between count as a return from a minigame.
-    if (!uncGame.isStarted)
+    if (!this.isStarted)
     {
-      uncGame.isStarted = true;
-      foreach (FlurryEventBase flurryEvent in uncGame.onGameStartFlurryEvents)
+      this.isStarted = true;
+      foreach (FlurryEventBase flurryEvent in this.onGameStartFlurryEvents)
         flurryEvent.DoFlurryEvent();
       if (UNCGame.onGameStart != null)
         UNCGame.onGameStart();
       else
-        Debug.Log((object) "No game start");
+        Debug.Log("No game start");
     }
     else if (UNCGame.onReturnFromMinigame != null)
       UNCGame.onReturnFromMinigame();
     else
-      Debug.Log((object) "No returnFromMinigame");
+      Debug.Log("No returnFromMinigame");
   }
 
   /// <summary>
@@ -112,18 +111,17 @@ public class UNCGame : GameBase
   /// </summary>
   private IEnumerator SuspendGameRoutine()
   {
-    UNCGame uncGame = this;
-    ((Component) uncGame).gameObject.SetActive(false);
+    this.gameObject.SetActive(false);
     if (UNCGame.onSuspendGame != null)
       UNCGame.onSuspendGame();
     else
-      Debug.Log((object) "No suspend");
+      Debug.Log("No suspend");
     if (UNCGame.onDeactivateGame != null)
       UNCGame.onDeactivateGame();
     else
-      Debug.Log((object) "No deactivate");
-    yield return (object) null;
-    uncGame.Deinitialize();
+      Debug.Log("No deactivate");
+    yield return null;
+    this.Deinitialize();
   }
 
   /// <summary>
@@ -132,59 +130,57 @@ public class UNCGame : GameBase
   /// </summary>
   private IEnumerator StopGameRoutine()
   {
-    UNCGame uncGame = this;
-    uncGame.isStarted = false;
-    yield return (object) PanelManager.instance.ActivatePanel("UNCFadeOut");
+    this.isStarted = false;
+    yield return PanelManager.instance.ActivatePanel("UNCFadeOut");
     if (UNCGame.onDeactivateGame != null)
       UNCGame.onDeactivateGame();
     else
-      Debug.Log((object) "No deactivate");
-    foreach (FlurryEventBase flurryEvent in uncGame.onGameEndFlurryEvents)
+      Debug.Log("No deactivate");
+    foreach (FlurryEventBase flurryEvent in this.onGameEndFlurryEvents)
       flurryEvent.DoFlurryEvent();
     if (UNCGame.onGameEnd != null)
       UNCGame.onGameEnd();
     else
-      Debug.Log((object) "No game end");
-    yield return (object) null;
-    uncGame.Deinitialize();
-    ((Component) uncGame).gameObject.SetActive(false);
+      Debug.Log("No game end");
+    yield return null;
+    this.Deinitialize();
+    this.gameObject.SetActive(false);
   }
 
   private IEnumerator AbortGameRoutine()
   {
-    UNCGame uncGame = this;
-    uncGame.isStarted = false;
+    this.isStarted = false;
     // The fade is skipped when it is already showing, e.g. an abort during the fade.
     if (PanelManager.instance.currentPanel != "UNCFadeOut")
-      yield return (object) PanelManager.instance.ActivatePanel("UNCFadeOut");
+      yield return PanelManager.instance.ActivatePanel("UNCFadeOut");
     if (UNCGame.onDeactivateGame != null)
       UNCGame.onDeactivateGame();
     else
-      Debug.Log((object) "No deactivate");
-    foreach (FlurryEventBase flurryEvent in uncGame.onGameEndFlurryEvents)
+      Debug.Log("No deactivate");
+    foreach (FlurryEventBase flurryEvent in this.onGameEndFlurryEvents)
       flurryEvent.DoFlurryEvent();
     // Abort resets the player and raises onGameAbort, then onGameEnd, so onGameEnd listeners run
     // for both stop and abort.
     if (UNCGame.onPlayerReset != null)
       UNCGame.onPlayerReset();
     else
-      Debug.Log((object) "No player reset");
+      Debug.Log("No player reset");
     if (UNCGame.onGameAbort != null)
       UNCGame.onGameAbort();
     else
-      Debug.Log((object) "No game abort");
+      Debug.Log("No game abort");
     if (UNCGame.onGameEnd != null)
       UNCGame.onGameEnd();
     else
-      Debug.Log((object) "No game end");
-    yield return (object) null;
-    uncGame.Deinitialize();
-    ((Component) uncGame).gameObject.SetActive(false);
+      Debug.Log("No game end");
+    yield return null;
+    this.Deinitialize();
+    this.gameObject.SetActive(false);
   }
 
   private IEnumerator ResetPlayerRoutine()
   {
-    yield return (object) null;
+    yield return null;
   }
 
   private float PlayCountdownAnimation()
