@@ -78,7 +78,7 @@ public class UNCGameAudioManager : MonoBehaviour
   private void Awake()
   {
     if (UNCGameAudioManager.instance != null)
-      Object.Destroy((Object) this);
+      Object.Destroy(this);
     else
       UNCGameAudioManager.instance = this;
   }
