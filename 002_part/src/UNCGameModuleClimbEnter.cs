@@ -121,10 +121,10 @@ public class UNCGameModuleClimbEnter : UNCGameModuleBaseEnter
 			jumpTimer -= Time.deltaTime;
 			// Jump progress goes from 0 to 1 over the intro length. With a length of 2 and
 			// jumpTimer at 0.5, progress is 0.75.
-			float clampedParam2 = (1f - jumpTimer / UNCGamePlayerAnimation.instance.climbIntro.length);
+			float jumpProgress = (1f - jumpTimer / UNCGamePlayerAnimation.instance.climbIntro.length);
 			
-			Vector3 splinePos = jumpSpline.GetPositionOnSpline(clampedParam2);
-			Quaternion splineRot = jumpSpline.GetOrientationOnSpline(clampedParam2);
+			Vector3 splinePos = jumpSpline.GetPositionOnSpline(jumpProgress);
+			Quaternion splineRot = jumpSpline.GetOrientationOnSpline(jumpProgress);
 			
 			playerControl.playerAnchor.position = splinePos;
 			playerControl.playerAnchor.rotation = splineRot;
