@@ -115,10 +115,10 @@ public class AchievementPopUp : MonoBehaviour
 		isRunning = true;
 		
 		// Play forwards tweeners
-		foreach (UITweener t5 in forwardTweeners)
+		foreach (UITweener t in forwardTweeners)
 		{
-			t5.Play(true);
-			t5.Reset ();
+			t.Play(true);
+			t.Reset ();
 		}
 		
 		popupParticle.Play ();
@@ -133,10 +133,10 @@ public class AchievementPopUp : MonoBehaviour
 		popupParticle.Stop ();
 		
 		// Play backwards tweeners
-		foreach (UITweener t1 in backwardTweeners)
+		foreach (UITweener t in backwardTweeners)
 		{
-			t1.Play(false);
-			t1.Reset ();
+			t.Play(false);
+			t.Reset ();
 		}
 		
 		// queueDelay adds a gap after the exit before the next queued pop-up appears.
