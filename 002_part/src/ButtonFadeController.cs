@@ -128,7 +128,7 @@ public class ButtonFadeController : MonoBehaviour
 		// current alpha, while the downloaded icon fades in toward currentAlpha, read again each
 		// frame as the island turns.
 		float startAlpha = state ? gameNotDownloadedWidget.color.a : gameDownloadedWidget.color.a;
-		float startAlpha2 = 0;
+		float hiddenAlpha = 0;
 
 		while(lerpValue < 1)
 		{
@@ -136,17 +136,17 @@ public class ButtonFadeController : MonoBehaviour
 
 			float endAlpha = currentAlpha;
 
-			gameDownloadedWidget.color = new Color(gameDownloadedWidget.color.r, gameDownloadedWidget.color.g, gameDownloadedWidget.color.b, Mathf.Lerp(state ? startAlpha2 : startAlpha, state ? endAlpha : startAlpha2, lerpValue));
-			gameNotDownloadedWidget.color = new Color(gameNotDownloadedWidget.color.r, gameNotDownloadedWidget.color.g, gameNotDownloadedWidget.color.b, Mathf.Lerp(state ? startAlpha : startAlpha2, state ? startAlpha2 : endAlpha, lerpValue));
+			gameDownloadedWidget.color = new Color(gameDownloadedWidget.color.r, gameDownloadedWidget.color.g, gameDownloadedWidget.color.b, Mathf.Lerp(state ? hiddenAlpha : startAlpha, state ? endAlpha : hiddenAlpha, lerpValue));
+			gameNotDownloadedWidget.color = new Color(gameNotDownloadedWidget.color.r, gameNotDownloadedWidget.color.g, gameNotDownloadedWidget.color.b, Mathf.Lerp(state ? startAlpha : hiddenAlpha, state ? hiddenAlpha : endAlpha, lerpValue));
 
 			yield return null;
 		}
 
 		// Mathf.Lerp clamps t, so lerpValue past 1 still gives the end values.
-		float endAlpha2 = currentAlpha;
+		float finalAlpha = currentAlpha;
 
-		gameDownloadedWidget.color = new Color(gameDownloadedWidget.color.r, gameDownloadedWidget.color.g, gameDownloadedWidget.color.b, Mathf.Lerp(state ? endAlpha2 : startAlpha, state ? endAlpha2 : startAlpha2, lerpValue));
-		gameNotDownloadedWidget.color = new Color(gameNotDownloadedWidget.color.r, gameNotDownloadedWidget.color.g, gameNotDownloadedWidget.color.b, Mathf.Lerp(state ? startAlpha : endAlpha2, state ? startAlpha2 : endAlpha2, lerpValue));
+		gameDownloadedWidget.color = new Color(gameDownloadedWidget.color.r, gameDownloadedWidget.color.g, gameDownloadedWidget.color.b, Mathf.Lerp(state ? finalAlpha : startAlpha, state ? finalAlpha : hiddenAlpha, lerpValue));
+		gameNotDownloadedWidget.color = new Color(gameNotDownloadedWidget.color.r, gameNotDownloadedWidget.color.g, gameNotDownloadedWidget.color.b, Mathf.Lerp(state ? startAlpha : finalAlpha, state ? hiddenAlpha : finalAlpha, lerpValue));
 		// Set only after the fade, so LateUpdate picks up the new icon once the routine has
 		// finished.
 		isDownloaded = state;
