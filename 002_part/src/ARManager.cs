@@ -95,16 +95,16 @@ public class ARManager : MonoBehaviour
 			// enables only scanImageInfo[1]'s roots and disables all others.
 			if (i == (int)scanType)
 			{
-				foreach (GameObject obj in scanImageInfo[i].objectRoots)
+				foreach (GameObject root in scanImageInfo[i].objectRoots)
 				{
-					obj.SetActive(true);
+					root.SetActive(true);
 				}
 			}
 			else
 			{
-				foreach (GameObject obj in scanImageInfo[i].objectRoots)
+				foreach (GameObject root in scanImageInfo[i].objectRoots)
 				{
-					obj.SetActive(false);
+					root.SetActive(false);
 				}
 			}
 		}
