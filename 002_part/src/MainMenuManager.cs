@@ -102,13 +102,13 @@ public class MainMenuManager : MonoBehaviour
 		// While waiting, initialBlack is made to start from black with zero duration, so any play
 		// of it during the wait shows black at once. The saved values are put back afterwards so
 		// later plays use the configured fade.
-		float newDuration = initialBlack.duration;
-		Color newFrom = initialBlack.from;
+		float savedDuration = initialBlack.duration;
+		Color savedFrom = initialBlack.from;
 		initialBlack.from = Color.black;
 		initialBlack.duration = 0f;
 		yield return FrameRateIndependentWait.FPSIndependentWaitForSeconds(1.5f, this);
-		initialBlack.from = newFrom;
-		initialBlack.duration = newDuration;
+		initialBlack.from = savedFrom;
+		initialBlack.duration = savedDuration;
 
 		if(!mainMenuInitialized)
 		{
@@ -337,10 +337,10 @@ public class MainMenuManager : MonoBehaviour
 	/// </summary>
 	IEnumerator DelayedIntroAudio(string audioName, float delay)
 	{
-		float newDelay = 0f;
-		while(newDelay < delay && !skipIntro)
+		float waitedTime = 0f;
+		while(waitedTime < delay && !skipIntro)
 		{
-			newDelay += Time.deltaTime;
+			waitedTime += Time.deltaTime;
 			yield return null;
 		}
 		if(!skipIntro)
@@ -353,10 +353,10 @@ public class MainMenuManager : MonoBehaviour
 	{
 		// The face offset travels in the red and green channels of the _echoUV colour.
 		sackboyFaceRenderer.material.SetColor("_echoUV", new Color(sackboyHappyFaceOffset.x, sackboyHappyFaceOffset.y, 0f, 0f));
-		float newDelay = 0f;
-		while(newDelay < delay && !skipIntro)
+		float waitedTime = 0f;
+		while(waitedTime < delay && !skipIntro)
 		{
-			newDelay += Time.deltaTime;
+			waitedTime += Time.deltaTime;
 			yield return null;
 		}
 		if(!skipIntro)
@@ -367,10 +367,10 @@ public class MainMenuManager : MonoBehaviour
 
 	IEnumerator DelayedLogoAnimation(float delay)
 	{
-		float newDelay = 0f;
-		while(newDelay < delay && !skipIntro)
+		float waitedTime = 0f;
+		while(waitedTime < delay && !skipIntro)
 		{
-			newDelay += Time.deltaTime;
+			waitedTime += Time.deltaTime;
 			yield return null;
 		}
 		if(!skipIntro)
