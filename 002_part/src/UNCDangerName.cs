@@ -24,7 +24,7 @@ public class UNCDangerName : MonoBehaviour
   private void FindDangers()
   {
     // Only active children are found.
-    this.dangers = ((Component) this).GetComponentsInChildren<UNCClimbDangerFalling>();
+    this.dangers = this.GetComponentsInChildren<UNCClimbDangerFalling>();
     foreach (UNCClimbDangerFalling danger in this.dangers)
     {
       danger.gizmoManager = this;
@@ -40,24 +40,24 @@ public class UNCDangerName : MonoBehaviour
   {
     for (int index = 0; index < this.dangers.Length; ++index)
     {
-      float x = ((Component) this.dangers[index]).transform.position.x;
-      int num1 = -1;
-      for (int index1 = index; index1 < this.dangers.Length; ++index1)
+      float x = this.dangers[index].transform.position.x;
+      int minIndex = -1;
+      for (int other = index; other < this.dangers.Length; ++other)
       {
-        if ((double) ((Component) this.dangers[index1]).transform.position.x < (double) x)
+        if (this.dangers[other].transform.position.x < x)
         {
-          x = ((Component) this.dangers[index1]).transform.position.x;
-          num1 = index1;
+          x = this.dangers[other].transform.position.x;
+          minIndex = other;
         }
       }
-      if (num1 != -1)
+      if (minIndex != -1)
       {
         UNCClimbDangerFalling danger = this.dangers[index];
-        this.dangers[index] = this.dangers[num1];
-        this.dangers[num1] = danger;
+        this.dangers[index] = this.dangers[minIndex];
+        this.dangers[minIndex] = danger;
       }
     }
     for (int index = 0; index < this.dangers.Length; ++index)
-      ((Object) this.dangers[index]).name = ((Object) ((Component) this).transform.parent).name + "danger" + index.ToString("_00");
+      this.dangers[index].name = this.transform.parent.name + "danger" + index.ToString("_00");
   }
 }
