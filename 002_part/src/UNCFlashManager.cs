@@ -30,7 +30,7 @@ public class UNCFlashManager : MonoBehaviour
     UNCGame.onDeinitialize += new UNCGame.GameStateHandler(this.Deinitialize);
     if (UNCFlashManager.instance != null)
     {
-      Object.Destroy((Object) this);
+      Object.Destroy(this);
     }
     else
     {
@@ -62,7 +62,7 @@ public class UNCFlashManager : MonoBehaviour
   private void OnDisable()
   {
     this.flashing = false;
-    ((UIRect) this.flashUI).alpha = 0.0f;
+    this.flashUI.alpha = 0.0f;
   }
 
   /// <summary>
@@ -78,7 +78,7 @@ public class UNCFlashManager : MonoBehaviour
     if (this.flashing)
       this.flashTimer = this.flashTime;
     else
-      ((MonoBehaviour) this).StartCoroutine(this.FlashRoutine());
+      this.StartCoroutine(this.FlashRoutine());
   }
 
   /// <summary>
@@ -98,39 +98,38 @@ public class UNCFlashManager : MonoBehaviour
   /// </summary>
   private IEnumerator FlashRoutine()
   {
-    UNCFlashManager uncFlashManager = this;
-    uncFlashManager.flashing = true;
-    uncFlashManager.flashTimer = uncFlashManager.flashTime;
-    uncFlashManager.decreaseAlpha = false;
-    ((UIRect) uncFlashManager.flashUI).alpha = 0.0f;
-    while (uncFlashManager.flashing)
+    this.flashing = true;
+    this.flashTimer = this.flashTime;
+    this.decreaseAlpha = false;
+    this.flashUI.alpha = 0.0f;
+    while (this.flashing)
     {
-      if (uncFlashManager.useTime)
+      if (this.useTime)
       {
-        uncFlashManager.flashTimer -= Time.deltaTime;
-        if ((double) uncFlashManager.flashTimer <= 0.0)
-          uncFlashManager.flashing = false;
+        this.flashTimer -= Time.deltaTime;
+        if (this.flashTimer <= 0.0f)
+          this.flashing = false;
       }
-      if (uncFlashManager.decreaseAlpha)
+      if (this.decreaseAlpha)
       {
-        ((UIRect) uncFlashManager.flashUI).alpha -= uncFlashManager.flashSpeed;
-        if ((double) ((UIRect) uncFlashManager.flashUI).alpha <= 0.0)
+        this.flashUI.alpha -= this.flashSpeed;
+        if (this.flashUI.alpha <= 0.0f)
         {
-          ((UIRect) uncFlashManager.flashUI).alpha = 0.0f;
-          uncFlashManager.decreaseAlpha = false;
+          this.flashUI.alpha = 0.0f;
+          this.decreaseAlpha = false;
         }
       }
       else
       {
-        ((UIRect) uncFlashManager.flashUI).alpha += uncFlashManager.flashSpeed;
-        if ((double) ((UIRect) uncFlashManager.flashUI).alpha >= 1.0)
+        this.flashUI.alpha += this.flashSpeed;
+        if (this.flashUI.alpha >= 1f)
         {
-          ((UIRect) uncFlashManager.flashUI).alpha = 1f;
-          uncFlashManager.decreaseAlpha = true;
+          this.flashUI.alpha = 1f;
+          this.decreaseAlpha = true;
         }
       }
-      yield return (object) null;
+      yield return null;
     }
-    ((UIRect) uncFlashManager.flashUI).alpha = 0.0f;
+    this.flashUI.alpha = 0.0f;
   }
 }
