@@ -11,7 +11,7 @@ public class UNCDrakeVocalManager : MonoBehaviour
   private void Awake()
   {
     if (UNCDrakeVocalManager.instance != null)
-      Object.Destroy((Object) this);
+      Object.Destroy(this);
     else
       UNCDrakeVocalManager.instance = this;
   }
