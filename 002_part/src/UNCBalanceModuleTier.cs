@@ -23,14 +23,14 @@ public class UNCBalanceModuleTier : UNCGameModuleTier
     public override UNCGameModuleBase
         GetModule()
     {
-        UNCBalanceModuleCombined tempTier = base.GetModule().GetComponent<UNCBalanceModuleCombined>();
+        UNCBalanceModuleCombined module = base.GetModule().GetComponent<UNCBalanceModuleCombined>();
         // The integer Random.Range excludes its maximum, so every blow zone can be picked.
-        tempTier.blowZone = blowZones[Random.Range(0, blowZones.Length)];
+        module.blowZone = blowZones[Random.Range(0, blowZones.Length)];
 
         // Getting a module also pushes this tier's difficulty to the player.
         playerControl.SetDifficulty(dangerTilt, health, runSpeed, highestTier);
 
-        return tempTier;
+        return module;
     }
 
     /// <summary>
