@@ -84,9 +84,9 @@ public class UNCPickUp : MonoBehaviour
 	}
 	protected virtual void PickUp()
 	{
-		foreach(UNCGamePickUpTrackerPart go in reportTo)
+		foreach(UNCGamePickUpTrackerPart tracker in reportTo)
 		{
-			go.ReportPickUp();
+			tracker.ReportPickUp();
 		}
 
 		StartHide();
