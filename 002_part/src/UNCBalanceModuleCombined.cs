@@ -221,7 +221,7 @@ public class UNCBalanceModuleCombined : UNCGameModuleBaseEnter
 		blowZone.SetupBlowZone();
 		tier.SetUpPlayerControl();
 		
-		UNCGameModuleBase address = base.PlaceModule(spawnPosition);
+		UNCGameModuleBase placedModule = base.PlaceModule(spawnPosition);
 		
 		// Update Sound Position
 		if(riverSound != null)
@@ -230,7 +230,7 @@ public class UNCBalanceModuleCombined : UNCGameModuleBaseEnter
 			// SetActiveState(false).
 			riverSound.transform.localPosition = RiverSoundPosition.position;
 		}
-		return address;
+		return placedModule;
 	}
 	
 	#region Helper_Functions
