@@ -281,7 +281,7 @@ public class UNCGameModuleTemple : UNCGameModuleBase
     {
         trapActivationRange = activationRange;
 
-        bool czTest = false;
+        bool czPlaced = false;
 
         for (int i = 0; i < pistonTrapSpawns.Length; i++)
         {
@@ -360,9 +360,9 @@ public class UNCGameModuleTemple : UNCGameModuleBase
                 // setup replaces a coin, with chance CZSpawnChance.
                 if (UNCTemplePistonShared.instance.trapCoinInQueue0 != null)
                 {
-                    if (!czTest && Random.value < currentTier.CZSpawnChance)
+                    if (!czPlaced && Random.value < currentTier.CZSpawnChance)
                     {
-                        czTest = true;
+                        czPlaced = true;
                         UNCGamePickUpTrackerManager.instance.czInRowTracker.Enqueue(UNCTemplePistonShared.instance.trapCoinInQueue0.cz);
                         UNCTemplePistonShared.instance.trapCoinInQueue0.cz.transform.localPosition = UNCTemplePistonShared.instance.coinOffset;
                         UNCTemplePistonShared.instance.trapCoinInQueue0.cz.Show();

@@ -290,21 +290,21 @@ public class UNCGamePlayerClimb : UNCGamePlayer {
 		}
 
 		int targetedNode = -1;
-		float bestDivergence = -1f;
+		float bestDotProduct = -1f;
 		for (int i = 0; i < currentNode.climbableNodes.Length; i++) {
 			float tempDotProduct = Vector2.Dot(currentNode.climbableNodeTargetVectors[i], newSwipe.normalized);
-			if (targetedNode<0 || tempDotProduct > bestDivergence) {
+			if (targetedNode<0 || tempDotProduct > bestDotProduct) {
 				if (!currentNode.climbableNodes[i].IsFalling())
 				{
 					targetedNode = i;
-					bestDivergence = tempDotProduct;
+					bestDotProduct = tempDotProduct;
 				}
 			}
 		}
 		if (targetedNode<0) {
 			return;
 		}
-		if (bestDivergence > successDotProduct) {
+		if (bestDotProduct > successDotProduct) {
 			if (buffering) {
 				bufferNode = currentNode.climbableNodes[targetedNode];
 				bufferTimer = bufferTime;
@@ -328,23 +328,23 @@ public class UNCGamePlayerClimb : UNCGamePlayer {
 		}
 
 		int targetedNode = -1;
-		float bestDivergence = -1f;
+		float bestDotProduct = -1f;
 		// The first non-falling node is always taken, then the highest dot wins. A zero-length
 		// swipe gives dot 0 everywhere, which never passes a successDotProduct of 0.5 or more.
 		for (int i = 0; i < currentNode.climbableNodes.Length; i++) {
 			float tempDotProduct = Vector2.Dot(currentNode.climbableNodeTargetVectors[i], exactSwipe.normalized);
-			if (targetedNode<0 || tempDotProduct > bestDivergence) {
+			if (targetedNode<0 || tempDotProduct > bestDotProduct) {
 				if (!currentNode.climbableNodes[i].IsFalling())
 				{
 					targetedNode = i;
-					bestDivergence = tempDotProduct;
+					bestDotProduct = tempDotProduct;
 				}
 			}
 		}
 		if (targetedNode<0) {
 			return true;
 		}
-		if (bestDivergence > successDotProduct) {
+		if (bestDotProduct > successDotProduct) {
 			if (buffering) {
 				bufferNode = currentNode.climbableNodes[targetedNode];
 				bufferTimer = bufferTime;
