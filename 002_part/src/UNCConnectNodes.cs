@@ -23,20 +23,20 @@ public class UNCConnectNodes : MonoBehaviour
   {
     foreach (UNCClimbNodeSpawn node in this.nodes)
     {
-      List<UNCClimbNodeSpawn> uncClimbNodeSpawnList = new List<UNCClimbNodeSpawn>();
-      uncClimbNodeSpawnList.AddRange((IEnumerable<UNCClimbNodeSpawn>) node.climbableNodes);
+      List<UNCClimbNodeSpawn> reachedNodes = new List<UNCClimbNodeSpawn>();
+      reachedNodes.AddRange(node.climbableNodes);
       for (int index = 1; index < node.activateDangerSteps; ++index)
-        this.NodesOfNodes(ref uncClimbNodeSpawnList);
-      List<UNCClimbNodeSpawn> uncClimbNodeSpawnList2 = new List<UNCClimbNodeSpawn>();
-      foreach (UNCClimbNodeSpawn climbNodeSpawn in uncClimbNodeSpawnList)
+        this.NodesOfNodes(ref reachedNodes);
+      List<UNCClimbNodeSpawn> dangerNodes = new List<UNCClimbNodeSpawn>();
+      foreach (UNCClimbNodeSpawn climbNodeSpawn in reachedNodes)
       {
         if (climbNodeSpawn.hasDanger)
-          uncClimbNodeSpawnList2.Add(climbNodeSpawn);
+          dangerNodes.Add(climbNodeSpawn);
       }
-      if (uncClimbNodeSpawnList2.Count > 0)
-        node.activatesDangers = uncClimbNodeSpawnList2.ToArray();
+      if (dangerNodes.Count > 0)
+        node.activatesDangers = dangerNodes.ToArray();
       else
-        node.activatesDangers = (UNCClimbNodeSpawn[]) null;
+        node.activatesDangers = null;
     }
   }
 
@@ -46,11 +46,11 @@ public class UNCConnectNodes : MonoBehaviour
   /// </summary>
   private void NodesOfNodes(ref List<UNCClimbNodeSpawn> searchNodes)
   {
-    List<UNCClimbNodeSpawn> uncClimbNodeSpawnList = new List<UNCClimbNodeSpawn>();
+    List<UNCClimbNodeSpawn> nextNodes = new List<UNCClimbNodeSpawn>();
     foreach (UNCClimbNodeSpawn searchNode in searchNodes)
-      uncClimbNodeSpawnList.AddRange((IEnumerable<UNCClimbNodeSpawn>) searchNode.climbableNodes);
+      nextNodes.AddRange(searchNode.climbableNodes);
     searchNodes.Clear();
-    searchNodes = uncClimbNodeSpawnList;
+    searchNodes = nextNodes;
   }
 
   [ContextMenu("Assign Connector To Nodes")]
@@ -76,7 +76,7 @@ public class UNCConnectNodes : MonoBehaviour
   [ContextMenu("FindNodes")]
   private void FindNodes()
   {
-    this.nodes = ((Component) this).GetComponentsInChildren<UNCClimbNodeSpawn>();
+    this.nodes = this.GetComponentsInChildren<UNCClimbNodeSpawn>();
   }
 
   /// <summary>
@@ -88,25 +88,25 @@ public class UNCConnectNodes : MonoBehaviour
   {
     for (int index = 0; index < this.nodes.Length; ++index)
     {
-      float x = ((Component) this.nodes[index]).transform.position.x;
-      int num1 = -1;
-      for (int index1 = index; index1 < this.nodes.Length; ++index1)
+      float minX = this.nodes[index].transform.position.x;
+      int minIndex = -1;
+      for (int otherIndex = index; otherIndex < this.nodes.Length; ++otherIndex)
       {
-        if ((double) ((Component) this.nodes[index1]).transform.position.x < (double) x)
+        if (this.nodes[otherIndex].transform.position.x < minX)
         {
-          x = ((Component) this.nodes[index1]).transform.position.x;
-          num1 = index1;
+          minX = this.nodes[otherIndex].transform.position.x;
+          minIndex = otherIndex;
         }
       }
-      if (num1 != -1)
+      if (minIndex != -1)
       {
         UNCClimbNodeSpawn node = this.nodes[index];
-        this.nodes[index] = this.nodes[num1];
-        this.nodes[num1] = node;
+        this.nodes[index] = this.nodes[minIndex];
+        this.nodes[minIndex] = node;
       }
     }
     for (int index = 0; index < this.nodes.Length; ++index)
-      ((Object) this.nodes[index]).name = ((Object) ((Component) this).transform.parent).name + "node" + index.ToString("_00");
+      this.nodes[index].name = this.transform.parent.name + "node" + index.ToString("_00");
   }
 
   /// <summary>
@@ -116,15 +116,15 @@ public class UNCConnectNodes : MonoBehaviour
   [ContextMenu("PairNodes")]
   private void PairNodes()
   {
-    for (int index1 = 0; index1 < this.nodes.Length - 1; ++index1)
+    for (int nodeIndex = 0; nodeIndex < this.nodes.Length - 1; ++nodeIndex)
     {
-      List<UNCClimbNodeSpawn> climbNodeSpawnList = new List<UNCClimbNodeSpawn>();
-      for (int index2 = index1 + 1; index2 < this.nodes.Length; ++index2)
+      List<UNCClimbNodeSpawn> nearNodes = new List<UNCClimbNodeSpawn>();
+      for (int otherIndex = nodeIndex + 1; otherIndex < this.nodes.Length; ++otherIndex)
       {
-        if ((double) Vector3.Distance(((Component) this.nodes[index1]).transform.position, ((Component) this.nodes[index2]).transform.position) <= (double) this.pairDistance)
-          climbNodeSpawnList.Add(this.nodes[index2]);
+        if (Vector3.Distance(this.nodes[nodeIndex].transform.position, this.nodes[otherIndex].transform.position) <= this.pairDistance)
+          nearNodes.Add(this.nodes[otherIndex]);
       }
-      this.nodes[index1].climbableNodes = climbNodeSpawnList.ToArray();
+      this.nodes[nodeIndex].climbableNodes = nearNodes.ToArray();
     }
   }
 
