@@ -14,39 +14,37 @@ public class UNCClimbNodeDangerPairer : MonoBehaviour
   [ContextMenu("Clean")]
   private void Clean()
   {
-    List<UNCClimbNode> uncClimbNodeList1 = new List<UNCClimbNode>();
-    UNCClimbNode[] componentsInChildren1 = ((Component) this).GetComponentsInChildren<UNCClimbNode>(true);
-    uncClimbNodeList1.AddRange((IEnumerable<UNCClimbNode>) componentsInChildren1);
-    foreach (UNCClimbNode uncClimbNode in uncClimbNodeList1)
+    List<UNCClimbNode> allNodes = new List<UNCClimbNode>();
+    allNodes.AddRange(GetComponentsInChildren<UNCClimbNode>(true));
+    foreach (UNCClimbNode uncClimbNode in allNodes)
     {
-      List<UNCClimbDangerFalling> climbDangerFallingList = new List<UNCClimbDangerFalling>();
+      List<UNCClimbDangerFalling> keptDangers = new List<UNCClimbDangerFalling>();
       if (uncClimbNode.activatesDangers != null)
       {
-        climbDangerFallingList.AddRange((IEnumerable<UNCClimbDangerFalling>) uncClimbNode.activatesDangers);
+        keptDangers.AddRange(uncClimbNode.activatesDangers);
         // Removing from the end keeps the list indices equal to the array indices while entries
         // are deleted.
         for (int index = uncClimbNode.activatesDangers.Length - 1; index >= 0; --index)
         {
           if (uncClimbNode.activatesDangers[index] == null)
-            climbDangerFallingList.RemoveAt(index);
+            keptDangers.RemoveAt(index);
         }
       }
-      uncClimbNode.activatesDangers = climbDangerFallingList.ToArray();
+      uncClimbNode.activatesDangers = keptDangers.ToArray();
     }
-    List<UNCClimbDangerFalling> climbDangerFallingList1 = new List<UNCClimbDangerFalling>();
-    UNCClimbDangerFalling[] componentsInChildren2 = ((Component) this).GetComponentsInChildren<UNCClimbDangerFalling>(true);
-    climbDangerFallingList1.AddRange((IEnumerable<UNCClimbDangerFalling>) componentsInChildren2);
-    foreach (UNCClimbDangerFalling climbDangerFalling in climbDangerFallingList1)
+    List<UNCClimbDangerFalling> allDangers = new List<UNCClimbDangerFalling>();
+    allDangers.AddRange(GetComponentsInChildren<UNCClimbDangerFalling>(true));
+    foreach (UNCClimbDangerFalling climbDangerFalling in allDangers)
     {
-      List<UNCClimbNode> uncClimbNodeList2 = new List<UNCClimbNode>();
+      List<UNCClimbNode> keptNodes = new List<UNCClimbNode>();
       // activatedByNodes is not null-checked here, so it must be an array, even an empty one.
-      uncClimbNodeList2.AddRange((IEnumerable<UNCClimbNode>) climbDangerFalling.activatedByNodes);
+      keptNodes.AddRange(climbDangerFalling.activatedByNodes);
       for (int index = climbDangerFalling.activatedByNodes.Length - 1; index >= 0; --index)
       {
         if (climbDangerFalling.activatedByNodes[index] == null)
-          uncClimbNodeList2.RemoveAt(index);
+          keptNodes.RemoveAt(index);
       }
-      climbDangerFalling.activatedByNodes = uncClimbNodeList2.ToArray();
+      climbDangerFalling.activatedByNodes = keptNodes.ToArray();
     }
   }
 
@@ -57,37 +55,35 @@ public class UNCClimbNodeDangerPairer : MonoBehaviour
   [ContextMenu("Pair")]
   private void Pair()
   {
-    List<UNCClimbNode> uncClimbNodeList = new List<UNCClimbNode>();
-    UNCClimbNode[] componentsInChildren1 = ((Component) this).GetComponentsInChildren<UNCClimbNode>();
-    uncClimbNodeList.AddRange((IEnumerable<UNCClimbNode>) componentsInChildren1);
-    List<UNCClimbDangerFalling> climbDangerFallingList1 = new List<UNCClimbDangerFalling>();
-    UNCClimbDangerFalling[] componentsInChildren2 = ((Component) this).GetComponentsInChildren<UNCClimbDangerFalling>(true);
-    climbDangerFallingList1.AddRange((IEnumerable<UNCClimbDangerFalling>) componentsInChildren2);
-    List<UNCClimbDangerFalling> climbDangerFallingList2 = new List<UNCClimbDangerFalling>();
-    List<UNCClimbNode> uncClimbNodeList2 = new List<UNCClimbNode>();
-    foreach (UNCClimbNode uncClimbNode in uncClimbNodeList)
+    List<UNCClimbNode> activeNodes = new List<UNCClimbNode>();
+    activeNodes.AddRange(GetComponentsInChildren<UNCClimbNode>());
+    List<UNCClimbDangerFalling> allDangers = new List<UNCClimbDangerFalling>();
+    allDangers.AddRange(GetComponentsInChildren<UNCClimbDangerFalling>(true));
+    List<UNCClimbDangerFalling> nodeDangers = new List<UNCClimbDangerFalling>();
+    List<UNCClimbNode> activatingNodes = new List<UNCClimbNode>();
+    foreach (UNCClimbNode uncClimbNode in activeNodes)
     {
-      climbDangerFallingList2.Clear();
+      nodeDangers.Clear();
       if (uncClimbNode.activatesDangers != null)
       {
-        climbDangerFallingList2.AddRange((IEnumerable<UNCClimbDangerFalling>) uncClimbNode.activatesDangers);
-        foreach (UNCClimbDangerFalling climbDangerFalling in climbDangerFallingList1)
+        nodeDangers.AddRange(uncClimbNode.activatesDangers);
+        foreach (UNCClimbDangerFalling climbDangerFalling in allDangers)
         {
-          uncClimbNodeList2.Clear();
-          uncClimbNodeList2.AddRange((IEnumerable<UNCClimbNode>) climbDangerFalling.activatedByNodes);
-          if (climbDangerFallingList2.Contains(climbDangerFalling) && !uncClimbNodeList2.Contains(uncClimbNode))
+          activatingNodes.Clear();
+          activatingNodes.AddRange(climbDangerFalling.activatedByNodes);
+          if (nodeDangers.Contains(climbDangerFalling) && !activatingNodes.Contains(uncClimbNode))
           {
-            uncClimbNodeList2.Add(uncClimbNode);
-            climbDangerFalling.activatedByNodes = uncClimbNodeList2.ToArray();
+            activatingNodes.Add(uncClimbNode);
+            climbDangerFalling.activatedByNodes = activatingNodes.ToArray();
           }
         }
       }
     }
     // Flags dangers that no node will ever trigger.
-    foreach (UNCClimbDangerFalling climbDangerFalling in climbDangerFallingList1)
+    foreach (UNCClimbDangerFalling climbDangerFalling in allDangers)
     {
       if (climbDangerFalling.activatedByNodes.Length == 0)
-        Debug.LogWarning((object) (((Object) climbDangerFalling).name + " never activate"));
+        Debug.LogWarning(climbDangerFalling.name + " never activate");
     }
   }
 }
