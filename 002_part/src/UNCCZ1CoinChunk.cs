@@ -16,9 +16,9 @@ public class UNCCZ1CoinChunk : MonoBehaviour
     /// </summary>
     public void Upgrade()
     {
-        bool tmp = UnityEngine.Random.value < 0.5f;
+        bool upgradeUpCoin = UnityEngine.Random.value < 0.5f;
 
-        if(tmp)
+        if(upgradeUpCoin)
         {
             upCoin.Upgrade();
         }
