@@ -25,9 +25,9 @@ public class UNCCZ2CameraController : MonoBehaviour {
     /// methods.
     /// </summary>
     public void ResetCamera() {
-        Vector3 tempVar = Vector3.zero;
-        tempVar.y = startHeight;
-        transform.localPosition = tempVar;
+        Vector3 startPosition = Vector3.zero;
+        startPosition.y = startHeight;
+        transform.localPosition = startPosition;
         
         introCamera1Background.SetActive(true);
         introCamera1Foreground.SetActive(true);
@@ -58,9 +58,9 @@ public class UNCCZ2CameraController : MonoBehaviour {
         // min 10, max 100 and y 50, that is 10 + 0.5 * 90 = 55. maxHeight must not be 0. X and Z
         // copy the target.
         float newHeight = minHeight + targetTransform.localPosition.y / maxHeight * (maxHeight - minHeight);
-        Vector3 tempVar = targetTransform.localPosition;
-        tempVar.y = newHeight;
-        transform.localPosition = tempVar;
+        Vector3 followPosition = targetTransform.localPosition;
+        followPosition.y = newHeight;
+        transform.localPosition = followPosition;
     }
 
 }
