@@ -51,9 +51,9 @@ public class UNCClimbModuleTier : UNCGameModuleTier
 
     public override UNCGameModuleBase GetModule()
     {
-        UNCGameModuleClimb temp = base.GetModule().GetComponent<UNCGameModuleClimb>();
+        UNCGameModuleClimb climbModule = base.GetModule().GetComponent<UNCGameModuleClimb>();
 
-        usingDangers = temp.dangers;
+        usingDangers = climbModule.dangers;
 
         int totalDangers = usingDangers.Length;
 
@@ -79,7 +79,7 @@ public class UNCClimbModuleTier : UNCGameModuleTier
             item.activeInTier = false;
         }
 
-        usingNodes = temp.climbNodes;
+        usingNodes = climbModule.climbNodes;
 
         List<UNCClimbNode> togList = new List<UNCClimbNode>();
 
@@ -153,7 +153,7 @@ public class UNCClimbModuleTier : UNCGameModuleTier
             item.SetExtraStableTime(extraNodeStableTime);
         }
 
-        return temp;
+        return climbModule;
     }
     #endregion
 }
