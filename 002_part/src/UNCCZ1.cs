@@ -84,16 +84,16 @@ public class UNCCZ1 : GameBase
 		// already sees 1.
 		PlayerPrefs.SetInt(this.gamePlayedPlayerPrefsID, 1);
 		yield return null;
-		CheckBoolsAchievement[] array = this.hasPlayedAchievements;
-		for (int i = 0; i < (int)array.Length; i++)
+		CheckBoolsAchievement[] achievements = this.hasPlayedAchievements;
+		for (int i = 0; i < achievements.Length; i++)
 		{
-			CheckBoolsAchievement check = array[i];
+			CheckBoolsAchievement check = achievements[i];
 			check.CheckBools();
 		}
-		FlurryEventBase[] flurryEventBaseArray = this.onGameStartFlurryEvents;
-		for (int j = 0; j < (int)flurryEventBaseArray.Length; j++)
+		FlurryEventBase[] flurryEvents = this.onGameStartFlurryEvents;
+		for (int j = 0; j < flurryEvents.Length; j++)
 		{
-			FlurryEventBase flurryEvent = flurryEventBaseArray[j];
+			FlurryEventBase flurryEvent = flurryEvents[j];
 			flurryEvent.DoFlurryEvent();
 		}
 		// Scaled time: with Time.timeScale at 0 this wait never ends.
@@ -122,10 +122,10 @@ public class UNCCZ1 : GameBase
 		// so it survives this object going inactive.
 		yield return PanelManager.instance.ActivatePanel("UNCFadeOut");
 		base.gameObject.SetActive(false);
-		FlurryEventBase[] flurryEventBaseArray = this.onGameEndFlurryEvents;
-		for (int i = 0; i < (int)flurryEventBaseArray.Length; i++)
+		FlurryEventBase[] flurryEvents = this.onGameEndFlurryEvents;
+		for (int i = 0; i < flurryEvents.Length; i++)
 		{
-			FlurryEventBase flurryEvent = flurryEventBaseArray[i];
+			FlurryEventBase flurryEvent = flurryEvents[i];
 			flurryEvent.DoFlurryEvent();
 		}
 		if (UNCCZ1.onDeactivateGame != null)
@@ -145,10 +145,10 @@ public class UNCCZ1 : GameBase
 	{
 		yield return PanelManager.instance.ActivatePanel("UNCFadeOut");
 		base.gameObject.SetActive(false);
-		FlurryEventBase[] flurryEventBaseArray = this.onGameEndFlurryEvents;
-		for (int i = 0; i < (int)flurryEventBaseArray.Length; i++)
+		FlurryEventBase[] flurryEvents = this.onGameEndFlurryEvents;
+		for (int i = 0; i < flurryEvents.Length; i++)
 		{
-			FlurryEventBase flurryEvent = flurryEventBaseArray[i];
+			FlurryEventBase flurryEvent = flurryEvents[i];
 			flurryEvent.DoFlurryEvent();
 		}
 		if (UNCCZ1.onDeactivateGame != null)
