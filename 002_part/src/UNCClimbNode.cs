@@ -89,8 +89,8 @@ public class UNCClimbNode : MonoBehaviour
   /// </summary>
   private void Awake()
   {
-    this.startPos = ((Component) this).transform.localPosition;
-    this.startEuler = ((Component) this).transform.localEulerAngles;
+    this.startPos = this.transform.localPosition;
+    this.startEuler = this.transform.localEulerAngles;
   }
 
   /// <summary>
@@ -117,7 +117,7 @@ public class UNCClimbNode : MonoBehaviour
     // The danger reference is cleared only when the spawn has none; otherwise the serialized one
     // stays.
     if (!spawn.hasDanger)
-      this.danger = (UNCClimbDangerFalling) null;
+      this.danger = null;
     this.activateDangerSteps = spawn.activateDangerSteps;
   }
 
@@ -137,8 +137,8 @@ public class UNCClimbNode : MonoBehaviour
 
   public void SetupNode()
   {
-    ((Component) this).transform.localPosition = this.startPos;
-    ((Component) this).transform.localEulerAngles = this.startEuler;
+    this.transform.localPosition = this.startPos;
+    this.transform.localEulerAngles = this.startEuler;
     // Full crumble time, e.g. stableTime 3 plus extraStableTime 1 gives 4 seconds after the first
     // touch.
     this.fallTimer = this.stableTime + this.extraStableTime;
@@ -167,9 +167,9 @@ public class UNCClimbNode : MonoBehaviour
       this.toggleTimer -= Time.deltaTime;
       // The warning clip only plays while grabbable, during the last warningTime seconds before
       // the node turns ungrabbable. It is re-issued every frame of that window.
-      if ((double) this.toggleTimer <= 0.0)
+      if (this.toggleTimer <= 0f)
         this.Toggle();
-      else if (this.grabbable && (double) this.toggleTimer <= (double) this.warningTime)
+      else if (this.grabbable && this.toggleTimer <= this.warningTime)
         this.togglingAnimations.Play(this.warningName);
     }
     // Crumbling starts only after a touch and stops once falling is set, so Fall runs once per
@@ -192,10 +192,10 @@ public class UNCClimbNode : MonoBehaviour
     }
     else if (this.blockAnimations.IsPlaying(this.blockLoosen2Name) && (double) this.fallTimer < ((double) this.stableTime + (double) this.extraStableTime) * (double) this.loosen3Progress)
       this.blockAnimations.Play(this.blockLoosen3Name);
-    if (!this.playedPanic && (double) this.fallTimer <= (double) this.panicTime)
+    if (!this.playedPanic && this.fallTimer <= this.panicTime)
       this.playedPanic = true;
     // The node falls only once the timer reaches zero or below.
-    if ((double) this.fallTimer > 0.0)
+    if (this.fallTimer > 0f)
       return;
     this.Fall();
   }
@@ -208,8 +208,8 @@ public class UNCClimbNode : MonoBehaviour
     if (this.hide)
       return;
     this.toggling = state;
-    ((Component) this.blockAnimations).gameObject.SetActive(!state);
-    ((Component) this.togglingAnimations).gameObject.SetActive(state);
+    this.blockAnimations.gameObject.SetActive(!state);
+    this.togglingAnimations.gameObject.SetActive(state);
   }
 
   /// <summary>
@@ -222,9 +222,9 @@ public class UNCClimbNode : MonoBehaviour
     this.toggleTimer += this.grabbable ? this.outTime : this.inTime;
     this.togglingAnimations.Play(this.grabbable ? this.blockToggleOutName : this.blockToggleInName);
     if (this.grabbable)
-      UNCGameAudioManager.instance.sfxClimbNodeToggleOut.Play(((Component) this).transform.position);
+      UNCGameAudioManager.instance.sfxClimbNodeToggleOut.Play(this.transform.position);
     else
-      UNCGameAudioManager.instance.sfxClimbNodeToggleIn.Play(((Component) this).transform.position);
+      UNCGameAudioManager.instance.sfxClimbNodeToggleIn.Play(this.transform.position);
   }
 
   /// <summary>
@@ -250,14 +250,14 @@ public class UNCClimbNode : MonoBehaviour
     if (this.player.holdingNode != null)
       return;
     this.touching = true;
-    Debug.Log((object) ("touch sound " + ((Object) this).name));
+    Debug.Log("touch sound " + this.name);
     UNCGameAudioManager.instance.voClimbJumpOut.Play();
     UNCGameAudioManager.instance.sfxClimbJumpOut.Play();
     this.player.holdingNode = this;
-    foreach (UNCClimbDangerFalling activatesDanger in this.activatesDangers)
+    foreach (UNCClimbDangerFalling dangerToActivate in this.activatesDangers)
     {
-      if (activatesDanger != null && this.currentTier.CheckActivateDanger(activatesDanger))
-        activatesDanger.ActivateDanger();
+      if (dangerToActivate != null && this.currentTier.CheckActivateDanger(dangerToActivate))
+        dangerToActivate.ActivateDanger();
     }
     this.beenTouched = true;
     if (!this.fall)
@@ -276,13 +276,13 @@ public class UNCClimbNode : MonoBehaviour
   {
     if (this.player.holdingNode == this)
     {
-      this.player.holdingNode = (UNCClimbNode) null;
+      this.player.holdingNode = null;
       this.touching = false;
       UNCGameAudioManager.instance.sfxClimbJumpIn.Play();
       UNCGameAudioManager.instance.voClimbJumpIn.Play();
     }
     else
-      Debug.LogWarning((object) ("Player holdingNode != leavingNode (" + ((Object) this).name + ")"));
+      Debug.LogWarning("Player holdingNode != leavingNode (" + this.name + ")");
   }
 
   private void StartShaking()
