@@ -110,9 +110,9 @@ public class UNCCZ2Platform : MonoBehaviour {
             // Fraction of moveTime elapsed. With moveTime 2 and 0.5 s moved, the pad is 25% of the
             // way. At 1 or above it snaps to the target and stops. A moveTime of 0 snaps on the
             // first tick.
-            float sinHeight = movedTime / moveTime;
-            if (sinHeight < 1) {
-                transform.localPosition = Vector3.Lerp(origin, targetPos, sinHeight);
+            float moveProgress = movedTime / moveTime;
+            if (moveProgress < 1) {
+                transform.localPosition = Vector3.Lerp(origin, targetPos, moveProgress);
             }
             else {
                 transform.localPosition = targetPos;
