@@ -97,10 +97,10 @@ public class UNCCZ2PlayerController : MonoBehaviour {
     }
 
     public void ResetPlayer() {
-        Vector3 tempVar = Vector3.zero;
-        tempVar.y = maxHeight;
+        Vector3 startPosition = Vector3.zero;
+        startPosition.y = maxHeight;
         artRoot.localEulerAngles = Vector3.zero;
-        transform.localPosition = tempVar;
+        transform.localPosition = startPosition;
         state = State.falling;
     }
 
@@ -160,24 +160,24 @@ public class UNCCZ2PlayerController : MonoBehaviour {
             artRoot.rotation = Quaternion.Lerp(artRoot.rotation, Quaternion.LookRotation(movePos, Vector3.up), Time.deltaTime * artRotationSpeed);
         }
 
-        Vector3 tempVar2 = artRoot.localEulerAngles;
+        Vector3 artAngles = artRoot.localEulerAngles;
         // Tilts the art forward in proportion to horizontal speed.
-        tempVar2.x = magSpeed * speedTiltAmplification;
-        artRoot.localEulerAngles = tempVar2;
+        artAngles.x = magSpeed * speedTiltAmplification;
+        artRoot.localEulerAngles = artAngles;
 
         movePos.y = currentYVelocity;
 
         transform.position += movePos * Time.deltaTime;
 
         if (transform.localPosition.y > maxHeight) {
-            Vector3 tempVar3 = transform.localPosition;
-            tempVar3.y = maxHeight;
-            transform.localPosition = tempVar3;
+            Vector3 clampedPosition = transform.localPosition;
+            clampedPosition.y = maxHeight;
+            transform.localPosition = clampedPosition;
         }
         else if (transform.localPosition.y <= 0) {
-            Vector3 tempVar4 = transform.localPosition;
-            tempVar4.y = 0;
-            transform.localPosition = tempVar4;
+            Vector3 clampedPosition = transform.localPosition;
+            clampedPosition.y = 0;
+            transform.localPosition = clampedPosition;
             return true;
         }
 
