@@ -369,8 +369,8 @@ public class UNCCZ1LogicManager : MonoBehaviour
         }
 
         // reverseGravity true means the riders finished on the upper plane.
-        var animation = reverseGravity ? drakeOutroFromTopName : drakeOutroFromBottomName;
-        drakeAnimation.CrossFade(animation);
+        var outroName = reverseGravity ? drakeOutroFromTopName : drakeOutroFromBottomName;
+        drakeAnimation.CrossFade(outroName);
 
 
         timer = outroTime;
@@ -482,12 +482,12 @@ public class UNCCZ1LogicManager : MonoBehaviour
 
         // Time to cross from one plane to the other starting from rest, t = sqrt(2h/g). With h 10
         // and g 20, t is 1 s.
-        var jumpAppex = Mathf.Sqrt(2 * maxOffset.y / gravityStrength);
+        var crossingTime = Mathf.Sqrt(2 * maxOffset.y / gravityStrength);
         var pickupsBeginning = pickupsSkipTimeBeginning;
         // The time left after both skip times and one crossing per section, split across the gaps
         // between sections. With 60 s, skips of 3 and 3, 4 sections and a 1 s crossing, each gap
         // is (60-6-4)/3 ≈ 16.7 s.
-        var sectionSkip = numberOfPickUpSections > 1 ? (miniGameTime - pickupsSkipTimeBeginning - pickupsSkipTimeEnd - numberOfPickUpSections * jumpAppex) / (numberOfPickUpSections - 1) : miniGameTime;
+        var sectionSkip = numberOfPickUpSections > 1 ? (miniGameTime - pickupsSkipTimeBeginning - pickupsSkipTimeEnd - numberOfPickUpSections * crossingTime) / (numberOfPickUpSections - 1) : miniGameTime;
 
         // Only used to abort when the skip times leave no playing time.
         var timeStep = (miniGameTime - pickupsSkipTimeBeginning - pickupsSkipTimeEnd) / ((pickupChunks.Length - 1) * 0.5f);
@@ -521,7 +521,7 @@ public class UNCCZ1LogicManager : MonoBehaviour
             }
             // Each step places two chunks, so a section's steps add up to exactly one crossing
             // time. With 4 chunks and a 1 s crossing, that is two steps of 0.5 s.
-            sections[i].timeStep = jumpAppex / (sections[i].pickups * 0.5f);
+            sections[i].timeStep = crossingTime / (sections[i].pickups * 0.5f);
         }
 
         var timeOnPickups = miniGameTime;
